@@ -1,0 +1,26 @@
+using FTM.Data.CommandDescription.Nodes;
+using FTM.Shared.Commands;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data.Commands.ColorCoding
+{
+    /// <summary>
+    /// Defines command for clearing descendants color.
+    /// </summary>
+    public class CommandColorCodingClearDescendantsColor : CommandColorCodingContext
+    {
+        #region constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CommandColorCodingClearDescendantsColor" /> class.
+        /// </summary>
+        /// <param name="cmd">The macro command.</param>
+        /// <param name="owner">The owner of the command.</param>
+        /// <param name="ownerId">The ID of the owner.</param>
+        /// <param name="commandType">The command type.</param>
+        internal CommandColorCodingClearDescendantsColor(ColorCodingMacroCommand cmd, CommandOwner? owner, int? ownerId, CommandOperationType? commandType) : base(cmd, owner, ownerId, commandType)
+        {
+        }
+        #endregion
+    }
+}

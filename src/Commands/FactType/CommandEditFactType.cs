@@ -1,0 +1,26 @@
+using FTM.Data.Commands.CommandCreators;
+using FTM.Shared.Commands;
+using MyFamily.Shared.Interfaces;
+
+#nullable enable
+
+namespace FTM.Data.Commands.FactType
+{
+    public class CommandEditFactType : CommandBoundary, ICustomFactTypeCommandPostUpdate
+    {
+        internal CommandEditFactType( CommandOwner? owner, int? ownerId, CommandOperationType? commandType )
+            : base( null, CommandManager.Current, owner, ownerId, commandType, true, false )
+        {
+        }
+
+        /// <summary>
+        /// Sets the owner id and the edit title and description from the fact type's id and name.
+        /// Until then, only the constructor's values apply.
+        /// </summary>
+        public void UpdateCommand( int? id, string name )
+        {
+            OwnerId = id;
+            CommandCreatorHelper.SetTitleAndDescription( this, CommandCreatorHelper.ToOwnerNode( name ), CommandCreatorHelper.ToTemplateNode( "FTE", name ) );
+        }
+    }
+}

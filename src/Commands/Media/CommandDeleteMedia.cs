@@ -1,0 +1,16 @@
+using FTM.Shared.Commands;
+
+namespace FTM.Data.Commands.Media
+{
+    /// <summary>
+    /// Plain media entry; owner, id and type come from the caller.
+    /// </summary>
+    public class CommandDeleteMedia : CommandBoundary, IMediaCommand
+    {
+        internal CommandDeleteMedia(CommandOwner? owner, int? ownerId, CommandOperationType? commandType)
+            : base(null, CommandManager.Current, owner, ownerId, commandType, historyEnable: true,
+                  isTransactable: false)
+        {
+        }
+    }
+}

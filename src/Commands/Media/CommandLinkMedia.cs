@@ -1,0 +1,17 @@
+using FTM.Shared.Commands;
+
+namespace FTM.Data.Commands.Media
+{
+    /// <summary>
+    /// Plain media entry; owner, id and type come from the caller.
+    /// </summary>
+    public class CommandLinkMedia : CommandBoundary, IMediaCommand
+    {
+        internal CommandLinkMedia(CommandOwner? owner, int? ownerId, CommandOperationType? commandType)
+            : base(null, CommandManager.Current, owner, ownerId, commandType, historyEnable: true,
+                  isTransactable: false)
+        {
+        }
+
+    }
+}

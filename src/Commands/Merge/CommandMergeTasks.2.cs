@@ -1,0 +1,18 @@
+using FTM.Data.Commands.CommandCreators;
+using FTM.Data.CommandDescription.Nodes;
+using FTM.Shared.Commands;
+
+namespace FTM.Data.Commands.Merge
+{
+    /// <summary>
+    /// A merge boundary for tasks. Its text is left null by this class.
+    /// </summary>
+    public class CommandMergeTasks : CommandBoundary, IMergeCommand
+    {
+        internal CommandMergeTasks(CommandOwner? owner, int? ownerId, CommandOperationType? commandType) :
+            base(null, CommandManager.Current, owner, ownerId, commandType)
+        {
+
+        }
+    }
+}

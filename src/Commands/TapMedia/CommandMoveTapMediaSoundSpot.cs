@@ -1,0 +1,25 @@
+using FTM.Data.CommandDescription;
+using FTM.Data.Commands.CommandCreators;
+using FTM.Data.Commands.Media;
+using FTM.Data.Properties;
+using FTM.Shared.Commands;
+using TaldaTor.Shared.Interfaces;
+
+namespace FTM.Data.Commands.TapMedia
+{
+    public class CommandMoveTapMediaSoundSpot : CommandBoundary, IMediaCommand, System.IDisposable
+    {
+        /// <summary>
+        /// Sound-spot moves are recorded as a TapMedia Update on this media's ID. The description
+        /// is a fixed resource text.
+        /// </summary>
+        internal CommandMoveTapMediaSoundSpot(IMedia media) :
+            base(null, CommandManager.Current, false, true, false, CommandOwner.TapMedia,
+                 media.ID, CommandOperationType.Update)
+        {
+            CommandCreatorHelper.SetTitleAndDescription(this,
+                CommandCreatorHelper.ToOwnerNode(media),
+                CommandCreatorHelper.ToConstantNode(Resources.MFTMS));
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace FTM.Data.Commands.Tasks
+{
+    using TaldaTor.Shared.Interfaces;
+
+    /// <summary>
+    /// Fills in the person or task a task creation command refers to.
+    /// </summary>
+    public interface ITaskCreateCommand : ITaskCommand, IDisposable
+    {
+        void Update(IPerson person);
+        void Update(ITask task);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+    /// <summary>
+    /// The only merge lookup here finds citations by web link id.
+    /// </summary>
+    public interface IFtmCitationManagerForMerge
+    {
+        IEnumerable<ICitation> GetCitationsByWebLinkId(int webLinkId);
+    }
+}

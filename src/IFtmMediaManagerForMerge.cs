@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+    public interface IFtmMediaManagerForMerge
+    {
+       /// <summary>
+       /// Looks up media by note id or by tag id.
+       /// </summary>
+       IEnumerable<IMedia> GetMediaByNoteId(int noteId);
+       IEnumerable<IMedia> GetMediaByTagId(int tagId);
+    }
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+    /// <summary>
+    /// Adds a citation-based person lookup on top of the sorted person provider.
+    /// </summary>
+    public interface IFtmPersonManager : IFtmSortedPersonProvider
+    {
+        IList<IPerson> GetLinkedPersons(ICitation citation);
+    }
+}

@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+    public interface IFtmPersonManagerForReports
+    {
+        /// <summary>
+        /// Each report has its own method, and each returns the full person list.
+        /// </summary>
+        IList<IPerson> GetAllPersonsForSurmaneReport();
+        IList<IPerson> GetAllPersonsForListOfIndividualsReport();
+        IList<IPerson> GetAllPersonsForDataErrorsReport();
+        IList<IPerson> GetAllPersonsForLdsSummaryReport();
+    }
+}

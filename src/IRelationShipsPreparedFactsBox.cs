@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+    /// <summary>
+    /// Offers the same lookups as the people box, keyed by relationship id.
+    /// </summary>
+    public interface IRelationShipsPreparedFactsBox : IPreparedBox
+    {
+        IList<IFact> GetPreparedFactsForRelationship(int relationshipId);
+        IFact GetPreparedFactForRelationship(int relationshipId, int factTypeId);
+    }
+}

@@ -1,0 +1,16 @@
+#region Using directives
+
+using MyFamily.Shared.Interfaces;
+#endregion
+
+namespace FTM.Data.Kinship
+{
+    /// <summary>
+    /// A kinship graph node is either a person or a relationship.
+    /// </summary>
+    public enum VertexKind
+    {
+        Person,
+        Relationship,
+    }
+}

@@ -1,0 +1,22 @@
+#region Using directives
+
+using System;
+
+using FTM.Data.NextDB.Managers.StickyNotes;
+
+using MyFamily.Shared.Interfaces;
+#endregion
+
+namespace FTM.Data.StickyNotes
+{
+    /// <summary>
+    /// Raises events for syncing when sticky notes or their count change.
+    /// </summary>
+    public interface IStickyNoteSyncServiceProvider
+    {
+        event EventHandler<StickyNotesChagedArgs> StickyNotesChaged;
+
+        event EventHandler<StickyNotesCountChagedArgs> StickyNotesCountChaged;
+
+    }
+}
