@@ -736,8 +736,6 @@ namespace FTM.Data
 
         private partial class MySourceManager : TaldaTor.Shared.SourceManager, FTM.Data.IFtmMasterSourceManager
         {
-            private FTM.Data.IManagersProvider _managersProvider;
-            private FTM.Data.NextDB.Managers.IDbMasterSourceManager _dbMasterSourceManager;
 
         }
     }

@@ -5,8 +5,8 @@ using FTM.Shared;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.CommandDescription;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 
 namespace FTM.Data

@@ -1,5 +1,5 @@
 using FTM.Data.NextDB.Managers;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

@@ -9,7 +9,7 @@ namespace FTM.Data {
     using FTM.Shared.AlbumWalk.Interfaces;
     using FTM.Shared.AlbumWalk.SerializationModels;
     using FTM.Shared.AlbumWalk.Utils;
-    using MyFamily.Shared.Interfaces;
+    using TaldaTor.Shared.Interfaces;
     using Newtonsoft.Json;
 
     public class FtmAlbumWalkNode : IFTMAwNode {

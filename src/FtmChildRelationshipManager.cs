@@ -1,7 +1,7 @@
 using System;
 using FTM.Data.CommandDescription;
 using FTM.Data.DB;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using FTM.Data.NextDB.Managers;
 using FTM.Data.NextDB;
 

@@ -5,10 +5,10 @@ using FTM.Data.NextDB.Managers;
 using FTM.Data.Sort;
 using FTM.Model;
 using FTM.Shared;
-using MyFamily.Shared;
-using MyFamily.Shared.CustomDataProviders;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.CustomDataProviders;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 
 using System;
 using System.Collections.Generic;

@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Managers;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using FTM.Shared;
 using FTM.Model;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
 
 namespace FTM.Data
 {

@@ -2,7 +2,7 @@ using FTM.Data.DB;
 using FTM.Data.NextDB.Managers;
 using FTM.Shared;
 using FTM.Shared.Interfaces;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 using System;
 using System.Collections.Generic;

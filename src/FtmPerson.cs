@@ -19,9 +19,9 @@ using FTM.Data.Sort;
 using FTM.Shared;
 using FTM.Shared.Commands;
 using FTM.Shared.Model;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 
 #endregion
 

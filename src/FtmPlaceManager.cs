@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using QuickGraph;
+using QuikGraph;
 
 using FTM.Shared;
 using FTM.Data.DF;
@@ -14,8 +14,8 @@ using FTM.Data.NextDB.Translate;
 using FTM.Data.NextDB.Migration;
 using FTM.Data.NextDB.Managers.Extended;
 
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 using FamilyShowObjectData = System.ValueTuple<int, string, System.Collections.Generic.IEnumerable<int>, int, string, string, bool>;
 

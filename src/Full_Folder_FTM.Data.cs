@@ -39,7 +39,7 @@ namespace FTM.Data
     using TaldaTor.Shared.TimeZones;
     using TaldaTor.Shared.Validation;
     using Newtonsoft.Json;
-    using QuickGraph;
+    using QuikGraph;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
@@ -68,7 +68,7 @@ namespace FTM.Data
         /// Master-source manager backed by the database manager. Wrappers are cached, and the cache
         /// is kept in step with the database's SourceSaved event.
         /// </summary>
-        private class MySourceManager :
+        private partial class MySourceManager :
             SourceManager,
             IFtmMasterSourceManager
         {
@@ -239,7 +239,7 @@ namespace FTM.Data
         /// Media manager backed by the database's media-file and media-link managers. Cached
         /// wrappers are kept in step with MediaSaved.
         /// </summary>
-        private class MyMediaManager :
+        private partial class MyMediaManager :
             MediaManager,
             IFtmMediaManager,
             IFtmMediaManagerForMerge

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

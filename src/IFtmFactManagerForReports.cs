@@ -1,4 +1,4 @@
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 

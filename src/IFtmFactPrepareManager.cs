@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

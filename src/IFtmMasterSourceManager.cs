@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 using FTM.Data.Sort;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

@@ -1,7 +1,7 @@
 using System.Threading.Tasks;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System.Linq;
-using MyFamily.Shared;
+using TaldaTor.Shared;
 using FTM.Data.NextDB.Managers;
 
 namespace FTM.Data

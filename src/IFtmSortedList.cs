@@ -1,4 +1,4 @@
-using MyFamily.Shared;
+using TaldaTor.Shared;
 using System.Collections.Generic;
 
 namespace FTM.Data

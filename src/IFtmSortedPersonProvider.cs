@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using FTM.Data.Sort;
-using MyFamily.Shared;
+using TaldaTor.Shared;
 
 namespace FTM.Data
 

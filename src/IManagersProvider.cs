@@ -1,6 +1,6 @@
 using FTM.Data.NextDB;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

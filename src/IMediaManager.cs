@@ -4,7 +4,7 @@ using FTM.Data.Sort;
 using System.Threading.Tasks;
 using FTM.Data.DB;
 using FTM.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
 {

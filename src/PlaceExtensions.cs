@@ -1,6 +1,6 @@
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 using System;
 
 namespace FTM.Data

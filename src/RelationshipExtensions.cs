@@ -1,9 +1,9 @@
 using System;
 using FTM.Data.CommandDescription;
 using FTM.Shared;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 using System.Linq;
 
 namespace FTM.Data

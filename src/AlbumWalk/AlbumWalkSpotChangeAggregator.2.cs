@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Timers;
 using FTM.Shared.AlbumWalk.Interfaces;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.AlbumWalk;
 

@@ -5,8 +5,8 @@ using FTM.Shared;
 using FTM.Shared.AlbumWalk;
 using FTM.Shared.AlbumWalk.Interfaces;
 using FTM.Shared.Utilities;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.AlbumWalk;
 /// <summary>

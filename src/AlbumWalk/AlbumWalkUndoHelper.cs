@@ -5,7 +5,7 @@ using FTM.Shared.AlbumWalk.Interfaces;
 using FTM.Shared.Commands;
 using System;
 using System.Linq;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.AlbumWalk
 {

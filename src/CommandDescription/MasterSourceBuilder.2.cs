@@ -4,7 +4,7 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Objects;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared.Data;
 using Newtonsoft.Json;
 
 namespace FTM.Data.CommandDescription

@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared.Data;
 
 namespace FTM.Data.CommandDescription
 {

@@ -2,8 +2,8 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Commands;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
 
 namespace FTM.Data.CommandDescription
 {

@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 using System.Linq;
 

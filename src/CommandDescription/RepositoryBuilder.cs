@@ -2,7 +2,7 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Commands;
-using MyFamily.Shared.Data;
+using TaldaTor.Shared.Data;
 
 namespace FTM.Data.CommandDescription
 {

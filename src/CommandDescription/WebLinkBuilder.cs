@@ -3,8 +3,8 @@ using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Commands;
 using FTM.Data.NextDB.Managers;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.CommandDescription
 {

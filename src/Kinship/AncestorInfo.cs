@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Bridge;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Kinship
 {

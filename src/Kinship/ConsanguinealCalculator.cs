@@ -1,7 +1,7 @@
 using FTM.Bridge;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Model;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
+using TaldaTor.Shared.Model;
 
 namespace FTM.Data.Kinship {
     /// <summary>

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Kinship
 {

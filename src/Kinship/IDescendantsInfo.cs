@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 #endregion
 

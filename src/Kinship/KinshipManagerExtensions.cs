@@ -1,6 +1,6 @@
 using FTM.Bridge;
-using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Model;
+using TaldaTor.Shared.Interfaces;
+using TaldaTor.Shared.Model;
 
 namespace FTM.Data.Kinship {
     internal static class KinshipManagerExtensions {

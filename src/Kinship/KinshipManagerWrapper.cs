@@ -4,8 +4,8 @@ using System.Linq;
 using System.Threading;
 using FTM.Bridge;
 using FTM.Data.Commands.CommandCreators;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 using FTM.Shared;
 using System.Threading.Tasks;
 

@@ -1,6 +1,6 @@
 using FTM.Bridge;
 using FTM.Data.Properties;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Kinship {
     

@@ -1,6 +1,6 @@
 using System;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 using FTM.Bridge;
 using FTM.Shared;
 using FT = FTM.Shared;

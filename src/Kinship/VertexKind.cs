@@ -1,6 +1,6 @@
 #region Using directives
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.Kinship

@@ -3,7 +3,7 @@
 
 using FTM.Shared.SortedList;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.Sort

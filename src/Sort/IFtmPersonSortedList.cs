@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 
 using FTM.Shared.SortedList;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.Sort

@@ -5,8 +5,8 @@ using System.Threading.Tasks;
 
 using FTM.Shared.SortedList;
 
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.Sort

@@ -4,7 +4,7 @@ using System;
 
 using FTM.Data.NextDB.Managers.StickyNotes;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.StickyNotes

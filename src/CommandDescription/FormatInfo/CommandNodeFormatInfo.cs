@@ -6,7 +6,7 @@ using System.Linq;
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Properties;
 using FTM.Shared;
-using MyFamily.Shared;
+using TaldaTor.Shared;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 

@@ -9,10 +9,10 @@ using FTM.Data.NextDB;
 using FTM.Shared;
 using FTM.Shared.Utilities;
 using FTM.Shared.Utilities.MasterSource;
-using MyFamily.Shared;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
-using Sex = MyFamily.Shared.Interfaces.Sex;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
+using Sex = TaldaTor.Shared.Interfaces.Sex;
 
 namespace FTM.Data.CommandDescription.FormatInfo
 {

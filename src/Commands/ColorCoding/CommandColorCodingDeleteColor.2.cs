@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.ColorCoding
 {

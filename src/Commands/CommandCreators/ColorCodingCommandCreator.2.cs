@@ -1,4 +1,4 @@
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Commands.ColorCoding;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.CommandCreators
 {

@@ -1,6 +1,6 @@
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System.Globalization;
 using FTM.Data.Properties;
 

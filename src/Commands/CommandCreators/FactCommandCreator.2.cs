@@ -1,7 +1,7 @@
 namespace FTM.Data.Commands.CommandCreators
 {
     using Fact;
-    using MyFamily.Shared.Interfaces;
+    using TaldaTor.Shared.Interfaces;
 
     /// <summary>
     /// Unlike the other factories, fact commands take their data or fact in the constructor and set

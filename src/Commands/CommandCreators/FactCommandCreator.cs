@@ -1,5 +1,5 @@
 using FTM.Data.Commands.Fact;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.CommandCreators
 {

@@ -3,7 +3,7 @@ using FTM.Data.Commands.Media;
 using FTM.Data.Commands.TapMedia;
 using FTM.Shared;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -2,7 +2,7 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Commands.Media;
 using FTM.Data.Commands.TapMedia;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -2,7 +2,7 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Commands.Merge;
 using FTM.Data.Commands.Person;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 using static FTM.Data.Commands.CommandCreators.CommandCreatorHelper;
 

@@ -2,8 +2,8 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Commands.Notes;
 using FTM.Shared;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Data;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
 using System;
 using static FTM.Data.Commands.CommandCreators.CommandCreatorHelper;
 

@@ -2,7 +2,7 @@ namespace FTM.Data.Commands.CommandCreators
 {
     using FTM.Shared.Commands;
 
-    using MyFamily.Shared.Interfaces;
+    using TaldaTor.Shared.Interfaces;
 
     using Relationship;
 

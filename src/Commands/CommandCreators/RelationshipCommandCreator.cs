@@ -1,7 +1,7 @@
 using FTM.Data.Commands.Relationship;
 using FTM.Shared.Commands;
 using FTM.Data.CommandDescription.Nodes;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.CommandCreators
 {

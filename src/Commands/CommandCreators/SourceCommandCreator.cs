@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription;
 using FTM.Data.Commands.Sources;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 using Function = FTM.Data.CommandDescription.Nodes.Function;
 

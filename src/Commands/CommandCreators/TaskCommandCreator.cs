@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription;
 using FTM.Data.Commands.Tasks;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.CommandCreators
 {

@@ -3,7 +3,7 @@ using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;
 using FTM.Shared.Utils;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 using System;
 using System.Diagnostics;

@@ -1,6 +1,6 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

@@ -1,7 +1,7 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.CommandDescription.Nodes;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

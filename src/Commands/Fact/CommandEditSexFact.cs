@@ -1,6 +1,6 @@
 using FTM.Data.Commands.CommandCreators;
-using MyFamily.Shared;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

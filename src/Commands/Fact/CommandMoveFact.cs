@@ -3,7 +3,7 @@ using System;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

@@ -1,5 +1,5 @@
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

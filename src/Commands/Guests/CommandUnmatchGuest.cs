@@ -1,7 +1,7 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 #nullable enable
 

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.Media
 {

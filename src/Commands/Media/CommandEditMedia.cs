@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.Media
 {

@@ -1,6 +1,6 @@
 using FTM.Shared;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.Media
 {

@@ -1,7 +1,7 @@
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Shared.Commands;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.Places;
 

@@ -1,4 +1,4 @@
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System;
 
 namespace FTM.Data.Commands.Places

@@ -2,7 +2,7 @@
 
 using System;
 
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 #endregion
 
 namespace FTM.Data.Commands.Tasks

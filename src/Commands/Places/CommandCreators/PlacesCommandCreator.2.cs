@@ -2,7 +2,7 @@ using System;
 using FTM.Data.Commands.Places;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Properties;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 using System.Globalization;
 using FTM.Data.CommandDescription.Nodes;
 using FTM.Shared.Commands;

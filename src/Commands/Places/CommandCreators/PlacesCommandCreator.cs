@@ -1,5 +1,5 @@
 using FTM.Data.Commands.CommandCreators;
-using MyFamily.Shared.Interfaces;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Commands.Places.CommandCreators;
 
