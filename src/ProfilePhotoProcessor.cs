@@ -1,6 +1,6 @@
 using System.IO;
 using FTM.Data.Bridge;
-using FTM.Data.Utils;
+using static FTM.Data.Utils;
 
 namespace FTM.Data
 {

@@ -77,7 +77,7 @@ namespace FTM.Data.Kinship
             {
                 DescendantsRelationshipInfo relInfo = new DescendantsRelationshipInfo(rel);
                 descInfo.AppendRelationshipInfo(relInfo);
-                relInfo.Spouse = FTM.Shared.Utils.GetSpouse(person, rel);
+                relInfo.Spouse = Utils.GetSpouse(person, rel);
             }
             return descInfo;
         }

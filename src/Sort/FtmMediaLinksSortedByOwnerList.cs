@@ -52,7 +52,7 @@ public class FtmMediaLinksSortedByOwnerList : Shared.RefCountDisposable, Shared.
             }
 
             // A row without PersonSex becomes Sex.Unknown instead of being translated.
-            var isMale = data.Value.PersonSex != null ? FTM.Shared.Utils.TranslateSex(data.Value.PersonSex) : Sex.Unknown;
+            var isMale = data.Value.PersonSex != null ? Utils.TranslateSex(data.Value.PersonSex) : Sex.Unknown;
             result = new Shared.CustomDataProviders.MediaLinkData(data.Value.MediaLinkId, data.Value.MediaFileId, ownerType, data.Value.OwnerId, data.Value.FactId, data.Value.Title, isMale);
         }
         return result;

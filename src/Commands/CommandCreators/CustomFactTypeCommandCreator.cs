@@ -49,7 +49,7 @@ namespace FTM.Data.Commands.CommandCreators
                 var command = new CommandDeleteCustomFactType(CommandOwner.None, id, CommandOperationType.DeleteAndSaveChanges);
                 // The same name is used as the owner title and as the argument of the delete
                 // description.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToOwnerNode(name), ToTemplateNode("FTD", name));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(name), CommandCreatorHelper.ToTemplateNode("FTD", name));
                 return command;
             }
 

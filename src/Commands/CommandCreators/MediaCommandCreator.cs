@@ -266,7 +266,7 @@ namespace FTM.Data.Commands.CommandCreators
         {
             // Unlike the other media commands, the owner is null here. This is the only path that
             // honors historyEnable and undoable.
-            var command = new CommandEditMedia(undoable: undoable, historyEnable: historyEnable, owner: null, ownerId: null, commandType: CommandOperationType.Update);
+            var command = new CommandEditMedia(isUndoableCommand: undoable, historyEnable: historyEnable, owner: null, ownerId: null, commandType: CommandOperationType.Update);
             InitializeEditMediaCommand(command, mediaList);
             return command;
         }

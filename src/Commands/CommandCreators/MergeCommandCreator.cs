@@ -39,8 +39,8 @@ namespace FTM.Data.Commands.CommandCreators
             // description at creation time, and their owner stays None.
             if (typeof(T) == typeof(CommandMergeRelationship))
             {
-                var command = new CommandMergeRelationship(CommandOwner.None);
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("RMS"), ToTemplateNode("RM"));
+                var command = new CommandMergeRelationship(CommandOwner.None, null, null);
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("RMS"), CommandCreatorHelper.ToTemplateNode("RM"));
                 return command;
             }
 
@@ -72,13 +72,13 @@ namespace FTM.Data.Commands.CommandCreators
                         // The owner's display text becomes the title, and the description carries
                         // the count and the first fact's type label, localized through
                         // LocalizedFactType.
-                        CommandCreatorHelper.SetTitleAndDescription(command, ToOwnerNode(person.ToString()), ToTemplateNode("FDMD", count, ToFunctionNode(Function.LocalizedFactType, firstFact.Type.Label)));
+                        CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(person.ToString()), CommandCreatorHelper.ToTemplateNode("FDMD", count, CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, firstFact.Type.Label)));
                         // ID is cast to int, so an ID beyond int range would overflow under the
                         // default unchecked arithmetic.
                         command.OwnerId = (int)person.ID;
                         break;
                     case IRelationship relationship:
-                        CommandCreatorHelper.SetTitleAndDescription(command, ToOwnerNode(relationship.ToString()), ToTemplateNode("FDMD", count, ToFunctionNode(Function.LocalizedFactType, firstFact.Type.Label)));
+                        CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(relationship.ToString()), CommandCreatorHelper.ToTemplateNode("FDMD", count, CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, firstFact.Type.Label)));
                         command.OwnerId = (int)relationship.ID;
                         // The Person owner kind given to the constructor is replaced here, because
                         // a fact owned by a relationship is tracked as ChildRelationship.
@@ -102,10 +102,10 @@ namespace FTM.Data.Commands.CommandCreators
         {
             if (typeof(T) == typeof(CommandMerge))
             {
-                var command = new CommandMerge();
+                var command = new CommandMerge(null, null, null);
                 // The name is passed only to the description template; the title template takes no
                 // arguments.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("BMT"), ToTemplateNode("BMCT", name));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("BMT"), CommandCreatorHelper.ToTemplateNode("BMCT", name));
                 return command;
             }
 
@@ -123,41 +123,41 @@ namespace FTM.Data.Commands.CommandCreators
         {
             if (typeof(T) == typeof(CommandMergeMedia))
             {
-                var command = new CommandMergeMedia(CommandOwner.Media);
+                var command = new CommandMergeMedia(CommandOwner.Media, null, null);
                 // A count above one picks the plural template that shows the number; zero, one or
                 // a negative count falls back to the singular template without a number.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("MF"), count > 1 ? ToTemplateNode("MFMC", count) : ToTemplateNode("MFM"));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("MF"), count > 1 ? CommandCreatorHelper.ToTemplateNode("MFMC", count) : CommandCreatorHelper.ToTemplateNode("MFM"));
                 return command;
             }
 
             if (typeof(T) == typeof(CommandMergeCitations))
             {
-                var command = new CommandMergeCitations(CommandOwner.Citation);
+                var command = new CommandMergeCitations(CommandOwner.Citation, null, null);
                 // Citations always use the template with the count, even when the count is one.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("SC"), ToTemplateNode("SCMN", count));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("SC"), CommandCreatorHelper.ToTemplateNode("SCMN", count));
                 return command;
             }
 
             if (typeof(T) == typeof(CommandMergeFactTypes))
             {
-                var command = new CommandMergeFactTypes(CommandOwner.None);
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("FTMS"), count > 1 ? ToTemplateNode("FTMC", count) : ToTemplateNode("FTM"));
+                var command = new CommandMergeFactTypes(CommandOwner.None, null, null);
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("FTMS"), count > 1 ? CommandCreatorHelper.ToTemplateNode("FTMC", count) : CommandCreatorHelper.ToTemplateNode("FTM"));
                 return command;
             }
 
             if (typeof(T) == typeof(CommandMergeRepositories))
             {
-                var command = new CommandMergeRepositories(CommandOwner.Repository);
+                var command = new CommandMergeRepositories(CommandOwner.Repository, null, null);
                 // Repositories and sources share the title template SO and differ only in their
                 // description templates.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("SO"), count > 1 ? ToTemplateNode("RPMC", count) : ToTemplateNode("RPM"));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("SO"), count > 1 ? CommandCreatorHelper.ToTemplateNode("RPMC", count) : CommandCreatorHelper.ToTemplateNode("RPM"));
                 return command;
             }
 
             if (typeof(T) == typeof(CommandMergeSources))
             {
-                var command = new CommandMergeSources(CommandOwner.Source);
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("SO"), count > 1 ? ToTemplateNode("MSMC", count) : ToTemplateNode("MSM"));
+                var command = new CommandMergeSources(CommandOwner.Source, null, null);
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("SO"), count > 1 ? CommandCreatorHelper.ToTemplateNode("MSMC", count) : CommandCreatorHelper.ToTemplateNode("MSM"));
                 return command;
             }
 
@@ -165,8 +165,8 @@ namespace FTM.Data.Commands.CommandCreators
             {
                 // Tasks are built with no owner argument, unlike the other merges in this
                 // overload.
-                var command = new CommandMergeTasks();
-                CommandCreatorHelper.SetTitleAndDescription(command, ToTemplateNode("TAMT"), count > 1 ? ToTemplateNode("TAMC", count) : ToTemplateNode("TAM"));
+                var command = new CommandMergeTasks(null, null, null);
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToTemplateNode("TAMT"), count > 1 ? CommandCreatorHelper.ToTemplateNode("TAMC", count) : CommandCreatorHelper.ToTemplateNode("TAM"));
                 return command;
             }
 

@@ -33,7 +33,7 @@ namespace FTM.Data.Commands.CommandCreators
                 var command = new CommandSetNotePrivacy(owner, ownerId, CommandOperationType.SaveChanges);
                 // The flag picks between two description templates, NEPT1 for true and NEPT0 for
                 // false.
-                CommandCreatorHelper.SetTitleAndDescription(command, ToOwnerNode(noteOwnerName), flag ? ToTemplateNode("NEPT1") : ToTemplateNode("NEPT0"));
+                CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(noteOwnerName), flag ? CommandCreatorHelper.ToTemplateNode("NEPT1") : CommandCreatorHelper.ToTemplateNode("NEPT0"));
                 return command;
             }
 
@@ -78,7 +78,7 @@ namespace FTM.Data.Commands.CommandCreators
             if (command is not null)
             {
                 // The title is always set, even when the owner name is null.
-                CommandCreatorHelper.SetTitle(command, ToOwnerNode(noteOwnerName));
+                CommandCreatorHelper.SetTitle(command, CommandCreatorHelper.ToOwnerNode(noteOwnerName));
 
                 if (description is not null)
                 {
@@ -142,9 +142,9 @@ namespace FTM.Data.Commands.CommandCreators
             // setting a description.
             return action switch
             {
-                CommandOperationType.SaveAndCloseChanges => ToTemplateNode("NA"),
-                CommandOperationType.SaveChanges => ToTemplateNode("NES"),
-                CommandOperationType.DeleteAndSaveChanges => ToTemplateNode("ND"),
+                CommandOperationType.SaveAndCloseChanges => CommandCreatorHelper.ToTemplateNode("NA"),
+                CommandOperationType.SaveChanges => CommandCreatorHelper.ToTemplateNode("NES"),
+                CommandOperationType.DeleteAndSaveChanges => CommandCreatorHelper.ToTemplateNode("ND"),
                 _ => null,
             };
         }
@@ -153,9 +153,9 @@ namespace FTM.Data.Commands.CommandCreators
         {
             return action switch
             {
-                CommandOperationType.SaveAndCloseChanges => ToTemplateNode("NAR"),
-                CommandOperationType.SaveChanges => ToTemplateNode("NER"),
-                CommandOperationType.DeleteAndSaveChanges => ToTemplateNode("NDR"),
+                CommandOperationType.SaveAndCloseChanges => CommandCreatorHelper.ToTemplateNode("NAR"),
+                CommandOperationType.SaveChanges => CommandCreatorHelper.ToTemplateNode("NER"),
+                CommandOperationType.DeleteAndSaveChanges => CommandCreatorHelper.ToTemplateNode("NDR"),
                 _ => null,
             };
         }
@@ -167,9 +167,9 @@ namespace FTM.Data.Commands.CommandCreators
         {
             return action switch
             {
-                CommandOperationType.SaveAndCloseChanges => ToTemplateNode("NAF", ToFunctionNode(Function.LocalizedFactType, factName)),
-                CommandOperationType.SaveChanges => ToTemplateNode("NEFT", ToFunctionNode(Function.LocalizedFactType, factName)),
-                CommandOperationType.DeleteAndSaveChanges => ToTemplateNode("NDF", ToFunctionNode(Function.LocalizedFactType, factName)),
+                CommandOperationType.SaveAndCloseChanges => CommandCreatorHelper.ToTemplateNode("NAF", CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, factName)),
+                CommandOperationType.SaveChanges => CommandCreatorHelper.ToTemplateNode("NEFT", CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, factName)),
+                CommandOperationType.DeleteAndSaveChanges => CommandCreatorHelper.ToTemplateNode("NDF", CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, factName)),
                 _ => null,
             };
         }

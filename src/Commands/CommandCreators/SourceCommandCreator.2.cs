@@ -129,20 +129,20 @@ namespace FTM.Data.Commands.CommandCreators
 
             if (typeof(T) == typeof(CommandAttachCitation))
             {
-                CommandAttachCitation command = new CommandAttachCitation(owner, id, CommandOperationType.Edit);
+                CommandAttachCitation command = new CommandAttachCitation(owner, id, CommandOperationType.Edit, null);
                 // A null fact, or a fact with no type or label, puts an empty string in the
                 // description instead of throwing.
                 CommandCreatorHelper.SetTitleAndDescription(command, name,
                     CommandCreatorHelper.ToTemplateNode("SLCF",
-                        CommandCreatorHelper.ToFunctionNode(Function.INFO, fact?.Type?.Label ?? string.Empty)));
+                        CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, fact?.Type?.Label ?? string.Empty)));
                 return command;
             }
             if (typeof(T) == typeof(CommandDetachCitation))
             {
-                CommandDetachCitation command = new CommandDetachCitation(owner, id, CommandOperationType.Edit);
+                CommandDetachCitation command = new CommandDetachCitation(owner, id, CommandOperationType.Edit, null);
                 CommandCreatorHelper.SetTitleAndDescription(command, name,
                     CommandCreatorHelper.ToTemplateNode("SLDF",
-                        CommandCreatorHelper.ToFunctionNode(Function.INFO, fact?.Type?.Label ?? string.Empty)));
+                        CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, fact?.Type?.Label ?? string.Empty)));
                 return command;
             }
             return null;

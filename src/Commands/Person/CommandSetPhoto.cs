@@ -11,7 +11,7 @@ namespace FTM.Data.Commands.Person
         internal CommandSetPhoto(CommandOwner? owner, int? ownerId, CommandOperationType? commandType)
             : base(
                 null, CommandManager.Current, false, true, true, owner, ownerId, commandType,
-                new SetPhotoMacroCommand(string.Empty, newUpdate: true))
+                new SetPhotoMacroCommand(string.Empty, isHistoryCommand: true))
         {
         }
     }

@@ -120,7 +120,7 @@ namespace FTM.Data.Commands.Sources
         {
             // A null fact or a null fact type gives an empty label, not an exception.
             CommandCreatorHelper.SetDescription(this, CommandCreatorHelper.ToTemplateNode("SLCF", 
-                  CommandCreatorHelper.ToFunctionNode(FTM.Data.CommandDescription.Nodes.Function.Label, fact?.Type?.Label ?? string.Empty)));
+                  CommandCreatorHelper.ToFunctionNode(FTM.Data.CommandDescription.Nodes.Function.LocalizedFactType, fact?.Type?.Label ?? string.Empty)));
         }
 
         /// <summary>

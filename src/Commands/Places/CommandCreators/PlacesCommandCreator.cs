@@ -1,5 +1,6 @@
 using FTM.Data.Commands.CommandCreators;
 using TaldaTor.Shared.Interfaces;
+using FTM.Shared.Commands;
 
 namespace FTM.Data.Commands.Places.CommandCreators;
 

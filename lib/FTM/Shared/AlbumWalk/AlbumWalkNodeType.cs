@@ -1,0 +1,10 @@
+namespace FTM.Shared.AlbumWalk
+{
+    /// <summary>What an album-walk node shows.</summary>
+    public enum AlbumWalkNodeType
+    {
+        Text,
+        Image,
+        AWTap
+    }
+}

@@ -1,0 +1,7 @@
+namespace FTM.Shared.AlbumWalk.Interfaces
+{
+    public interface IIsDisposed
+    {
+        bool IsDisposed { get; }
+    }
+}

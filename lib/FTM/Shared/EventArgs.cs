@@ -1,0 +1,13 @@
+namespace FTM.Shared
+{
+    /// <summary>Event data carrying one value.</summary>
+    public class EventArgs<T> : System.EventArgs
+    {
+        public EventArgs(T data)
+        {
+            Data = data;
+        }
+
+        public T Data { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace TaldaTor.Shared.Interfaces
+{
+    /// <summary>An object that sticky notes are attached to, by person id.</summary>
+    public interface IStickyNoteContainer
+    {
+        int PersonId { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using TaldaTor.Shared.Interfaces;
+
+namespace TaldaTor.Shared
+{
+    /// <summary>Formats places by their name (format as for PlaceNameFormatInfo: null/"FN" full, "S" first part).</summary>
+    public class PlaceFormatInfo : FormatInfo
+    {
+        protected override string InnerFormat(string format, object arg, IFormatProvider formatProvider)
+        {
+            if (!(arg is IPlace place))
+                return base.InnerFormat(format, arg, formatProvider);
+            return place.Name == null ? string.Empty : PlaceNameFormatInfo.Default.Format(format, place.Name, formatProvider);
+        }
+    }
+}

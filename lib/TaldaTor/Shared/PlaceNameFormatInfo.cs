@@ -1,0 +1,29 @@
+using System;
+using TaldaTor.Shared.Interfaces;
+
+namespace TaldaTor.Shared
+{
+    /// <summary>Formats place names: null/"FN" the full name; "S" the first (most local) part.</summary>
+    public class PlaceNameFormatInfo : FormatInfo
+    {
+        public static PlaceNameFormatInfo Default { get; } = GetDefault<IPlaceName, PlaceNameFormatInfo>();
+
+        protected override string GetCacheKey(string format, object arg)
+        {
+            return arg is PlaceName n ? (format ?? string.Empty) + "\u0001" + n.Name : null;
+        }
+
+        protected override string InnerFormat(string format, object arg, IFormatProvider formatProvider)
+        {
+            if (!(arg is IPlaceName name))
+                return base.InnerFormat(format, arg, formatProvider);
+            var full = name is PlaceName pn ? pn.Name : new PlaceName(name.ToString("FN")).Name;
+            if (format == "S")
+            {
+                int comma = full.IndexOf(',');
+                return comma < 0 ? full : full.Substring(0, comma);
+            }
+            return full;
+        }
+    }
+}
