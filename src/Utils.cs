@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data
@@ -12,25 +13,7 @@ namespace FTM.Data
         /// A stored sex text to Sex: the enum's number ("1" male, "2" female, as a SEX fact stores it), a
         /// letter or word ("M"/"Male", "F"/"Female", any case); null and anything else give Unknown.
         /// </summary>
-        public static Sex TranslateSex(string value)
-        {
-            var text = value?.Trim();
-            if (string.IsNullOrEmpty(text))
-                return Sex.Unknown;
-            if (int.TryParse(text, out var number))
-                return number == (int)Sex.Male ? Sex.Male : number == (int)Sex.Female ? Sex.Female : Sex.Unknown;
-            switch (text.ToUpperInvariant())
-            {
-                case "M":
-                case "MALE":
-                    return Sex.Male;
-                case "F":
-                case "FEMALE":
-                    return Sex.Female;
-                default:
-                    return Sex.Unknown;
-            }
-        }
+        public static Sex TranslateSex(string value) => SexFormatInfo.Parse(value);
 
         /// <summary>True for a plain e-mail address such as "ann@example.org".</summary>
         public static bool IsValidMail(string text) => !string.IsNullOrWhiteSpace(text) && MailRegex.IsMatch(text.Trim());

@@ -33,7 +33,7 @@ namespace FTM.Shared
         public static string ReverseGender(string role)
         {
             var sex = GetSex(role);
-            return sex == Sex.Unknown ? role : Genderize(role, sex == Sex.Male ? Sex.Female : Sex.Male);
+            return sex == Sex.Unknown ? role : Genderize(role, sex.Reverse());
         }
 
         internal static int Index(char c)

@@ -6,7 +6,7 @@ namespace TaldaTor.Shared
 {
     /// <summary>
     /// Formats dates. Format null/"" gives the display form ("12 Mar 1850", "Abt. 1850",
-    /// "Bet. 1840 and 1845", text dates as written); "G" gives the stored GEDCOM form; "Y" the year.
+    /// "Bet. 1840 and 1845", text dates as written).
     /// </summary>
     public class DateFormatInfo : FormatInfo
     {
@@ -21,13 +21,6 @@ namespace TaldaTor.Shared
         {
             if (!(arg is Date date))
                 return base.InnerFormat(format, arg, formatProvider);
-            switch (format)
-            {
-                case "G":
-                    return date.Encode();
-                case "Y":
-                    return date.Year?.ToString(CultureInfo.InvariantCulture) ?? string.Empty;
-            }
             switch (date)
             {
                 case SDNDate point:

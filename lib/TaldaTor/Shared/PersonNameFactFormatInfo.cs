@@ -4,8 +4,7 @@ using TaldaTor.Shared.Interfaces;
 namespace TaldaTor.Shared
 {
     /// <summary>
-    /// Formats name facts and names: the name in the PersonNameFormatInfo formats (null, "G", "R",
-    /// "F", "N", "E"); "t" the displayed name; other formats ("fl") as facts.
+    /// Formats name facts and names: the name in the PersonNameFormatInfo formats (null, "G", "R"); "t" the displayed name; other formats ("fl") as facts.
     /// </summary>
     public class PersonNameFactFormatInfo : FactFormatInfo
     {

@@ -4,8 +4,7 @@ using TaldaTor.Shared.Interfaces;
 namespace TaldaTor.Shared
 {
     /// <summary>
-    /// Formats person names: null/"G" "John William Smith Jr."; "R" "Smith, John William Jr.";
-    /// "F" the family name; "N" the given names; "E" the stored form.
+    /// Formats person names: null/"G" "John William Smith Jr."; "R" "Smith, John William Jr.".
     /// </summary>
     public class PersonNameFormatInfo : FormatInfo
     {
@@ -30,12 +29,6 @@ namespace TaldaTor.Shared
                 case "R":
                     var rest = Join(g, s);
                     return f.Length == 0 ? rest : rest.Length == 0 ? f : f + ", " + rest;
-                case "F":
-                    return f;
-                case "N":
-                    return g;
-                case "E":
-                    return PersonName.EncodeOrEmpty(g, f, s);
                 default:
                     return Join(Join(g, f), s);
             }

@@ -3,7 +3,7 @@ using TaldaTor.Shared.Interfaces;
 
 namespace TaldaTor.Shared
 {
-    /// <summary>Formats places by their name (format as for PlaceNameFormatInfo: null/"FN" full, "S" first part).</summary>
+    /// <summary>Formats places by their name (their full name).</summary>
     public class PlaceFormatInfo : FormatInfo
     {
         protected override string InnerFormat(string format, object arg, IFormatProvider formatProvider)

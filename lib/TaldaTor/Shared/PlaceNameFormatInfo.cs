@@ -3,7 +3,7 @@ using TaldaTor.Shared.Interfaces;
 
 namespace TaldaTor.Shared
 {
-    /// <summary>Formats place names: null/"FN" the full name; "S" the first (most local) part.</summary>
+    /// <summary>Formats place names: the full name.</summary>
     public class PlaceNameFormatInfo : FormatInfo
     {
         public static PlaceNameFormatInfo Default { get; } = GetDefault<IPlaceName, PlaceNameFormatInfo>();
@@ -17,13 +17,7 @@ namespace TaldaTor.Shared
         {
             if (!(arg is IPlaceName name))
                 return base.InnerFormat(format, arg, formatProvider);
-            var full = name is PlaceName pn ? pn.Name : new PlaceName(name.ToString("FN")).Name;
-            if (format == "S")
-            {
-                int comma = full.IndexOf(',');
-                return comma < 0 ? full : full.Substring(0, comma);
-            }
-            return full;
+            return name is PlaceName pn ? pn.Name : new PlaceName(name.ToString("FN")).Name;
         }
     }
 }

@@ -33,15 +33,10 @@ namespace FTM.Shared.AlbumWalk
             _tapFilePath = tapFilePath ?? throw new ArgumentNullException(nameof(tapFilePath));
             _aggregator = aggregator;
             Album = album;
-            AlbumStories = albumStoriesLazy;
-            IndexInAlbum = indexInAlbum;
             _getPersonsByGuids = getPersonsByGuids;
         }
 
         public IAWTapAlbum Album { get; }
-        /// <summary>All stories of the album (built on demand), this one at <see cref="IndexInAlbum"/>.</summary>
-        public IReadOnlyList<Task<IAlbumWalkTapFile>> AlbumStories { get; }
-        public int IndexInAlbum { get; }
 
         public bool IsDisposed { get; private set; }
 
@@ -63,8 +58,7 @@ namespace FTM.Shared.AlbumWalk
                     {
                         ThrowIfDisposed();
                         var data = Data;
-                        _workDir = Path.Combine(Path.GetTempPath(), "AlbumWalk", Guid.NewGuid().ToString("N"));
-                        Directory.CreateDirectory(_workDir);
+                        _workDir = FileUtils.GetNextTempDir(true);
                         var name = string.IsNullOrEmpty(data.ImageName) ? Path.GetFileNameWithoutExtension(_tapFilePath) + ".jpg" : Path.GetFileName(data.ImageName);
                         var path = Path.Combine(_workDir, name);
                         File.WriteAllBytes(path, string.IsNullOrEmpty(data.ImageData) ? new byte[0] : Convert.FromBase64String(data.ImageData));

@@ -25,14 +25,12 @@ namespace FTM.Shared.Commands
         {
         }
 
-        /// <summary>The form with a description; the memento and lock flags are kept for the storage layer.</summary>
+        /// <summary>The form with a description; the memento and lock flags change nothing here.</summary>
         public CommandBoundary(CommandManager manager, string description, CommandOwner? owner, int? ownerId,
             CommandOperationType? commandType, bool saveRepositoryMemento, bool canBeLocked)
             : this(null, manager, owner, ownerId, commandType)
         {
             Description = description;
-            SaveRepositoryMemento = saveRepositoryMemento;
-            CanBeLocked = canBeLocked;
         }
 
         /// <summary>
@@ -63,8 +61,6 @@ namespace FTM.Shared.Commands
         public bool HistoryEnabled { get; }
         public bool IsTransactable { get; }
         public bool IsUndoable { get; }
-        public bool SaveRepositoryMemento { get; }
-        public bool CanBeLocked { get; }
         public bool IsCancelled => _cancelled;
         public bool IsDisposed => _disposed;
 

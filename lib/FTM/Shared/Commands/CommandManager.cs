@@ -38,8 +38,6 @@ namespace FTM.Shared.Commands
         /// <summary>The step Undo would reverse, or null.</summary>
         public FTMCommand UndoCommand => _undo.Count > 0 ? _undo.Peek() : null;
 
-        /// <summary>The step Redo would make again, or null.</summary>
-        public FTMCommand RedoCommand => _redo.Count > 0 ? _redo.Peek() : null;
 
         /// <summary>
         /// Runs <paramref name="command"/>. If it throws, <see cref="CommandFailed"/> is raised (the

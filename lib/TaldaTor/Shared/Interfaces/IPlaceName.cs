@@ -6,7 +6,7 @@ namespace TaldaTor.Shared.Interfaces
         int? Code { get; }
         float? Latitude { get; }
         float? Longitude { get; }
-        /// <summary>null or "FN": the full name; "S": its first (most local) part.</summary>
+        /// <summary>null or "FN": the full name.</summary>
         string ToString(string format);
     }
 }
