@@ -4,20 +4,17 @@ using FTM.Extensions;
 using FTM.Shared;
 using FTM.Shared.AlbumWalk.Interfaces;
 using FTM.Shared.Commands;
-using FTM.Shared.EventArgs;
 using FTM.Shared.IO;
 using FTM.Shared.PersonShortView.Check;
 using FTM.Shared.PersonView;
 using FTM.Shared.RelationshipView;
 using FTM.Shared.Utils;
-using FTM.Text;
 using TaldaTor;
 using TaldaTor.Serializer;
 using TaldaTor.Serializer.Ancestry;
 using TaldaTor.Serializer.GEDCOM;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
-using TaldaTor.Shared.EventArgs;
 using TaldaTor.Shared.Interfaces;
 using TaldaTor.Shared.Utils;
 using System;
@@ -190,7 +187,7 @@ namespace FTM.Data
                 (fact, placeName, places) => { IPlace curPlace = fact.Place;
                                                IPlace newPlace = new TaldaTor.Shared.Place() { Name = (PlaceName)placeName };
                                                
-                                               newPlace = places.Create (newPlace);
+                                               newPlace = places.Create ((Place)newPlace);
                                                // Must run before the next line, which replaces
                                                // fact.Place; the display name is read from the old
                                                // place so the new place matches it in both
@@ -203,7 +200,7 @@ namespace FTM.Data
                                                return fact; },
                 (fact, placeName, places) => { IPlace newPlace = new TaldaTor.Shared.Place() { Name = (PlaceName)placeName };
 
-                                               newPlace = places.Create (newPlace);
+                                               newPlace = places.Create ((Place)newPlace);
                                                newPlace.DisplayName = fact.Place.DisplayName;   // we need both components to match
                                                fact.Place = newPlace; 
                                                

@@ -1,6 +1,7 @@
 using FTM.Data.Commands;
 using FTM.Data.Commands.Fact;
 using FTM.Data.Commands.FactType;
+using CommandCreators = FTM.Data.Commands.CommandCreators;
 using FTM.Data.DB;
 using FTM.Data.Kinship;
 using FTM.Data.NextDB;

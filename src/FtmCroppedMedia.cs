@@ -59,6 +59,8 @@ namespace FTM.Data
 
     public long? WatermarkId { get { return SourceMedia?.WatermarkId; } set { if (SourceMedia != null) { SourceMedia.WatermarkId = value; } } }
 
+    public NoteManager Notes { get { return SourceMedia?.Notes; } }
+
     /// <summary>
     /// With no source media the constructor leaves Filename empty, so this is false even though the
     /// first part is true.

@@ -141,18 +141,18 @@ namespace FTM.Data
         {
             if (!hasColors)
             {
-                return ColorCodingCommandCreator.Create<CommandColorCodingClearAncestorsColor>(person, hadColors, includeDescendants: true);
+                return ColorCodingCommandCreator.Create<CommandColorCodingClearAncestorsColor>(person, hadColors, true);
             }
 
             // The second argument is true when the root had no colour before. The command uses it
             // to tell a new colouring apart from a changed one.
-            return ColorCodingCommandCreator.Create<CommandColorCodingChangeAncestorsColor>(person, !hadColors, includeDescendants: true);
+            return ColorCodingCommandCreator.Create<CommandColorCodingChangeAncestorsColor>(person, !hadColors, true);
         }
 
         public void ColorAllAncestors([NotNull] IPerson rootPerson, Color? color, bool includeDescendants)
         {
-            var ancestorsColor = _dbDynamicFilterManager.ColorForGroup(rootPerson.ID, DynamicFilterType.Ancestors);
-            var ancestorsDescendantsColor = _dbDynamicFilterManager.ColorForGroup(rootPerson.ID, DynamicFilterType.AncestorsDescendants);
+            var ancestorsColor = _dbDynamicFilterManager.ColorForGroup((int)rootPerson.ID, DynamicFilterType.Ancestors);
+            var ancestorsDescendantsColor = _dbDynamicFilterManager.ColorForGroup((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants);
             // The earlier state covers both the ancestors-only group and the
             // ancestors-with-descendants group. At most one of them is expected to exist for a
             // root, and the branches below keep it that way.
@@ -168,9 +168,9 @@ namespace FTM.Data
                     if (!ancestorsColor.HasValue && !ancestorsDescendantsColor.HasValue)
                     {
                         if (includeDescendants)
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
                         else
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.Ancestors, colors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.Ancestors, colors);
                     }
                     else if (ancestorsColor.HasValue && !ancestorsDescendantsColor.HasValue)
                     {
@@ -178,11 +178,11 @@ namespace FTM.Data
                         // descendants deletes it first, so the root never holds both kinds.
                         if (includeDescendants)
                         {
-                            _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.Ancestors);
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
+                            _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.Ancestors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
                         }
                         else
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.Ancestors, colors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.Ancestors, colors);
                     }
                     else if (!ancestorsColor.HasValue && ancestorsDescendantsColor.HasValue)
                     {
@@ -190,11 +190,11 @@ namespace FTM.Data
                         // ancestors-only deletes it first. If both kinds were ever present, none
                         // of these branches would match, and setting a colour would do nothing.
                         if (includeDescendants)
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants, colors);
                         else
                         {
-                            _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.AncestorsDescendants);
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.Ancestors, colors);
+                            _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.Ancestors, colors);
                         }
                     }
                 }
@@ -202,9 +202,9 @@ namespace FTM.Data
                 {
                     // A null colour clears whichever of the two groups exists.
                     if (ancestorsColor.HasValue)
-                        _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.Ancestors);
+                        _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.Ancestors);
                     if (ancestorsDescendantsColor.HasValue)
-                        _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.AncestorsDescendants);
+                        _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.AncestorsDescendants);
                 }
 
                 _isAnyColorGroup = null;
@@ -213,7 +213,7 @@ namespace FTM.Data
 
         public void ColorAllDescendants(IPerson rootPerson, Color? color)
         {
-            ApplyColorDescendants(rootPerson.ID, color);
+            ApplyColorDescendants((int)rootPerson.ID, color);
         }
 
         public void UpdateCustomGroup(long groupId, Color? color, string name)
@@ -254,13 +254,13 @@ namespace FTM.Data
             // false, so the check always runs.
             if (role.Neuterize() == "P")
             {
-                if (_dbDynamicFilterManager.GetGroupsForPerson(attachedPerson.ID, DynamicFilterType.Descenders).ToList().Count == 0)
-                    hasNoGroups = _dbDynamicFilterManager.GetGroupsForPerson(targetPerson.ID, DynamicFilterType.Ancestors).ToList().Count == 0;
+                if (_dbDynamicFilterManager.GetGroupsForPerson((int)attachedPerson.ID, DynamicFilterType.Descenders).ToList().Count == 0)
+                    hasNoGroups = _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors).ToList().Count == 0;
             }
             else if (role.Neuterize() == "C")
             {
-                if (_dbDynamicFilterManager.GetGroupsForPerson(attachedPerson.ID, DynamicFilterType.Ancestors).ToList().Count == 0)
-                    hasNoGroups = _dbDynamicFilterManager.GetGroupsForPerson(targetPerson.ID, DynamicFilterType.Descenders).ToList().Count == 0;
+                if (_dbDynamicFilterManager.GetGroupsForPerson((int)attachedPerson.ID, DynamicFilterType.Ancestors).ToList().Count == 0)
+                    hasNoGroups = _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Descenders).ToList().Count == 0;
             }
 
             if (!hasNoGroups)
@@ -277,7 +277,7 @@ namespace FTM.Data
                 // A change of sex can move ancestors between lines. For this reason, every
                 // four-colour group that the person belongs to is recomputed from its root, using
                 // the ancestors-only line queries.
-                foreach (long rootId in _dbDynamicFilterManager.RootPersonsInFourColorGroup(person.ID, false))
+                foreach (long rootId in _dbDynamicFilterManager.RootPersonsInFourColorGroup((int)person.ID, false))
                 {
                     var root = _peopleManager.Get((int)rootId);
                     _dbDynamicFilterManager.UpdateFourColorGroup(rootId,
@@ -295,10 +295,10 @@ namespace FTM.Data
         {
             if (!hasColors)
             {
-                return ColorCodingCommandCreator.Create<CommandColorCodingClearAncestorsColors>(person, hadColors, includeDescendants: true);
+                return ColorCodingCommandCreator.Create<CommandColorCodingClearAncestorsColors>(person, hadColors, true);
             }
 
-            return ColorCodingCommandCreator.Create<CommandColorCodingChangeAncestorsColors>(person, !hadColors, includeDescendants: true);
+            return ColorCodingCommandCreator.Create<CommandColorCodingChangeAncestorsColors>(person, !hadColors, true);
         }
 
         public void SetAllAncestorsFourColors(IPerson rootPerson, QuadColor? colors, bool includeDescendants)
@@ -306,8 +306,8 @@ namespace FTM.Data
             // Both kinds of four-colour group are read up front. As in ColorAllAncestors, a root
             // keeps at most one of them: switching kinds deletes the other before creating the new
             // one.
-            var allFourColorAncestorsColors = _dbDynamicFilterManager.ColorsForFourColorGroup(rootPerson.ID, false).ToList();
-            var allFourColorAncestorsDescendantsColors = _dbDynamicFilterManager.ColorsForFourColorGroup(rootPerson.ID, true).ToList();
+            var allFourColorAncestorsColors = _dbDynamicFilterManager.ColorsForFourColorGroup((int)rootPerson.ID, false).ToList();
+            var allFourColorAncestorsDescendantsColors = _dbDynamicFilterManager.ColorsForFourColorGroup((int)rootPerson.ID, true).ToList();
             bool hasColors = colors != null;
             bool hadColors = allFourColorAncestorsColors.Any() || allFourColorAncestorsDescendantsColors.Any();
             using (GetColorCodingAncestorsContext(rootPerson, hadColors, hasColors))
@@ -321,39 +321,39 @@ namespace FTM.Data
                     if (!allFourColorAncestorsColors.Any() && !allFourColorAncestorsDescendantsColors.Any())
                     {
                         if (includeDescendants)
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
                         else
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
                     }
                     else if (allFourColorAncestorsColors.Any()
                              && !allFourColorAncestorsDescendantsColors.Any())
                     {
                         if (includeDescendants)
                         {
-                            _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.FourColorAncestors);
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
+                            _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.FourColorAncestors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
                         }
                         else
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
                     }
                     else if (!allFourColorAncestorsColors.Any()
                              && allFourColorAncestorsDescendantsColors.Any())
                     {
                         if (includeDescendants)
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants, fourColors);
                         else
                         {
-                            _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants);
-                            _dbDynamicFilterManager.CreateColorGroupWoPersons(rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
+                            _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants);
+                            _dbDynamicFilterManager.CreateColorGroupWoPersons((int)rootPerson.ID, DynamicFilterType.FourColorAncestors, fourColors);
                         }
                     }
                 }
                 else
                 {
                     if (allFourColorAncestorsColors.Any())
-                        _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.FourColorAncestors);
+                        _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.FourColorAncestors);
                     if (allFourColorAncestorsDescendantsColors.Any())
-                        _dbDynamicFilterManager.DeleteGroup(rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants);
+                        _dbDynamicFilterManager.DeleteGroup((int)rootPerson.ID, DynamicFilterType.FourColorAncestorsDescendants);
                 }
 
                 _isAnyColorGroup = null;
@@ -393,24 +393,24 @@ namespace FTM.Data
         public List<IColorGroupInfo> GetColorGroupsForPerson(IPerson person)
         {
             // A negative ID is not looked up in the store and yields an empty list.
-            if (person.ID < 0)
+            if ((int)person.ID < 0)
                 return Enumerable.Empty<IColorGroupInfo>().ToList();
 
             // Each distinct colour becomes one entry, listing all groups of that colour that
             // contain the person.
             var groupsForPerson = GetColorsForPerson((int)person.ID).Where(color => !color.IsEmpty)
-                .Select(color => new ColorGroupInfo(color, person, GetGroups(person.ID, color))).ToList();
+                .Select(color => (IColorGroupInfo)new ColorGroupInfo(color, person, GetGroups((int)person.ID, color))).ToList();
             return groupsForPerson;
         }
 
         public async Task<List<IColorGroupInfo>> GetColorGroupsForPersonAsync(IPerson person, CancellationToken ct = default)
         {
-            if (person.ID < 0)
+            if ((int)person.ID < 0)
                 return Enumerable.Empty<IColorGroupInfo>().ToList();
 
             // The asynchronous version fetches all groups once and groups them by colour locally,
             // instead of querying the store once per colour.
-            var groupsForPerson = (await GetGroupsAsync(person.ID, ct)).GroupBy(pgi => pgi.GroupColor).Select(grouped => new ColorGroupInfo(grouped.Key, person, grouped.ToList())).ToList();
+            var groupsForPerson = (await GetGroupsAsync((int)person.ID, ct)).GroupBy(pgi => pgi.GroupColor).Select(grouped => (IColorGroupInfo)new ColorGroupInfo(grouped.Key, person, grouped.ToList())).ToList();
             return groupsForPerson;
         }
 
@@ -483,23 +483,23 @@ namespace FTM.Data
         {
             if (rootPerson != null)
             {
-                yield return rootPerson.ID;
+                yield return (int)rootPerson.ID;
             }
 
             if (firstLevelAncestor != null)
             {
-                yield return firstLevelAncestor.ID;
+                yield return (int)firstLevelAncestor.ID;
             }
 
             if (secondLevelAncestor != null)
             {
-                yield return secondLevelAncestor.ID;
+                yield return (int)secondLevelAncestor.ID;
 
                 var secondLevelAncestorAncestors = _dataManager.GetAncestors(secondLevelAncestor);
                 // ReSharper disable once LoopCanBePartlyConvertedToQuery
                 foreach (var ancestor in secondLevelAncestorAncestors)
                 {
-                    yield return ancestor.ID;
+                    yield return (int)ancestor.ID;
                 }
             }
         }
@@ -576,7 +576,7 @@ namespace FTM.Data
         private IEnumerable<PersonAddToGroupInfo> GetGroupsForParentRole(IPerson person, IPerson targetPerson)
         {
             foreach (var descenderGroup in _dbDynamicFilterManager
-                .GetGroupsForPerson(targetPerson.ID, DynamicFilterType.Ancestors)
+                .GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors)
                 .Select(ancestor => new PersonAddToGroupInfo(ancestor.GroupId, person.ID, GroupType.Ancestors)))
             {
                 yield return descenderGroup;
@@ -586,9 +586,9 @@ namespace FTM.Data
             // is not rooted at the target person. This avoids a descendant query when every group
             // is rooted at the target.
             HashSet<long> targetsDescendants = null;
-            foreach (var adGroup in _dbDynamicFilterManager.GetGroupsForPerson(targetPerson.ID, DynamicFilterType.AncestorsDescendants))
+            foreach (var adGroup in _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.AncestorsDescendants))
             {
-                if (targetPerson.ID == adGroup.RootPersonId)
+                if ((int)targetPerson.ID == adGroup.RootPersonId)
                 {
                     yield return new PersonAddToGroupInfo(adGroup.GroupId, person.ID, GroupType.AncestorsDescendants);
                 }
@@ -606,7 +606,7 @@ namespace FTM.Data
                 }
             }
 
-            foreach (var fColorGroup in _dbDynamicFilterManager.GetGroupsForPersonFourColors(targetPerson.ID))
+            foreach (var fColorGroup in _dbDynamicFilterManager.GetGroupsForPersonFourColors((int)targetPerson.ID))
             {
                 var rootPerson = _peopleManager.Get((int)fColorGroup.RootPersonId);
                 if (rootPerson != null)
@@ -640,21 +640,21 @@ namespace FTM.Data
         private IEnumerable<PersonAddToGroupInfo> GetGroupsForChildRole(IPerson person, IPerson targetPerson)
         {
             foreach (var descenderGroup in _dbDynamicFilterManager
-                .GetGroupsForPerson(targetPerson.ID, DynamicFilterType.Descenders)
+                .GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Descenders)
                 .Select(descendant => new PersonAddToGroupInfo(descendant.GroupId, person.ID, GroupType.Descenders)))
             {
                 yield return descenderGroup;
             }
 
             foreach (var adGroup in _dbDynamicFilterManager
-                .GetGroupsForPerson(targetPerson.ID, DynamicFilterType.AncestorsDescendants)
+                .GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.AncestorsDescendants)
                 .Select(adGroup => new PersonAddToGroupInfo(adGroup.GroupId, person.ID, GroupType.AncestorsDescendants)))
             {
                 yield return adGroup;
             }
 
             foreach (var adGroup in _dbDynamicFilterManager
-                .GetGroupsForPersonFourColorAncestorsDescendants(targetPerson.ID)
+                .GetGroupsForPersonFourColorAncestorsDescendants((int)targetPerson.ID)
                 .Select(adGroup => new PersonAddToGroupInfo(adGroup.GroupId, person.ID, adGroup.GroupType)))
             {
                 yield return adGroup;
@@ -663,7 +663,7 @@ namespace FTM.Data
 
         private IEnumerable<PersonAddToGroupInfo> GetGroupsForSpouseRole(IPerson person, IPerson targetPerson)
         {
-            foreach (var ancestor in _dbDynamicFilterManager.GetGroupsForPerson(targetPerson.ID, DynamicFilterType.Ancestors))
+            foreach (var ancestor in _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors))
             {
                 var rootPerson = _peopleManager.Get((int)ancestor.RootPersonId);
                 // Someone who marries the root of an ancestors group does not become the root's
@@ -672,7 +672,7 @@ namespace FTM.Data
                     yield return new PersonAddToGroupInfo(ancestor.GroupId, person.ID, GroupType.Ancestors);
             }
 
-            foreach (var fColorGroup in _dbDynamicFilterManager.GetGroupsForPersonFourColors(targetPerson.ID))
+            foreach (var fColorGroup in _dbDynamicFilterManager.GetGroupsForPersonFourColors((int)targetPerson.ID))
             {
                 var rootPerson = _peopleManager.Get((int)fColorGroup.RootPersonId);
                 if (rootPerson != null)
@@ -705,7 +705,7 @@ namespace FTM.Data
                     // The root is added to its own descendants group. A group whose root no longer
                     // exists is deleted instead of being refreshed.
                     var descendantIds = (_peopleManager as FtmPersonManager)?.DbManager.GetAllDescendants(rootPerson.ID) ?? new List<long>();
-                    descendantIds.Add(rootPerson.ID);
+                    descendantIds.Add((int)rootPerson.ID);
                     _dbDynamicFilterManager.SetPersons(descendantGroup.GroupId, descendantIds);
                 }
                 else
@@ -724,8 +724,8 @@ namespace FTM.Data
                 if (rootPerson != null)
                 {
                     // The root is listed first and belongs to its own ancestors group.
-                    var ancestorIds = new List<long> { rootPerson.ID };
-                    ancestorIds.AddRange(_dataManager.GetAncestors(rootPerson).Select(currentPerson => currentPerson.ID));
+                    var ancestorIds = new List<long> { (int)rootPerson.ID };
+                    ancestorIds.AddRange(_dataManager.GetAncestors(rootPerson).Select(currentPerson => (long)(int)currentPerson.ID));
                     _dbDynamicFilterManager.SetPersons(ancestorGroup.GroupId, ancestorIds);
                 }
                 else
@@ -743,8 +743,8 @@ namespace FTM.Data
                 var rootPerson = _peopleManager.Get((int)adGroup.RootPersonId);
                 if (rootPerson != null)
                 {
-                    var adIds = new List<long> { rootPerson.ID };
-                    adIds.AddRange(_dataManager.GetAncestorsDescendants(rootPerson).Select(currentPerson => currentPerson.ID));
+                    var adIds = new List<long> { (int)rootPerson.ID };
+                    adIds.AddRange(_dataManager.GetAncestorsDescendants(rootPerson).Select(currentPerson => (long)(int)currentPerson.ID));
                     _dbDynamicFilterManager.SetPersons(adGroup.GroupId, adIds);
                 }
                 else
@@ -857,37 +857,37 @@ namespace FTM.Data
                     case DynamicFilterType.FourColorAncestors:
                         // The checks run in order and the first match wins, so a person who
                         // appears in two lines is assigned only the first.
-                        if (GetFatherFatherGroup(rootPerson).Contains(person.ID))
+                        if (GetFatherFatherGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.FFAncestors);
                         }
-                        else if (GetFatherMotherGroup(rootPerson).Contains(person.ID))
+                        else if (GetFatherMotherGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.FMAncestors);
                         }
-                        else if (GetMotherFatherGroup(rootPerson).Contains(person.ID))
+                        else if (GetMotherFatherGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.MFAncestors);
                         }
-                        else if (GetMotherMotherGroup(rootPerson).Contains(person.ID))
+                        else if (GetMotherMotherGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.MMAncestors);
                         }
                         break;
                     case DynamicFilterType.FourColorAncestorsDescendants:
-                        if (GetFatherFatherWithDescendantsGroup(rootPerson).Contains(person.ID))
+                        if (GetFatherFatherWithDescendantsGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.FFAncestors);
                         }
-                        else if (GetFatherMotherWithDescendantsGroup(rootPerson).Contains(person.ID))
+                        else if (GetFatherMotherWithDescendantsGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.FMAncestors);
                         }
-                        else if (GetMotherFatherWithDescendantsGroup(rootPerson).Contains(person.ID))
+                        else if (GetMotherFatherWithDescendantsGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.MFAncestors);
                         }
-                        else if (GetMotherMotherWithDescendantsGroup(rootPerson).Contains(person.ID))
+                        else if (GetMotherMotherWithDescendantsGroup(rootPerson).Contains((int)person.ID))
                         {
                             yield return new PersonAddToGroupInfo(group.GroupID, person.ID, GroupType.MMAncestors);
                         }

@@ -29,7 +29,7 @@ namespace FTM.Data
             Initialize(managersProvider);
         }
         internal FtmFact(int factId, IManagersProvider managersProvider)
-            : base(factId, managersProvider.NextDB.DbFactManager)
+            : base(factId, (DbDataManager)managersProvider.NextDB.DbFactManager)
         {
             Initialize(managersProvider);
         }
@@ -354,10 +354,10 @@ namespace FTM.Data
                 // values are cast directly, while new values go through IntegralUnboxing so other
                 // boxed integer types are accepted.
                 FactID oldValue = e.OldValues == null ? 0 : (int)e.OldValues[1];
-                FactID newValue = e.NewValues == null ? 0 : DF.IntegralUnboxing.ToInt32(e.NewValues[1]);
+                FactID newValue = e.NewValues == null ? 0 : DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[1]);
                 if (oldValue == _container.ID || newValue == _container.ID)
                 {
-                    SourceID sourceId = e.OldValues == null ? DF.IntegralUnboxing.ToInt32(e.NewValues[3]) : (int)e.OldValues[3];
+                    SourceID sourceId = e.OldValues == null ? DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[3]) : (int)e.OldValues[3];
                     LinkedSourceCitation citation = base.Get(sourceId) as LinkedSourceCitation;
                     if (citation != null)
                     {

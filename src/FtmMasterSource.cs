@@ -291,7 +291,7 @@ namespace FTM.Data
                 if (_managersProvider.CheckReadOnly()) { return null; }
                 // Puts the new citation under this master source, whatever MasterSourceID the
                 // caller passed.
-                data.MasterSourceID = (SourceID)_ms.ID;
+                data.MasterSourceID = _ms.ID;
                 return _managersProvider.CitationManager.Create(data);
             }
 

@@ -17,7 +17,7 @@ namespace FTM.Data
 {
     #region Media
 
-    public class FtmMedia : BaseManaged23<IDbMediaFile>, IMedia, ITaggable, IMediaServiceContainer, IMediaHashService, IFtmAwNodeContainer
+    public class FtmMedia : BaseManaged23<IDbMediaFile>, IMedia, IEquatable<IMedia>, ITaggable, IMediaServiceContainer, IMediaHashService, IFtmAwNodeContainer
     {
         private Lazy<NoteManager> _notes;
         private Lazy<TagManager> _tags;
@@ -73,7 +73,7 @@ namespace FTM.Data
         {
             // The caption is used only when it is non-empty and the setting asks for it. Otherwise
             // the file name without its folder is shown.
-            if (!string.IsNullOrEmpty(Record.Caption) && Settings.Default.UseMediaCaptionInsteadOfFilename)
+            if (!string.IsNullOrEmpty(Record.Caption) && FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename)
                 return Record.Caption;
             else
                 return Path.GetFileName(Record.FileName);

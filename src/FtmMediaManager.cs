@@ -121,7 +121,7 @@ namespace FTM.Data
             DbMediaFileManager.InitializeMediaDataWithDbMedia(oldMediaData, ftmMedia.Record);
 
             // Only the backup itself is deleted; its containing directory is kept.
-            item.Backuper?.DeleteBackup(deleteContainingDirectory: false);
+            item.Backuper?.DeleteBackup(false);
 
             _dbMediaLinkManager.RemoveMediaFile((IDbDataObject)_container.Record, ftmMedia.Record);
             
@@ -278,7 +278,7 @@ namespace FTM.Data
         {
             // The sort key follows the global setting: the translated caption or the translated
             // file name.
-            NextDB.Managers.MediaFileSortOrder MediaFileSortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? NextDB.Managers.MediaFileSortOrder.ByTranslatedCaption : NextDB.Managers.MediaFileSortOrder.ByTranslatedFileName;
+            NextDB.Managers.MediaFileSortOrder MediaFileSortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? NextDB.Managers.MediaFileSortOrder.ByTranslatedCaption : NextDB.Managers.MediaFileSortOrder.ByTranslatedFileName;
             Task< NextDB.Sort.IDbUpdatableMediaLinkSortedList > result;
             // Persons and facts use the all-links query, which honours deep. Other records only
             // get links made directly to them, and deep is ignored.

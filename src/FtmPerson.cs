@@ -936,7 +936,7 @@ namespace FTM.Data
 
             // Adding any death-type fact marks every spousal relationship that is still married
             // and not divorced as married since death, but only while the setting allows it.
-            if(IsDeathFactType(result.Type.ID) && Settings.Default.ChangeSpousalRelationshipStatus)
+            if(IsDeathFactType(result.Type.ID) && FTM.Shared.Settings.Default.ChangeSpousalRelationshipStatus)
             {
                 foreach(var relationship in EnumerateSpousalRelationships(this, RelationshipStatus.MarriedNoDivorce))
                 {
@@ -988,7 +988,7 @@ namespace FTM.Data
 
             // This check runs after the removal, so the deleted fact no longer counts as a death
             // fact for this person. The spouse's own death facts are checked separately below.
-            if(Settings.Default.ChangeSpousalRelationshipStatus && IsDeathFactType(data.Type.ID) && !HasDeathRelatedFact(this))
+            if(FTM.Shared.Settings.Default.ChangeSpousalRelationshipStatus && IsDeathFactType(data.Type.ID) && !HasDeathRelatedFact(this))
             {
                 foreach(var relationship in EnumerateSpousalRelationships(this, RelationshipStatus.MarriedSinceDeath))
                 {
@@ -2176,7 +2176,7 @@ namespace FTM.Data
 
             public Task<IFtmMediaSortedList> GetSortedPhotosMedia(MediaSortedListOptions opt, int folderId)
             {
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 // OnlyOnRanToCompletion means that if the query does not finish, the continuation
@@ -2188,7 +2188,7 @@ namespace FTM.Data
 
             public Task<IFtmMediaSortedList> GetSortedStoriesMedia(MediaSortedListOptions opt, int folderId)
             {
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 return _dbMediaFileManager.GetSortedStoriesMedia(sortOrder, _container.Record, true, photoFilter, folderSettings)
@@ -2199,7 +2199,7 @@ namespace FTM.Data
             public Task<IFtmAlbumSortedList> GetSortedAlbums()
             {
                 IDbTag allTag = _managersProvider.NextDB.DbTagManager.GetTag(GlobalStrings.All, NextDbUtil.MediaFile);
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 // Albums are read with the folders-only options for folder 0, under the tag named
                 // by GlobalStrings.All.
                 FolderSettings? folderSettings = MediaSortedListOptions.FoldersOnly.Read(0,out MediaFileFilter photoFilter, false);
@@ -2214,7 +2214,7 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedAssociatedMediaFilteredByCategory(string categoryName, MediaSortedListOptions opt, int folderId)
             {
                 IDbTag category = _managersProvider.NextDB.DbTagManager.GetTag(categoryName, NextDbUtil.MediaFile);
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 return _dbMediaFileManager.GetSortedMediaWithTagAndLinkedToObject(sortOrder, category, _container.Record, photoFilter, true,
@@ -2226,7 +2226,7 @@ namespace FTM.Data
 
             public Task<IFtmMediaSortedList> GetSortedUncategorizedMedia(MediaSortedListOptions opt, int folderId)
             {
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 // This query takes no container record, so its results are not limited to this
@@ -2238,7 +2238,7 @@ namespace FTM.Data
 
             public Task<IFtmMediaSortedList> GetSortedUnlinkedPersonMedia(MediaSortedListOptions opt, int folderId)
             {
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 // Like the uncategorized query, this one is not limited to this person.
@@ -2249,7 +2249,7 @@ namespace FTM.Data
 
             public Task<IFtmMediaSortedList> GetSortedUnlinkedMasterSourceMedia(MediaSortedListOptions opt, int folderId)
             {
-                MediaFileSortOrder sortOrder = Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
+                MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
 
                 return _dbMediaFileManager.GetSortedUnlinkedMasterSourceMedia(sortOrder, true, photoFilter, folderSettings)

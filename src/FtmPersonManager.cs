@@ -227,7 +227,7 @@ namespace FTM.Data
       var person = new FtmPerson(_managersProvider, dbObj as IDbPerson);
       // A negative id yields the AKA view, whose formatter wraps the record's default one.
       if (id < 0)
-        person.Formatter = new PersonAKAFormatInfo(person.Formatter);
+        ((IFormattableEx)person).Formatter = new PersonAKAFormatInfo(((IFormattableEx)person).Formatter);
 
       return person;
     }
@@ -635,7 +635,7 @@ namespace FTM.Data
       {
         // The plain reversed full name is used unless the AKA, title or married-name option is on;
         // any of those switches to the formatter-based reversed order.
-        return !(Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName) ? FtmPersonSortOrder.FullNameReversed : FtmPersonSortOrder.PersonNameFormatterFunctionReversed;
+        return !(FTM.Shared.Settings.Default.NameOptionsUseAKA || FTM.Shared.Settings.Default.NameOptionsUseTitle || FTM.Shared.Settings.Default.NameOptionsUseMarriedName) ? FtmPersonSortOrder.FullNameReversed : FtmPersonSortOrder.PersonNameFormatterFunctionReversed;
       }
     }
 
@@ -791,7 +791,7 @@ namespace FTM.Data
       // Create an FTM person with the AKA format info
       var person = new FtmPerson(_managersProvider, dbPerson);
       // Built directly rather than through Get, so each call returns a new instance.
-      person.Formatter = new PersonAKAFormatInfo(person.Formatter);
+      ((IFormattableEx)person).Formatter = new PersonAKAFormatInfo(((IFormattableEx)person).Formatter);
 
       // Return the person
       return person;
@@ -808,6 +808,40 @@ namespace FTM.Data
         return null;
       }
       return this.Get(personId.Value);
+    }
+
+    public IEnumerable<IPerson> GetPersonsByFactId(int factId) => PersonsOwning(_managersProvider.NextDB.DbFactManager.Get(factId));
+
+    public IEnumerable<IPerson> GetPersonByNoteId(int noteId) => PersonsOwning(_managersProvider.NextDB.DbNoteManager.Get(noteId));
+
+    public IEnumerable<IPerson> GetPersonsByWebLinkId(int webLinkId) => PersonsOwning(_managersProvider.NextDB.DbWebLinkManager.Get(webLinkId));
+
+    public IEnumerable<IPerson> GetPersonsByTagId(int tagId)
+    {
+      var tag = _managersProvider.NextDB.DbTagManager.Get((TagID)tagId);
+      if(tag == null)
+      {
+        return Enumerable.Empty<IPerson>();
+      }
+      return _managersProvider.NextDB.DbTagLinkManager.GetAssociatedObjects<IDbPerson>(tag, NextDbPersonMetaData.Table.LinkTableID).Select(InflateImpl).ToList();
+    }
+
+    /// <summary>The persons without a death or burial kind of fact.</summary>
+    public IEnumerable<IPerson> GetLiving() => _dbPersonManager.GetAll().Where(dbPerson => dbPerson.IsLiving(false)).Select(InflateImpl).ToList();
+
+    /// <summary>The person that owns the row, or the partners of the relationship that owns it; none for a missing row or another owner.</summary>
+    private IEnumerable<IPerson> PersonsOwning(IDbLinkObject row)
+    {
+      if(row?.TableId == NextDbPersonMetaData.Table.LinkTableID)
+      {
+        return new[] { Get(row.LinkId) }.Where(p => p != null).ToList();
+      }
+      if(row?.TableId == NextDbRelationshipMetaData.Table.LinkTableID)
+      {
+        var relationship = _managersProvider.RelationshipManager.Get((RelationshipID)row.LinkId);
+        return new[] { relationship?.Primary, relationship?.Secondary }.Where(p => p != null).ToList();
+      }
+      return Enumerable.Empty<IPerson>();
     }
 
     /// <summary>
@@ -841,7 +875,7 @@ namespace FTM.Data
     /// Returns all adult living or adult with email persons and all IsLiving persons.
     /// </summary>
     /// <returns>Returns all adult living or adult with email persons and all IsLiving persons.</returns>
-    public (IEnumerable<int> personIdsWithAdultLivingOrEmail, IEnumerable<int> personIdsWhereIsLivingSet) GetAdultLivingOrHasEmailAndIsLiving()
+    public (IEnumerable<int> adultLivingOrHasEmail, IEnumerable<int> isLivingAdultPersonId) GetAdultLivingOrHasEmailAndIsLiving()
     {
       var extendedDbPersonManager = this._dbPersonManager as IExtendedDbPersonManager;
       if(extendedDbPersonManager != null)

@@ -228,7 +228,7 @@ namespace FTM.Data
             /// </summary>
             public Task<IFtmMasterSourceSortedList> GetSortedByTitle() =>
                 DbManager.GetSortedByTitle(TemplatizedSourceFormatInfo.Default, true).IgnoreExceptions().ContinueWith(t =>
-                    new FtmMasterSourceSortedList(t.Result, InflateImpl),
+                    (IFtmMasterSourceSortedList)new FtmMasterSourceSortedList(t.Result, InflateImpl),
                     TaskContinuationOptions.OnlyOnRanToCompletion);
 
 
@@ -496,7 +496,7 @@ namespace FTM.Data
             {
                 // The setting is read on every call, so a change applies to the next list
                 // requested.
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -505,7 +505,7 @@ namespace FTM.Data
                     .GetSortedPhotosMedia(
                         sort, null, true, deepFilter, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList(t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList(t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }            
 
@@ -513,7 +513,7 @@ namespace FTM.Data
                     MediaSortedListOptions opt,
                     int folderId)
             {
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                    ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -522,7 +522,7 @@ namespace FTM.Data
                    .GetSortedStoriesMedia(
                        sort, null, true, deepFilter, folderSettings)
                    .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList(t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList(t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
@@ -532,7 +532,7 @@ namespace FTM.Data
                 var metaTag = _managersProvider.NextDB.DbTagManager.GetTag(
                     GlobalStrings.All, NextDbUtil.MediaFile);
 
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 // Albums use the folder-only options at folder 0, with false as the last argument,
@@ -542,7 +542,7 @@ namespace FTM.Data
                 return _dbMediaFileManager.GetSortedForSpecificObjectBySortOrder(
                         sort, metaTag, deepFilter, true, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmAlbumSortedList(t.Result,  InflateImpl),
+                        (IFtmAlbumSortedList)new FtmAlbumSortedList(t.Result,  InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
@@ -555,7 +555,7 @@ namespace FTM.Data
                 var metaTag = _managersProvider.NextDB.DbTagManager.GetTag(
                     categoryName, NextDbUtil.MediaFile);
 
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -563,7 +563,7 @@ namespace FTM.Data
                 return _dbMediaFileManager.GetSortedForSpecificObjectBySortOrder(
                         sort, metaTag, deepFilter, true, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList(t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList(t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
@@ -572,7 +572,7 @@ namespace FTM.Data
                 MediaSortedListOptions opt,
                 int folderId)
             {
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -580,7 +580,7 @@ namespace FTM.Data
                 return _dbMediaFileManager
                     .GetSortedUncategorizedMedia(sort, true, deepFilter, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList( t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList( t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
@@ -590,7 +590,7 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedUnlinkedPersonMedia(
                 MediaSortedListOptions opt, int folderId)
             {
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -598,7 +598,7 @@ namespace FTM.Data
                 return _dbMediaFileManager
                     .GetSortedUnlinkedPersonMedia(sort, true, deepFilter, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList(t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList(t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 
@@ -606,7 +606,7 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedUnlinkedMasterSourceMedia(
                 MediaSortedListOptions opt, int folderId)
             {
-                var sort = Settings.Default.UseMediaCaptionInsteadOfFilename
+                var sort = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename
                     ? MediaFileSortOrder.ByCaption : MediaFileSortOrder.ByOnlyFileName;
 
                 var folderSettings = opt.Read(folderId, out var deepFilter, true);
@@ -614,7 +614,7 @@ namespace FTM.Data
                 return _dbMediaFileManager
                     .GetSortedUnlinkedMasterSourceMedia(sort, true, deepFilter, folderSettings)
                     .IgnoreExceptions().ContinueWith(t =>
-                        new FtmMediaSortedList(t.Result, InflateImpl),
+                        (IFtmMediaSortedList)new FtmMediaSortedList(t.Result, InflateImpl),
                         TaskContinuationOptions.OnlyOnRanToCompletion);
             }
 

@@ -1,11 +1,9 @@
 using FTM.Data.CommandDescription.Nodes;
-using FTM.Data.CommandDescription.Utils;
 using FTM.Data.DB;
-using FTM.Data.DB.SQLite;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Commands;
 using FTM.Data.NextDB.Utils;
-using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -87,10 +85,10 @@ namespace FTM.Data.CommandDescription
             // these factories.
             Func<int, string> titleFactory = personId => this.GetTitle(this.NextDB.DbPersonManager.Get(personId));
             Func<int, string> factTypeNameFactory = factTypeId => this.NextDB.DbFactTypeManager.Get(factTypeId).Name;
-            dynamic serializedFilter = JsonConvert.DeserializeObject(filterItem.FilterItemJson);
+            var serializedFilter = JObject.Parse(filterItem.FilterItemJson);
             // Any IncludeFilter above zero means include; zero or negative means exclude.
             var include = filterItem.IncludeFilter > 0;
-            switch ((FilterType)serializedFilter.Type)
+            switch (serializedFilter["Type"].ToObject<FilterType>())
             {
                 case FilterType.Include:
                     return FilterItemTitleGenerator.GenerateInclude(titleFactory, serializedFilter, include, resultFactory);

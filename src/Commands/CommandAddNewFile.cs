@@ -11,5 +11,12 @@ namespace FTM.Data.Commands
             : base(fileList, RecyclerType.Temp)
         {
         }
+
+        /// <summary>
+        /// The files were just made by the caller: the first run records them as they are.
+        /// </summary>
+        protected internal override void DoFirstExecute()
+        {
+        }
     }
 }

@@ -63,7 +63,7 @@ namespace FTM.Data.Kinship {
     }
 
     private static string SharedResource(string name) {
-      return MyFamily.Shared.Properties.Resources.ResourceManager.GetString(name);
+      return TaldaTor.Shared.Data.StringExtensions.ToKinship(name.Substring("Kinship_".Length)); // the shared kinship wording ("Kinship_PB": "Parent's brother")
     }
 
     private static bool KinshipEquals(string kinshipName, string checkKinship) {

@@ -4,16 +4,16 @@ using System.Collections.Generic;
 namespace TaldaTor.Shared
 {
     /// <summary>
-    /// A thread-safe cache of values by string key. It holds at most Capacity entries; when full,
+    /// A thread-safe cache of values by key. It holds at most Capacity entries; when full,
     /// the entry added first is dropped. A miss reads as default(T).
     /// </summary>
-    public class MyCache<T>
+    public class MyCache<TKey, T>
     {
         public const int DefaultCapacity = 10000;
         readonly object _sync = new object();
-        readonly Dictionary<string, T> _items = new Dictionary<string, T>();
-        readonly LinkedList<string> _order = new LinkedList<string>();
-        readonly Dictionary<string, LinkedListNode<string>> _nodes = new Dictionary<string, LinkedListNode<string>>();
+        readonly Dictionary<TKey, T> _items = new Dictionary<TKey, T>();
+        readonly LinkedList<TKey> _order = new LinkedList<TKey>();
+        readonly Dictionary<TKey, LinkedListNode<TKey>> _nodes = new Dictionary<TKey, LinkedListNode<TKey>>();
 
         public MyCache() : this(DefaultCapacity) { }
 
@@ -25,12 +25,17 @@ namespace TaldaTor.Shared
         public int Count { get { lock (_sync) return _items.Count; } }
 
         /// <summary>The cached value, or default(T) when the key is not cached.</summary>
-        public T this[string key]
+        public T this[TKey key]
         {
             get { lock (_sync) return key != null && _items.TryGetValue(key, out var v) ? v : default(T); }
         }
 
-        public bool TryGetValue(string key, out T value)
+        public bool ContainsKey(TKey key)
+        {
+            lock (_sync) return key != null && _items.ContainsKey(key);
+        }
+
+        public bool TryGetValue(TKey key, out T value)
         {
             lock (_sync)
             {
@@ -41,7 +46,7 @@ namespace TaldaTor.Shared
         }
 
         /// <summary>Adds or replaces the value of a key.</summary>
-        public void Add(string key, T value)
+        public void Add(TKey key, T value)
         {
             if (key == null) throw new ArgumentNullException(nameof(key));
             lock (_sync)
@@ -55,8 +60,23 @@ namespace TaldaTor.Shared
             }
         }
 
+        /// <summary>
+        /// Returns the value cached under the key; when there is none, adds the given value and returns it.
+        /// (Two threads that build a value for the same key at once both get the one added first.)
+        /// </summary>
+        public T GetOrAdd(TKey key, T value)
+        {
+            if (key == null) throw new ArgumentNullException(nameof(key));
+            lock (_sync)
+            {
+                if (_items.TryGetValue(key, out var existing)) return existing;
+                Add(key, value);
+                return value;
+            }
+        }
+
         /// <summary>Removes a key and returns the value it had (default(T) when it was not cached).</summary>
-        public T Remove(string key)
+        public T Remove(TKey key)
         {
             lock (_sync)
             {
@@ -76,7 +96,19 @@ namespace TaldaTor.Shared
             }
         }
 
-        void RemoveEntry(string key)
+        /// <summary>Empties the cache and returns the values it held, oldest first.</summary>
+        public IList<T> RemoveAll()
+        {
+            lock (_sync)
+            {
+                var values = new List<T>(_items.Count);
+                foreach (var key in _order) values.Add(_items[key]);
+                Clear();
+                return values;
+            }
+        }
+
+        void RemoveEntry(TKey key)
         {
             _items.Remove(key);
             if (_nodes.TryGetValue(key, out var node))
@@ -85,5 +117,14 @@ namespace TaldaTor.Shared
                 _nodes.Remove(key);
             }
         }
+    }
+
+    /// <summary>A <see cref="MyCache{TKey, T}"/> with string keys (the managers' cache keys).</summary>
+    public class MyCache<T> : MyCache<string, T>
+    {
+        public MyCache() : base(DefaultCapacity) { }
+
+        /// <param name="capacity">The most entries kept; 0 or less keeps every entry.</param>
+        public MyCache(int capacity) : base(capacity) { }
     }
 }

@@ -1,3 +1,5 @@
+using FTM.Shared.Commands;
+
 namespace FTM.Data.CommandDescription.Nodes
 {
 	/// <summary>
@@ -17,6 +19,19 @@ namespace FTM.Data.CommandDescription.Nodes
 		/// </summary>
 		public ONode(BaseNode ownerNode, int tableId, int ownerId)
 			: base(Nodes.Function.Owner, new BaseNode[] { ownerNode, new UNode(tableId), new UNode(ownerId) })
+		{
+		}
+
+		/// <summary>
+		/// The owner named by its command-owner kind (stored as its number in the table-id place).
+		/// </summary>
+		public ONode(string ownerName, CommandOwner owner, int ownerId)
+			: this(ownerName, (int)owner, ownerId)
+		{
+		}
+
+		public ONode(BaseNode ownerNode, CommandOwner owner, int ownerId)
+			: this(ownerNode, (int)owner, ownerId)
 		{
 		}
 

@@ -47,7 +47,7 @@ namespace FTM.Shared.Commands
         {
             try
             {
-                command.Execute();
+                command.DoFirstExecute();
             }
             catch (Exception ex)
             {

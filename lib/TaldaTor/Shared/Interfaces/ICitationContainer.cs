@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns citations. (Its member Citations (CitationManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns citations.</summary>
     public interface ICitationContainer
     {
+        CitationManager Citations { get; }
     }
 }

@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns facts. (Its member Facts (FactManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns facts.</summary>
     public interface IFactContainer
     {
+        FactManager Facts { get; }
     }
 }

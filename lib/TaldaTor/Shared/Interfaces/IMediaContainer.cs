@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns media. (Its member Media (MediaManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns media.</summary>
     public interface IMediaContainer
     {
+        MediaManager Media { get; }
     }
 }

@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns notes. (Its member Notes (NoteManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns notes.</summary>
     public interface INoteContainer
     {
+        NoteManager Notes { get; }
     }
 }

@@ -4,5 +4,8 @@ namespace TaldaTor.Shared.Interfaces
     public interface IStickyNoteContainer
     {
         int PersonId { get; }
+
+        /// <summary>Removes every sticky note of the person.</summary>
+        void RemoveAllStickyNotes();
     }
 }

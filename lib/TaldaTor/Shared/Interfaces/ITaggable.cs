@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns tags. (Its member Tags (TagManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns tags.</summary>
     public interface ITaggable
     {
+        TagManager Tags { get; }
     }
 }

@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns tasks. (Its member Tasks (TaskManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns tasks.</summary>
     public interface ITaskContainer
     {
+        TaskManager Tasks { get; }
     }
 }

@@ -1,7 +1,8 @@
 namespace TaldaTor.Shared.Interfaces
 {
-    /// <summary>An object that owns weblinks. (Its member WebLinks (WebLinkManager) comes with the domain managers.)</summary>
+    /// <summary>An object that owns web links.</summary>
     public interface IWebLinkContainer
     {
+        WebLinkManager WebLinks { get; }
     }
 }

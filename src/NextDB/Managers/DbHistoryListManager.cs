@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Generic;
+using FTM.Data.DB;
+using FTM.Data.NextDB.Objects;
+using FTM.Shared;
+
+namespace FTM.Data.NextDB.Managers
+{
+    /// <summary>
+    /// The history is a log of the commands, not tree data: entries are written straight to the
+    /// table, outside the open command's undo steps (the application removes the top entry
+    /// itself when it undoes a command), and read as new row objects each time.
+    /// </summary>
+    public class DbHistoryListManager : DbDataManager<NextDbHistoryList>, IDbHistoryListManager
+    {
+        public DbHistoryListManager(FtmDatabaseNext db)
+            : base(db, NextDbHistoryListMetaData.Table)
+        {
+        }
+
+        protected override NextDbRecord NewRecordObject() => new NextDbHistoryList(this);
+
+        public new IList<IDbHistoryList> GetAll()
+        {
+            var result = new List<IDbHistoryList>();
+            using (var cmd = Database.CreateCommand("SELECT * FROM [" + Table.TableName + "] ORDER BY HistoryDate DESC, ID DESC"))
+            using (var reader = cmd.ExecuteReader())
+            {
+                while (reader.Read())
+                {
+                    var values = new object[Table.Columns.Length];
+                    for (int i = 0; i < values.Length; i++) values[i] = Table.FromDb(i, reader.GetValue(i));
+                    var entry = (NextDbHistoryList)NewRecordObject();
+                    entry.Data = values;
+                    result.Add(entry);
+                }
+            }
+            return result;
+        }
+
+        public void AddHistoryItem(int id, string title, string description, HistoryEntryType type, DateTime time)
+        {
+            Database.CheckWritable();
+            using (var cmd = Database.CreateCommand(
+                "INSERT INTO [" + Table.TableName + "] (ActionTitle, ActionDescription, ChangedObjectID, ChangedObjectType, HistoryDate) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                title, description, id, (int)type, time))
+                cmd.ExecuteNonQuery();
+        }
+
+        public int RemoveHistoryItem(int id, HistoryEntryType type)
+        {
+            Database.CheckWritable();
+            using (var cmd = Database.CreateCommand("DELETE FROM [" + Table.TableName + "] WHERE ChangedObjectID = @p0 AND ChangedObjectType = @p1", id, (int)type))
+                return cmd.ExecuteNonQuery();
+        }
+
+        public bool RemoveTopHistoryItem()
+        {
+            Database.CheckWritable();
+            using (var cmd = Database.CreateCommand("DELETE FROM [" + Table.TableName + "] WHERE ID = (SELECT ID FROM [" + Table.TableName + "] ORDER BY HistoryDate DESC, ID DESC LIMIT 1)"))
+                return cmd.ExecuteNonQuery() > 0;
+        }
+    }
+}

@@ -1,0 +1,181 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using FTM.Data.DB;
+using FTM.Data.NextDB.Managers.Extended;
+using FTM.Data.NextDB.Objects;
+using FTM.Data.NextDB.Sort;
+using Mono.Data.Sqlite;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
+
+namespace FTM.Data.NextDB.Managers
+{
+    /// <summary>
+    /// The Place table. Facts name their place by the PlaceID column of the Fact table, which is
+    /// what the reference lookups read.
+    /// </summary>
+    public class DbPlaceManager : DbDataManager<NextDbPlace>, IDbPlaceManager, IExtendedDbPlaceManager
+    {
+        public DbPlaceManager(FtmDatabaseNext database)
+            : base(database, NextDbPlaceMetaData.Table)
+        {
+            PlaceProvider = new DbPlaceProvider(this);
+        }
+
+        protected override NextDbRecord NewRecordObject() => new NextDbPlace(this);
+
+        public event EventHandler<DataEventArgs> PlaceSaved
+        {
+            add => Saved += value;
+            remove => Saved -= value;
+        }
+
+        public int ObjectsCount => Count;
+
+        public DbPlaceProvider PlaceProvider { get; }
+
+        public IDbPlace CreatePlace(IPlaceName name)
+        {
+            NextDbPlace place = Create();
+            place.Name = name.EncodePlaceName();
+            place.Save();
+            return place;
+        }
+
+        /// <summary>Removes the place and the rows that belong to it (media links, notes...). Facts keep their PlaceID.</summary>
+        public new void RemoveObject(IDbDataObject place)
+        {
+            if (!(place is NextDbPlace record) || !record.IsValid) return;
+            FactOwner.RemoveAllLinked(record);
+            base.RemoveObject(record);
+        }
+
+        IDbPlace IDbPlaceManager.Get(int id) => Get(id);
+
+        IList<IDbPlace> IDbPlaceManager.GetAll() => GetAll().Cast<IDbPlace>().ToList();
+
+        public IList<DbPlaceNameEntry> GetRangOfPlaces(int offset, int count)
+        {
+            return ReadNamesApart("SELECT ID, [Name] FROM [" + Table.TableName + "] ORDER BY ID LIMIT @p0 OFFSET @p1", count, offset);
+        }
+
+        public IEnumerable<DbPlaceNameEntry> EnumerateAllObjectsUsingNonMainDbAccessor()
+        {
+            return ReadNamesApart("SELECT ID, [Name] FROM [" + Table.TableName + "] ORDER BY ID");
+        }
+
+        public IEnumerable<string> GetAllPlaceNames()
+        {
+            var names = new List<string>();
+            using (var cmd = Database.CreateCommand("SELECT [Name] FROM [" + Table.TableName + "] ORDER BY ID"))
+            using (var reader = cmd.ExecuteReader())
+                while (reader.Read()) names.Add(reader.IsDBNull(0) ? null : reader.GetString(0));
+            return names;
+        }
+
+        public Task<IUpdatableSortedList<IDbPlace>> GetSortedByName(bool ascending)
+        {
+            var list = new DbRecordSortedList<NextDbPlace, IDbPlace>(this, p => p.Name.DecodePlaceName()?.ToString() ?? string.Empty, ascending);
+            return Task.FromResult<IUpdatableSortedList<IDbPlace>>(list);
+        }
+
+        public IEnumerable<int> GetPlacesAssociatedWithPerson(int personId)
+        {
+            string sql = PersonPlacesSql("DISTINCT f.[{0}]");
+            var ids = new List<int>();
+            if (sql == null) return ids;
+            using (var cmd = Database.CreateCommand(string.Format(sql + " ORDER BY f.[{0}]", FactPlaceColumn), PersonPlacesArgs(personId)))
+            using (var reader = cmd.ExecuteReader())
+                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
+            return ids;
+        }
+
+        public bool PersonHasAssociatedPlaces(int personId)
+        {
+            string sql = PersonPlacesSql("1");
+            if (sql == null) return false;
+            return Scalar("SELECT EXISTS (" + string.Format(sql, FactPlaceColumn) + ")", PersonPlacesArgs(personId)) is object o && Convert.ToInt32(o) != 0;
+        }
+
+        /// <summary>The facts that name the place, in id order.</summary>
+        internal IList<IDbFact> GetReferencingFacts(int placeId)
+        {
+            var facts = new List<IDbFact>();
+            if (placeId <= 0 || FactPlaceColumn == null) return facts;
+            var ids = new List<int>();
+            using (var cmd = Database.CreateCommand("SELECT ID FROM [" + FactTable.TableName + "] WHERE [" + FactPlaceColumn + "] = @p0 ORDER BY ID", placeId))
+            using (var reader = cmd.ExecuteReader())
+                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
+            foreach (int id in ids)
+            {
+                IDbFact fact = Database.DbFactManager.Get(id);
+                if (fact != null) facts.Add(fact);
+            }
+            return facts;
+        }
+
+        internal long CountReferencingFacts(int placeId)
+        {
+            if (placeId <= 0 || FactPlaceColumn == null) return 0;
+            return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM [" + FactTable.TableName + "] WHERE [" + FactPlaceColumn + "] = @p0", placeId));
+        }
+
+        /// <summary>The place stored under the encoded name, else the first with the same name text; 0 for none.</summary>
+        internal int FindIdByName(string encodedName)
+        {
+            object exact = Scalar("SELECT ID FROM [" + Table.TableName + "] WHERE [Name] = @p0 ORDER BY ID LIMIT 1", encodedName);
+            if (exact != null && !(exact is DBNull)) return Convert.ToInt32(exact);
+            string text = encodedName.DecodePlaceName().Name;
+            object sameText = Scalar("SELECT ID FROM [" + Table.TableName + "] WHERE [Name] = @p0 OR substr([Name], 1, length(@p0) + 1) = @p0 || '|' ORDER BY ID LIMIT 1", text);
+            if (sameText == null || sameText is DBNull) return 0;
+            // The prefix test also takes "text|..." names whose text only starts the same way.
+            int id = Convert.ToInt32(sameText);
+            return Get(id)?.Name.DecodePlaceName().Name == text ? id : 0;
+        }
+
+        private NextDbTable FactTable => Database.DbFactManagerImpl.Table;
+
+        private string FactPlaceColumn => FactTable.IndexOf("PlaceID") > 0 ? FactTable.Columns[FactTable.IndexOf("PlaceID")] : null;
+
+        /// <summary>
+        /// The facts with a place that belong to the person (@p0) or to the person's relationships:
+        /// fact [1] is the owner id and [2] the owner's table; relationship [1] and [2] are the
+        /// partners. {0} is the fact's place column.
+        /// </summary>
+        private string PersonPlacesSql(string select)
+        {
+            if (FactPlaceColumn == null) return null;
+            NextDbTable facts = FactTable;
+            NextDbTable rels = Database.DbRelationshipManagerImpl.Table;
+            return "SELECT " + select + " FROM [" + facts.TableName + "] f WHERE f.[{0}] > 0" +
+                   " AND f.[{0}] IN (SELECT ID FROM [" + Table.TableName + "])" +
+                   " AND ((f.[" + facts.Columns[2] + "] = @p1 AND f.[" + facts.Columns[1] + "] = @p0)" +
+                   " OR (f.[" + facts.Columns[2] + "] = @p2 AND f.[" + facts.Columns[1] + "] IN (SELECT ID FROM [" + rels.TableName + "] WHERE [" + rels.Columns[1] + "] = @p0 OR [" + rels.Columns[2] + "] = @p0)))";
+        }
+
+        private object[] PersonPlacesArgs(int personId) =>
+            new object[] { personId, Database.DbPersonManagerImpl.Table.LinkTableID, Database.DbRelationshipManagerImpl.Table.LinkTableID };
+
+        /// <summary>Reads ids and names through a read-only connection of its own, not the tree's.</summary>
+        private List<DbPlaceNameEntry> ReadNamesApart(string sql, params object[] args)
+        {
+            var result = new List<DbPlaceNameEntry>();
+            using (var connection = new SqliteConnection("Data Source=" + Database.FileName + ";Read Only=True"))
+            {
+                connection.Open();
+                using (var cmd = connection.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    cmd.CommandTimeout = 30;
+                    for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, NextDbTable.ToDb(args[i]));
+                    using (var reader = cmd.ExecuteReader())
+                        while (reader.Read())
+                            result.Add(new DbPlaceNameEntry(Convert.ToInt32(reader.GetValue(0)), reader.IsDBNull(1) ? null : reader.GetString(1)));
+                }
+            }
+            return result;
+        }
+    }
+}

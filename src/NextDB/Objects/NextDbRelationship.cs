@@ -1,0 +1,66 @@
+using System.Collections.Generic;
+using System.Linq;
+using FTM.Data.DB;
+using FTM.Data.NextDB.Managers;
+
+namespace FTM.Data.NextDB.Objects
+{
+    /// <summary>A relationship row (table Relationship).</summary>
+    public class NextDbRelationship : NextDbRecord, IDbRelationship
+    {
+        internal NextDbRelationship(DbRelationshipManager manager)
+            : base(manager)
+        {
+        }
+
+        private FtmDatabaseNext Db => Manager.Database;
+
+        public int Person1ID { get => GetInt(1); set => Set(1, value); }
+
+        public int Person2ID { get => GetInt(2); set => Set(2, value); }
+
+        public int Nature { get => GetInt(3); set => Set(3, value); }
+
+        public int Status { get => GetInt(4); set => Set(4, value); }
+
+        public int Person1Order { get => GetInt(5); set => Set(5, value); }
+
+        public int Person2Order { get => GetInt(6); set => Set(6, value); }
+
+        public IList<IDbChildRelationship> ChildRelationships =>
+            Db.DbChildRelationshipManagerImpl.OfRelationship(ID).Cast<IDbChildRelationship>().ToList();
+
+        public IList<IDbMediaFile> MediaFiles => NextDbLinks.MediaFiles(Db, ID, Table.LinkTableID);
+
+        public IList<IDbNote> Notes => NextDbLinks.Rows<IDbNote>(Db.DbNoteManagerImpl, ID, Table.LinkTableID);
+
+        public IList<IDbFact> Facts => FactOwner.Facts(this);
+
+        public IList<IDbFact> PreferredFacts => FactOwner.PreferredFacts(this);
+
+        public int FactCount => FactOwner.FactCount(this);
+
+        public IDbFact CreateFact(int id, int factTypeId) => FactOwner.CreateFact(this, id, factTypeId);
+
+        public IDbFact CreateFactPreferred(int id, int factTypeId, bool save) => FactOwner.CreateFactPreferred(this, id, factTypeId, save);
+
+        public IDbFact GetFactPreferred(int factTypeId) => FactOwner.GetFactPreferred(this, factTypeId);
+
+        public void SetFactPreferred(IDbFact fact) => FactOwner.SetFactPreferred(this, fact);
+
+        public void ClearFactPreferred(int factTypeId) => FactOwner.ClearFactPreferred(this, factTypeId);
+
+        public void AddFact(IDbFact fact) => FactOwner.AddFact(this, fact);
+
+        public void Remove(IDbDataObject item) => FactOwner.RemoveLinked(this, item);
+
+        public IDbChildRelationship AddChild(IDbPerson child) => Db.DbChildRelationshipManagerImpl.Link(this, child);
+
+        public void RemoveChild(IDbPerson child)
+        {
+            if (child == null) return;
+            foreach (var link in Db.DbChildRelationshipManagerImpl.OfRelationship(ID).Where(c => c.PersonId == child.ID).ToList())
+                Db.DbChildRelationshipManagerImpl.RemoveObject(link);
+        }
+    }
+}
