@@ -152,7 +152,7 @@ namespace FTM.Data
                         .ConvertAll(dbMedia => _managersProvider.MediaManager.Get((MediaID)dbMedia.ID));
                 }
 
-                IDbPerson dbPerson = _managersProvider.NextDB.DbPersonManager.Get((int)_person.ID);
+                IDbPerson dbPerson = _managersProvider.NextDB.DbPersonManager.Get((int)_personId);
 
                 List<IDbMediaFile> mediaObjs = new List<IDbMediaFile>(dbPerson.MediaFiles);
                 // Deep mode adds media on the person's facts and on the citations of those facts.

@@ -5,6 +5,8 @@ using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace FTM.Data
 {
@@ -14,7 +16,7 @@ namespace FTM.Data
     /// the database fact manager, the tree's cache of fact objects and the copying between
     /// <see cref="FactData"/> and fact rows.
     /// </summary>
-    public class FtmFactManager : MyFamily.Shared.FactManager
+    public class FtmFactManager : MyFamily.Shared.FactManager, IFtmFactPrepareManager, IFtmFactManagerForReports
     {
         #region members
         private readonly IDbFactManager _dbManager;
@@ -151,6 +153,84 @@ namespace FTM.Data
             dest.IsPrivate = src.Private;
             dest.IsPreferred = src.IsPreferred;
             return dest;
+        }
+
+        /// <summary>
+        /// Hands <paramref name="boxScope"/> the facts of the people (ids not in the tree are left
+        /// out). With <paramref name="addFactsToCache"/> the box holds the people's own fact objects;
+        /// otherwise it holds fact objects made apart, which are disposed when boxScope returns.
+        /// The box is emptied when boxScope returns.
+        /// </summary>
+        public void PreparePeopleFactBox(IDictionary<int, IPerson> peopleLookup, IList<int> factTypeIds, bool onlyPreferred,
+                                         bool addFactsToCache, Action<IPeoplePreparedFactsBox> boxScope)
+        {
+            var prepared = new Dictionary<int, IEnumerable<IFact>>();
+            foreach (var pair in peopleLookup)
+            {
+                IDbPerson dbPerson = _managersProvider.NextDB.DbPersonManager.Get(pair.Key);
+                if (dbPerson == null) continue;
+                IFactContainer owner = pair.Value ?? _managersProvider.PersonManager.Get((PersonID)pair.Key);
+                prepared[pair.Key] = PrepareFacts(dbPerson.Facts, factTypeIds, onlyPreferred, dbFact => addFactsToCache
+                    ? owner.Facts.Get((FactID)dbFact.ID)
+                    : FtmFactInflator.InflateDbFact(_managersProvider, dbFact, dbPerson));
+            }
+            UseBox(new PeoplePreparedFactsBox(prepared), !addFactsToCache, boxScope);
+        }
+
+        /// <summary>The same as <see cref="PreparePeopleFactBox"/>, for the facts of relationships.</summary>
+        public void PrepareRelationshipsFactBox(IList<int> relationshipsIds, IList<int> factTypeIds, bool onlyPreferred,
+                                                bool addFactsToCache, Action<IRelationShipsPreparedFactsBox> boxScope)
+        {
+            var prepared = new Dictionary<int, IEnumerable<IFact>>();
+            foreach (int id in relationshipsIds)
+            {
+                IDbRelationship dbRelationship = _managersProvider.NextDB.DbRelationshipManager.Get(id);
+                if (dbRelationship == null) continue;
+                prepared[id] = PrepareFacts(dbRelationship.Facts, factTypeIds, onlyPreferred, dbFact => addFactsToCache
+                    ? ((IFactContainer)_managersProvider.RelationshipManager.Get((RelationshipID)id)).Facts.Get((FactID)dbFact.ID)
+                    : FtmFactInflator.InflateDbFact(_managersProvider, dbFact));
+            }
+            UseBox(new RelationshipsPreparedFactsBox(prepared), !addFactsToCache, boxScope);
+        }
+
+        /// <summary>
+        /// The people's own facts that no citation documents (only the preferred ones when asked),
+        /// each with the person's id.
+        /// </summary>
+        public IEnumerable<Tuple<int, IFact>> GetPersonFactsForUnDocumentedFactsReport(IEnumerable<int> personIds, bool preferredOnly)
+        {
+            var result = new List<Tuple<int, IFact>>();
+            foreach (int id in personIds)
+            {
+                IDbPerson dbPerson = _managersProvider.NextDB.DbPersonManager.Get(id);
+                if (dbPerson == null) continue;
+                IFactContainer person = _managersProvider.PersonManager.Get((PersonID)id);
+                foreach (IDbFact dbFact in dbPerson.Facts.Where(f => (!preferredOnly || f.IsPreferred) && f.Sources.Count == 0))
+                    result.Add(Tuple.Create(id, person.Facts.Get((FactID)dbFact.ID)));
+            }
+            return result;
+        }
+        #endregion
+
+        #region private methods
+
+        /// <summary>The facts of the listed types (every type when the list is null or empty), only the preferred ones when asked.</summary>
+        private static IEnumerable<IFact> PrepareFacts(IEnumerable<IDbFact> dbFacts, IList<int> factTypeIds, bool onlyPreferred, Func<IDbFact, IFact> inflate)
+        {
+            return dbFacts.Where(f => (factTypeIds == null || factTypeIds.Count == 0 || factTypeIds.Contains(f.FactTypeId)) && (!onlyPreferred || f.IsPreferred))
+                          .Select(inflate).Where(f => f != null).ToList();
+        }
+
+        private static void UseBox<TBox>(TBox box, bool dispose, Action<TBox> boxScope) where TBox : IPreparedBox
+        {
+            try
+            {
+                boxScope?.Invoke(box);
+            }
+            finally
+            {
+                box.Clear(dispose);
+            }
         }
         #endregion
     }

@@ -1135,6 +1135,11 @@ namespace FTM.Data
             return ((IPerson) this).ID == other.ID;
         }
 
+        /// <summary>Two objects of the same person row are equal.</summary>
+        public override bool Equals(object obj) => obj is IPerson other ? Equals(other) : base.Equals(obj);
+
+        public override int GetHashCode() => ID;
+
         NoteManager INoteContainer.Notes
         {
             get

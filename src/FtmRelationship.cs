@@ -5,7 +5,6 @@ using FTM.Data.DB;
 using FTM.Data.Kinship;
 using FTM.Data.NextDB.Managers;
 using FTM.Data.NextDB.Objects;
-using FTM.Shared;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 
@@ -65,6 +64,10 @@ namespace FTM.Data
 
         /// <summary>The place of the relationship among the Secondary partner's relationships (0: none).</summary>
         internal int SpouseOrderForSecondary => Record.Person2Order;
+
+        /// <summary>The partners' names as the history names a relationship: "Ann Lee and Bob Lee".</summary>
+        public override string ToString() =>
+            string.Format(Properties.Templates.RTU, Primary?.ToString() ?? Properties.Templates.RUS, Secondary?.ToString() ?? Properties.Templates.RUS);
 
         #region IRelationship
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.DB;
-using FTM.Shared;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 

@@ -5,28 +5,18 @@ using System.Text;
 namespace SharedFTMSecure
 {
     /// <summary>
-    /// Keeps secrets (the TreeVault account key) out of clear text where they are stored: AES with a key made
-    /// from a fixed salt, optionally tied to this machine and/or this user, written as base64.
+    /// Keeps secrets (the TreeVault account key) out of clear text where they are stored: the framework's
+    /// data protection (ProtectedData) for this user, or for this machine, written as base64.
     /// </summary>
     public static class SecureUtils
     {
-        private static readonly byte[] Salt = Encoding.UTF8.GetBytes("FTM.SharedFTMSecure.SMK");
-
         /// <summary>The privatized form of <paramref name="value"/>; null or empty stays as it is.</summary>
         public static string PrivatizeSMK(string value, bool perMachine, bool perUser)
         {
             if (string.IsNullOrEmpty(value))
                 return value;
-            using (var aes = CreateAes(perMachine, perUser))
-            using (var encryptor = aes.CreateEncryptor())
-            {
-                var plain = Encoding.UTF8.GetBytes(value);
-                var cipher = encryptor.TransformFinalBlock(plain, 0, plain.Length);
-                var result = new byte[aes.IV.Length + cipher.Length];
-                Buffer.BlockCopy(aes.IV, 0, result, 0, aes.IV.Length);
-                Buffer.BlockCopy(cipher, 0, result, aes.IV.Length, cipher.Length);
-                return Convert.ToBase64String(result);
-            }
+            var cipher = ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, Scope(perMachine, perUser));
+            return Convert.ToBase64String(cipher);
         }
 
         /// <summary>The clear value of a string made by <see cref="PrivatizeSMK"/> with the same flags; null when it can't be read.</summary>
@@ -36,17 +26,8 @@ namespace SharedFTMSecure
                 return value;
             try
             {
-                var data = Convert.FromBase64String(value);
-                using (var aes = CreateAes(perMachine, perUser))
-                {
-                    var iv = new byte[aes.BlockSize / 8];
-                    if (data.Length <= iv.Length)
-                        return null;
-                    Buffer.BlockCopy(data, 0, iv, 0, iv.Length);
-                    aes.IV = iv;
-                    using (var decryptor = aes.CreateDecryptor())
-                        return Encoding.UTF8.GetString(decryptor.TransformFinalBlock(data, iv.Length, data.Length - iv.Length));
-                }
+                var plain = ProtectedData.Unprotect(Convert.FromBase64String(value), null, Scope(perMachine, perUser));
+                return Encoding.UTF8.GetString(plain);
             }
             catch (FormatException)
             {
@@ -58,14 +39,7 @@ namespace SharedFTMSecure
             }
         }
 
-        private static Aes CreateAes(bool perMachine, bool perUser)
-        {
-            var secret = "SMK" + (perMachine ? "|" + Environment.MachineName : "") + (perUser ? "|" + Environment.UserName : "");
-            var aes = Aes.Create();
-            using (var kdf = new Rfc2898DeriveBytes(secret, Salt, 1000))
-                aes.Key = kdf.GetBytes(32);
-            aes.GenerateIV();
-            return aes;
-        }
+        private static DataProtectionScope Scope(bool perMachine, bool perUser) =>
+            perMachine && !perUser ? DataProtectionScope.LocalMachine : DataProtectionScope.CurrentUser;
     }
 }

@@ -222,8 +222,8 @@ namespace FTM.Data.CommandDescription
         {
             // Person1 always comes first and Person2 second, matching the argument order of the
             // "RTU" template.
-            BaseNode primaryPersonNameNode = CreateRelationshipPersonNameNode(rel.Person1ID);
-            BaseNode secondaryPersonNameNode = CreateRelationshipPersonNameNode(rel.Person2ID);
+            BaseNode primaryPersonNameNode = CreateRelationshipPersonNameNode(rel?.Person1ID ?? 0);
+            BaseNode secondaryPersonNameNode = CreateRelationshipPersonNameNode(rel?.Person2ID ?? 0);
 
             return CreateRelationshipNameNode(primaryPersonNameNode, secondaryPersonNameNode);
         }
@@ -409,7 +409,7 @@ namespace FTM.Data.CommandDescription
 
         protected ONode CreateOwnerNode(IDbRelationship rel)
         {
-            return new ONode(CreateRelationshipNameNode(rel), CommandOwner.Relationship, rel.ID);
+            return new ONode(CreateRelationshipNameNode(rel), CommandOwner.Relationship, rel?.ID ?? 0);
         }
 
         protected ONode CreateOwnerNode(IDbMasterSource source)

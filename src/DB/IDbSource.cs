@@ -26,7 +26,7 @@ namespace FTM.Data.DB
         string Comment { get; set; }
 
         /// <summary>The reference note, as RTF.</summary>
-        string Footnote { get; set; }
+        string Footnote { get; }
 
         string Url { get; set; }
 

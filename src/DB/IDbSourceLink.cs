@@ -2,16 +2,10 @@ namespace FTM.Data.DB
 {
     /// <summary>
     /// A citation link row (table SourceLink): the owner that cites (LinkID in the table
-    /// LinkTableID, usually a fact) and the cited citation (SourceID), with the citation's rating.
+    /// LinkTableID, usually a fact) and the cited citation (SourceID).
     /// </summary>
     public interface IDbSourceLink : IDbDataObject
     {
-        /// <summary>Record id of the owner.</summary>
-        int LinkID { get; }
-
-        /// <summary>The owner's table (its LinkTableID).</summary>
-        int LinkTableID { get; }
-
         /// <summary>Record id of the citation.</summary>
         int SourceID { get; }
 
@@ -20,14 +14,5 @@ namespace FTM.Data.DB
 
         /// <summary>The owning fact, or null.</summary>
         IDbFact AssociatedFact { get; }
-
-        /// <summary>The quality rating (0-4 stars).</summary>
-        int Stars { get; set; }
-
-        string Justification { get; set; }
-
-        int CalcFlags { get; set; }
-
-        bool Calculated { get; set; }
     }
 }

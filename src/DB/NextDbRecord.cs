@@ -52,7 +52,13 @@ namespace FTM.Data.DB
             return value == null ? default(T) : (T)value;
         }
 
-        protected void Set(int column, object value) => _data[column] = value;
+        /// <summary>Writes into a copy of the row's array, so that an array handed out by Data (an edit memento) keeps its values.</summary>
+        protected void Set(int column, object value)
+        {
+            var data = (object[])_data.Clone();
+            data[column] = value;
+            _data = data;
+        }
 
         protected string GetString(int column) => _data[column] as string;
 

@@ -220,12 +220,12 @@ namespace FTM.Data.Kinship
 
         /// <summary>
         /// A cached task is reused whether it is still running or already finished, including a
-        /// finished null result.
+        /// finished null result; a cancelled or failed one is calculated again.
         /// </summary>
         internal async Task<IKinship> CalculateKinshipAsync(PersonID ego, PersonID other, CancellationToken cancelToken)
         {
             var cached = _calculationCache.Get(new Tuple<PersonID, PersonID>(ego, other));
-            if (cached != null)
+            if (cached != null && !cached.IsCanceled && !cached.IsFaulted)
                 return await cached;
 
             // The token only stops the task if it is cancelled before the task starts. Once

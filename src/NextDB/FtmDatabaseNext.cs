@@ -53,8 +53,11 @@ namespace FTM.Data.NextDB
             _managers.Add(DbHistoryListManagerImpl = new DbHistoryListManager(this));
 
             if (!readOnly)
+            {
                 foreach (var manager in _managers)
                     using (var cmd = CreateCommand(manager.Table.CreateSql())) cmd.ExecuteNonQuery();
+                DbFactTypeManagerImpl.EnsureBuiltIn();   // a new tree has the built-in fact types from the start
+            }
         }
 
         public string FileName { get; }

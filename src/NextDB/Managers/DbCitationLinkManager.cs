@@ -22,23 +22,8 @@ namespace FTM.Data.NextDB.Managers
             remove => Saved -= value;
         }
 
-        public IDbSourceLink CreateLink(int linkId, int linkTableId, int sourceId)
-        {
-            NextDbSourceLink link = Create();
-            link.LinkID = linkId;
-            link.LinkTableID = linkTableId;
-            link.SourceID = sourceId;
-            link.Save();
-            return link;
-        }
-
-        public IDbSourceLink GetLink(int linkId, int linkTableId, int sourceId) =>
-            Where("[LinkID] = @p0 AND [LinkTableID] = @p1 AND [SourceID] = @p2", linkId, linkTableId, sourceId).FirstOrDefault();
-
-        public IList<IDbSourceLink> GetLinks(int linkId, int linkTableId) =>
-            Where("[LinkID] = @p0 AND [LinkTableID] = @p1", linkId, linkTableId).Cast<IDbSourceLink>().ToList();
-
-        public IList<IDbSourceLink> GetLinksOfCitation(int sourceId) =>
+        /// <summary>The links that cite the citation, in id order.</summary>
+        internal IList<IDbSourceLink> GetLinksOfCitation(int sourceId) =>
             Where("[SourceID] = @p0", sourceId).Cast<IDbSourceLink>().ToList();
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
+using FTM.Shared.Commands;
 
 namespace FTM.Data.NextDB.Managers
 {
@@ -57,10 +58,18 @@ namespace FTM.Data.NextDB.Managers
             Execute("INSERT OR IGNORE INTO [" + list + "] (ID) SELECT PersonID FROM [" + DbDynamicFilterManager.PersonTable + "] WHERE FilterID = @p0", oldFilterId);
         }
 
+        /// <summary>Drops the item's person list; Undo of the open command writes the list back.</summary>
         public void RemoveFilterList(int itemId)
         {
             Database.CheckWritable();
-            Execute("DROP TABLE IF EXISTS [" + ListTableName(itemId) + "]");
+            string list = ListTableName(itemId);
+            List<int> ids = Database.DbDynamicFilterManagerImpl.GetPersonsFromFilterItemList(itemId);
+            Execute("DROP TABLE IF EXISTS [" + list + "]");
+            CommandManager.Current.CurrentBoundary?.Add(() =>
+            {
+                Execute("CREATE TABLE IF NOT EXISTS [" + list + "] (ID INTEGER PRIMARY KEY)");
+                foreach (int id in ids) Execute("INSERT OR IGNORE INTO [" + list + "] (ID) VALUES (@p0)", id);
+            }, () => Execute("DROP TABLE IF EXISTS [" + list + "]"));
         }
 
         /// <summary>The table of an item's fixed person list (column ID: the person id).</summary>

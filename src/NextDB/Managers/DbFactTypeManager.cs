@@ -94,7 +94,7 @@ namespace FTM.Data.NextDB.Managers
         }
 
         /// <summary>Writes the built-in types into an empty table of a writable tree, without undo steps or events.</summary>
-        private void EnsureBuiltIn()
+        internal void EnsureBuiltIn()
         {
             if (_checked) return;
             _checked = true;

@@ -408,15 +408,19 @@ namespace FTM.Data.NextDB.Managers
         private IEnumerable<int> FourColorsGroup(int rootPersonId, bool fatherSide, bool grandfather, bool withDescendants)
         {
             var family = new Family(this);
+            // The line holds the root and the parent too, as the colour group built from the root does (DbDynamicFilterManager.FourColorLines).
+            var group = new HashSet<int> { rootPersonId };
             var parent = family.PreferredParents(rootPersonId);
             int first = fatherSide ? parent.Item1 : parent.Item2;
-            if (first <= 0) return new List<int>();
+            if (first <= 0) return group.ToList();
+            group.Add(first);
             var grandparents = family.PreferredParents(first);
             int start = grandfather ? grandparents.Item1 : grandparents.Item2;
-            if (start <= 0) return new List<int>();
-            var group = new HashSet<int>(family.Ancestors(start));
+            if (start <= 0) return group.ToList();
+            var ancestors = family.Ancestors(start);
+            group.UnionWith(ancestors);
             if (withDescendants)
-                foreach (int member in group.ToList())
+                foreach (int member in ancestors)
                     group.UnionWith(family.Descendants(member));
             return group.ToList();
         }

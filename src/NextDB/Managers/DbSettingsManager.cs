@@ -6,13 +6,15 @@ using System.IO;
 using System.Runtime.CompilerServices;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
+using FTM.Shared.Commands;
 using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.NextDB.Managers
 {
     /// <summary>
     /// Settings are preferences of the tree, not its data: they are written straight to the
-    /// table, outside the open command's undo steps and history.
+    /// table, outside the history. A value changed while a command is open (setting the home
+    /// person, deleting the person who was home) is one of its undo steps.
     /// </summary>
     public class DbSettingsManager : DbDataManager<NextDbSetting>, IDbSettingsManager
     {
@@ -26,6 +28,14 @@ namespace FTM.Data.NextDB.Managers
         public void SetValue(string name, string value)
         {
             if (name == null) throw new ArgumentNullException(nameof(name));
+            TryGetValue(name, out string oldValue);
+            Write(name, value);
+            if (oldValue != value)
+                CommandManager.Current.CurrentBoundary?.Add(() => Write(name, oldValue), () => Write(name, value));
+        }
+
+        private void Write(string name, string value)
+        {
             Database.CheckWritable();
             using (var update = Database.CreateCommand("UPDATE [" + Table.TableName + "] SET Value = @p1 WHERE Name = @p0", name, value))
             {

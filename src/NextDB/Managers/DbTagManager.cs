@@ -17,6 +17,26 @@ namespace FTM.Data.NextDB.Managers
 
         protected override NextDbRecord NewRecordObject() => new NextDbTag(this);
 
+        /// <summary>The system tags every tree has (name, table): the person bookmark.</summary>
+        private static readonly object[][] BuiltIn = { new object[] { "SYS_BOOKMARK", NextDbPersonMetaData.Table.LinkTableID } };
+
+        private bool _checked;
+
+        /// <summary>Writes the missing system tags into a writable tree, without undo steps or events.</summary>
+        private void EnsureBuiltIn()
+        {
+            if (_checked) return;
+            _checked = true;
+            if (Database.IsReadOnly) return;
+            foreach (var row in BuiltIn)
+            {
+                if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE Name = @p0 AND TableID = @p1", row)) > 0) continue;
+                using (var cmd = Database.CreateCommand(
+                           "INSERT INTO [" + Table.TableName + "] (Name, TableID, ParentID, IsSystem, Emphasize) VALUES (@p0, @p1, 0, 1, 0)", row))
+                    cmd.ExecuteNonQuery();
+            }
+        }
+
         public event EventHandler<DataEventArgs> TagSaved
         {
             add => Saved += value;
@@ -41,11 +61,16 @@ namespace FTM.Data.NextDB.Managers
         public IDbTag GetTag(string name, int tableId)
         {
             if (name == null) return null;
+            EnsureBuiltIn();
             var tags = SelectOrdered("TableID = @p0 AND Name = @p1 COLLATE NOCASE", "ID", tableId, name);
             return tags.Count > 0 ? (IDbTag)tags[0] : null;
         }
 
-        public IList<IDbTag> GetAllTags(int tableId) => SelectOrdered("TableID = @p0", "Name COLLATE NOCASE, ID", tableId).Cast<IDbTag>().ToList();
+        public IList<IDbTag> GetAllTags(int tableId)
+        {
+            EnsureBuiltIn();
+            return SelectOrdered("TableID = @p0", "Name COLLATE NOCASE, ID", tableId).Cast<IDbTag>().ToList();
+        }
 
         public IList<IDbTag> GetTags(IDbDataObject row)
         {

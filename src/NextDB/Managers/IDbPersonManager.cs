@@ -63,16 +63,16 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>For each person with email facts, the addresses that pass the check.</summary>
         IDictionary<long, IList<string>> GetPersonsEmailFacts(Predicate<string> isEmailValid);
 
-        /// <summary>The father's father of the person and his ancestors (with descendants: and their descendants).</summary>
+        /// <summary>The father's father's line: the person, the father, the father's father and his ancestors (with descendants: and their descendants).</summary>
         IEnumerable<int> GetFourColorsFFAscendants(PersonID rootPersonId, bool withDescendants = false);
 
-        /// <summary>The father's mother of the person and her ancestors.</summary>
+        /// <summary>The father's mother's line: the person, the father, the father's mother and her ancestors.</summary>
         IEnumerable<int> GetFourColorsFMAscendants(PersonID rootPersonId, bool withDescendants = false);
 
-        /// <summary>The mother's father of the person and his ancestors.</summary>
+        /// <summary>The mother's father's line: the person, the mother, the mother's father and his ancestors.</summary>
         IEnumerable<int> GetFourColorsMFAscendants(PersonID rootPersonId, bool withDescendants = false);
 
-        /// <summary>The mother's mother of the person and her ancestors.</summary>
+        /// <summary>The mother's mother's line: the person, the mother, the mother's mother and her ancestors.</summary>
         IEnumerable<int> GetFourColorsMMAscendants(PersonID rootPersonId, bool withDescendants = false);
 
         /// <summary>All descendants of the person (not the person).</summary>

@@ -99,7 +99,7 @@ namespace FTM.Data.NextDB.Objects
         }
 
         /// <summary>The stored JSON form of template field values; null for null.</summary>
-        public static string SerializeTemplateData(object[] data)
+        private static string SerializeTemplateData(object[] data)
         {
             return data == null ? null : JsonConvert.SerializeObject(data, Formatting.None);
         }

@@ -21,7 +21,7 @@ namespace FTM.Data.NextDB.Objects
 
         public string Comment { get => GetString(3); set => Set(3, value); }
 
-        public string Footnote { get => GetString(4); set => Set(4, value); }
+        public string Footnote => GetString(4);
 
         public string Url { get => GetString(5); set => Set(5, value); }
 

@@ -3,7 +3,7 @@ using FTM.Data.NextDB.Managers;
 
 namespace FTM.Data.NextDB.Objects
 {
-    /// <summary>A citation link row (table SourceLink).</summary>
+    /// <summary>A citation link row (table SourceLink). The rating columns are read by the history builder only.</summary>
     public class NextDbSourceLink : NextDbRecord, IDbSourceLink
     {
         internal NextDbSourceLink(DbCitationLinkManager manager)
@@ -11,19 +11,13 @@ namespace FTM.Data.NextDB.Objects
         {
         }
 
-        public int LinkID { get => GetInt(1); internal set => Set(1, value); }
+        /// <summary>Record id of the owner.</summary>
+        public int LinkID => GetInt(1);
 
-        public int LinkTableID { get => GetInt(2); internal set => Set(2, value); }
+        /// <summary>The owner's table (its LinkTableID).</summary>
+        public int LinkTableID => GetInt(2);
 
-        public int SourceID { get => GetInt(3); internal set => Set(3, value); }
-
-        public int Stars { get => GetInt(4); set => Set(4, value); }
-
-        public string Justification { get => GetString(5); set => Set(5, value); }
-
-        public int CalcFlags { get => GetInt(6); set => Set(6, value); }
-
-        public bool Calculated { get => GetBool(7); set => Set(7, value); }
+        public int SourceID => GetInt(3);
 
         public int AssociatedFactID => LinkTableID == Manager.Database.DbFactManagerImpl.Table.LinkTableID ? LinkID : 0;
 

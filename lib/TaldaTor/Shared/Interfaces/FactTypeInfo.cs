@@ -30,7 +30,8 @@ namespace TaldaTor.Shared.Interfaces
         /// <summary>The fact carries a description.</summary>
         Description = 0x40,
         Custom = 0x100,
-        SubCustomFact = 0x200,
+        /// <summary>A custom type the program adds for a person's own texts (biography, story): a person fact.</summary>
+        SubCustomFact = 0x200 | IsFamilyParent | LinkedPerson,
         Advanced = 0x400,
     }
 }

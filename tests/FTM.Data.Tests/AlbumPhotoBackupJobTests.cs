@@ -1,0 +1,458 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using FTM.Data.AlbumWalk;
+using FTM.Data.CommandDescription;
+using FTM.Data.Commands;
+using FTM.Data.Commands.CommandCreators;
+using FTM.Data.Commands.Media;
+using FTM.Data.Commands.Person;
+using FTM.Data.Commands.TapMedia;
+using FTM.Data.NextDB;
+using FTM.Shared;
+using FTM.Shared.AlbumWalk;
+using FTM.Shared.AlbumWalk.SerializationModels;
+using FTM.Shared.Commands;
+using Newtonsoft.Json;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Data;
+using TaldaTor.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.Data.Tests
+{
+    /// <summary>
+    /// Album-walk (tap) stories, person photos, media backups and new files (jobs 46, 47, 48, 15, 43, 63),
+    /// run on a tree as the program runs them.
+    /// </summary>
+    [Collection("CommandManager")]
+    public class AlbumPhotoBackupJobTests : IDisposable
+    {
+        private readonly string _dir;
+        private readonly string _treePathBefore = FileUtils.FtmTreeDataFilePath;
+        private readonly List<string> _mediaDirs = new List<string>();
+
+        public AlbumPhotoBackupJobTests()
+        {
+            CommandManager.Current = new CommandManager();
+            _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        public void Dispose()
+        {
+            FileUtils.FtmTreeDataFilePath = _treePathBefore;
+            foreach (var dir in _mediaDirs.Append(_dir).Where(Directory.Exists))
+                Directory.Delete(dir, true);
+        }
+
+        // ---- job 46: tap-story spots ----
+
+        [Fact]
+        public void SpotMoveIsSavedToTheTapFileAndUndone()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                var pool = new AlbumWalkTapFilePool(tree.Data);
+
+                AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "20,30");
+                Assert.Equal("20,30", ReadSpot(media).Center);
+                Assert.Equal("Story spot moved", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+
+                CommandManager.Current.Undo();
+                Assert.Equal("10,10", ReadSpot(media).Center);
+                CommandManager.Current.Redo();
+                Assert.Equal("20,30", ReadSpot(media).Center);
+            }
+        }
+
+        [Fact]
+        public void UnchangedValueOrUnknownSpotRecordsNoStep()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                var pool = new AlbumWalkTapFilePool(tree.Data);
+
+                AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "10,10");
+                AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "s1", 5);
+                AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "missing", 9);
+
+                Assert.False(CommandManager.Current.CanUndo);
+            }
+        }
+
+        [Fact]
+        public void SpotEditsAreSavedAfterAPauseAndADragIsOneUndoStep()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                var tapFile = new AlbumWalkTapFilePool(tree.Data)[media];
+
+                tapFile.SetStorySpotCenter("s1", "11,11", true);
+                tapFile.SetStorySpotCenter("s1", "12,12", true);
+                tapFile.SetStorySpotRadius("s1", 8, true);
+                Assert.Equal("10,10", ReadSpot(media).Center);
+
+                // The aggregator saves on its timer, 1 s after the last change, and then stamps the media with the file's time.
+                var watch = Stopwatch.StartNew();
+                while (!(TryReadSpot(media)?.Radius == 8 && media.FileModifiedTime == File.GetLastWriteTimeUtc(media.Filename)))
+                {
+                    Assert.True(watch.ElapsedMilliseconds < 5000, "the spot changes were not saved");
+                    Thread.Sleep(50);
+                }
+                Assert.Equal("12,12", ReadSpot(media).Center);
+
+                CommandManager.Current.Undo();
+                Assert.Equal(5, ReadSpot(media).Radius);
+                Assert.Equal("12,12", ReadSpot(media).Center);
+                CommandManager.Current.Undo();
+                Assert.Equal("10,10", ReadSpot(media).Center);
+                Assert.False(CommandManager.Current.CanUndo);
+            }
+        }
+
+        [Fact]
+        public void LinkedPersonIsStoredByGuidResolvedFromTheTreeAndUndone()
+        {
+            using (var tree = OpenTree())
+            {
+                var ann = tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
+                var tom = tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Tom /Lee/"), Sex = Sex.Male });
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                var tapFile = new AlbumWalkTapFilePool(tree.Data)[media];
+
+                tapFile.SetStorySpotLinkedPerson("s1", ann, true);
+                tapFile.SetStorySpotLinkedPerson("s1", tom, true);
+                Assert.Equal((Guid)tom.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
+                var reloaded = new AlbumWalkTapFilePool(tree.Data)[media].TapData.TapFile.Spots.Single();
+                Assert.Equal(tom.ID, reloaded.Metadata.LinkedPerson.ID);
+
+                // A change of person is two steps: unlink the old one, link the new one.
+                CommandManager.Current.Undo();
+                Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
+                CommandManager.Current.Undo();
+                Assert.Equal((Guid)ann.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
+                CommandManager.Current.Undo();
+                Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
+            }
+        }
+
+        [Fact]
+        public void PoolKeepsOneTapFilePerMediaUntilCleared()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                var pool = new AlbumWalkTapFilePool(tree.Data);
+
+                var tapFile = pool[media];
+                var image = tapFile.ImageFilePath;
+                Assert.Same(tapFile, pool[media]);
+                Assert.Same(media, pool.GetAssociatedMedia(tapFile));
+                Assert.Same(tapFile, pool.CreateTemporary(media.Filename));
+                Assert.Null(pool[tree.Data.Media.Create(new MediaData { Filename = "" })]);
+
+                pool.Clear(media.Filename);
+                Assert.False(tapFile.IsValid);
+                Assert.False(File.Exists(image));
+                Assert.NotSame(tapFile, pool[media]);
+            }
+        }
+
+        // ---- job 47: tap background ----
+
+        [Fact]
+        public void TapBackgroundIsReplacedAndRevertedWithUndo()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+                WriteImage(media, "old");
+                var pool = new AlbumWalkTapFilePool(tree.Data);
+                var newImage = Path.Combine(_dir, "new.jpg");
+                File.WriteAllText(newImage, "new");
+
+                using (MediaCommandCreator.Create<CommandReplaceTapMediaBackground>(media))
+                    CommandManager.Current.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
+                Assert.Equal("new", ReadImage(media));
+                Assert.True(pool[media].HasBackup);
+                Assert.Equal("Story background replaced", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+
+                using (MediaCommandCreator.Create<CommandRestoreTapMediaBackground>(media))
+                    CommandManager.Current.Execute(new CommandRevertTapBackgroundMedia(pool, media));
+                Assert.Equal("old", ReadImage(media));
+                Assert.False(pool[media].HasBackup);
+
+                CommandManager.Current.Undo();
+                Assert.Equal("new", ReadImage(media));
+                Assert.True(pool[media].HasBackup);
+                CommandManager.Current.Undo();
+                Assert.Equal("old", ReadImage(media));
+                Assert.False(pool[media].HasBackup);
+                CommandManager.Current.Redo();
+                Assert.Equal("new", ReadImage(media));
+            }
+        }
+
+        // ---- job 48: album-walk node ----
+
+        [Fact]
+        public void AlbumNodeReadsItsAlbumAndFilesFromTheTree()
+        {
+            using (var tree = OpenTree())
+            {
+                var album = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "trip.tap"), FileType = FileTypeEnum.ImageFile });
+                var story = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.tap"), FileType = FileTypeEnum.AW, ParentID = (int)album.ID });
+                var photo = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.jpg"), FileType = FileTypeEnum.ImageFile });
+                Execute(tree, "INSERT INTO AwNode (MediaFileID, Payload) VALUES (@p0, @p1)", (int)album.ID, "{\"title\":\"Trip\",\"id\":\"a1\"}");
+                Execute(tree, "INSERT INTO AwNodeMedia (NodeID, FileName) VALUES (@p0, @p1)", 1, "p1.jpg");
+
+                var node = ((IFtmAwNodeContainer)album).FtmAwNode;
+                Assert.Equal(AlbumWalkNodeType.AWTap, node.Type);
+                Assert.Equal("Trip", node.AWAlbum.Title);
+                Assert.Equal("a1", node.AWAlbum.Id);
+                Assert.Equal(new[] { Path.Combine(tree.Db.MediaDirectory, "Albums", "p1.jpg") }, node.AlbumMediaFiles);
+                Assert.Equal(new[] { story.ID }, node.AlbumTapMediaFiles.Select(m => m.ID));
+                Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(tree.Data)[story]).Album.Title);
+                Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
+            }
+        }
+
+        // ---- job 15: person photo ----
+
+        [Fact]
+        public void PhotoIsCroppedIntoThePersonProfilesFolderKeptInTheTreeAndUndone()
+        {
+            using (var tree = OpenTree())
+            {
+                var ann = (FtmPerson)tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
+                var photo = CreateImageMedia(tree, "ann.png", 40, 30);
+                var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
+                Assert.Equal(Path.Combine(tree.Db.MediaDirectory, "Person Profiles", ann.ID + ".png"), profile);
+
+                using (PersonCommandCreator.Create<CommandSetPhoto>("Ann Lee", (int)ann.ID))
+                {
+                    ann.UpdateCroppedMedia(photo, new CropRect(10, 5, 20, 15, 40, 30, photo.FileHash));
+                    ann.RefreshPersonPhoto(null, true);
+                }
+
+                var shown = ((IPerson)ann).Photo;
+                Assert.Equal(profile, shown.Filename);
+                Assert.Equal(photo.ID, ((IFtmCroppedMedia)shown).SourceMedia.ID);
+                Assert.Equal(new Size(20, 15), ImageSize(profile));
+
+                CommandManager.Current.Undo();
+                Assert.Null(((IPerson)ann).Photo);
+                CommandManager.Current.Redo();
+                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+
+                tree.Reopen();
+                var reopened = (IPerson)tree.Data.People.Get(ann.ID);
+                Assert.Equal(profile, reopened.Photo.Filename);
+                Assert.Equal(HashUtil.GetFileMd5(profile), ((FtmPerson)reopened).PreferredMediaFileCrop.CroppedFileHash);
+            }
+        }
+
+        [Fact]
+        public void EditedAndRemovedPhotoAreUndone()
+        {
+            using (var tree = OpenTree())
+            {
+                var ann = (FtmPerson)tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
+                var photo = CreateImageMedia(tree, "ann.png", 40, 30);
+                var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
+                using (PersonCommandCreator.Create<CommandSetPhoto>("Ann Lee", (int)ann.ID))
+                {
+                    ann.UpdateCroppedMedia(photo, new CropRect(10, 5, 20, 15, 40, 30, photo.FileHash));
+                    ann.RefreshPersonPhoto(null, true);
+                }
+
+                using (PersonCommandCreator.Create<CommandEditPhoto>("Ann Lee", (int)ann.ID))
+                {
+                    ann.UpdateCroppedMedia(photo, new CropRect(0, 0, 8, 6, 40, 30, photo.FileHash));
+                    ann.RefreshPersonPhoto(null, true);
+                }
+                Assert.Equal(new Size(8, 6), ImageSize(((IPerson)ann).Photo.Filename));
+
+                using (PersonCommandCreator.Create<CommandRemovePhoto>("Ann Lee", (int)ann.ID))
+                    ((IPerson)ann).Photo = null;
+                Assert.Null(((IPerson)ann).Photo);
+                Assert.False(File.Exists(profile));
+
+                CommandManager.Current.Undo();
+                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+                Assert.Equal(new Size(8, 6), ImageSize(profile));
+                CommandManager.Current.Undo();
+                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+                Assert.Equal(new Size(20, 15), ImageSize(profile));
+            }
+        }
+
+        // ---- job 43: media backup ----
+
+        [Fact]
+        public void ReplacedMediaIsBackedUpAndRevertedWithUndo()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTextMedia(tree, "a.jpg", "original");
+                var edited = WriteFile("edited.jpg", "edited");
+
+                CommandManager.Current.Execute(new CommandReplaceMedia(edited, media));
+                Assert.Equal("edited", File.ReadAllText(media.Filename));
+                Assert.Equal(Path.Combine(tree.Db.MediaDirectory, "Darkroom Originals", $"a({media.ID}).jpg"), media.Backuper.GetBackupPath());
+                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+                Assert.NotNull(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+
+                CommandManager.Current.Execute(new CommandRevertMedia(media));
+                Assert.Equal("original", File.ReadAllText(media.Filename));
+                Assert.False(media.Backuper.IsBackupExists());
+                Assert.Null(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+
+                CommandManager.Current.Undo();
+                Assert.Equal("edited", File.ReadAllText(media.Filename));
+                Assert.True(media.Backuper.IsBackupExists());
+                CommandManager.Current.Undo();
+                Assert.Equal("original", File.ReadAllText(media.Filename));
+                Assert.False(media.Backuper.IsBackupExists());
+            }
+        }
+
+        [Fact]
+        public void BackupThatExistedBeforeSurvivesUndoAndEmptyNameMediaKeepsNoFile()
+        {
+            using (var tree = OpenTree())
+            {
+                var media = CreateTextMedia(tree, "a.jpg", "original");
+                CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("first.jpg", "first"), media));
+                CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("second.jpg", "second"), media));
+                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+
+                CommandManager.Current.Undo();
+                Assert.Equal("first", File.ReadAllText(media.Filename));
+                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+
+                // A media without a file name has no backup file; deleting its backup drops only the tree's record.
+                var empty = new EmptyNameMediaBackupController((int)media.ID, tree.Db.DbMediaFileOriginalManager);
+                Assert.False(empty.IsBackupExists());
+                Assert.NotEqual(empty.GetTempFilePath(), empty.GetTempFilePath());
+                empty.DeleteBackup(fileOnly: true);
+                Assert.NotNull(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+                empty.DeleteBackup();
+                Assert.Null(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+            }
+        }
+
+        // ---- job 63: new file ----
+
+        [Fact]
+        public void NewFileIsRecordedThenUndoneToTheTempFolderAndRedone()
+        {
+            var name = "new-" + Guid.NewGuid().ToString("N") + ".txt";
+            var path = WriteFile(name, "made");
+
+            CommandManager.Current.Execute(new CommandAddNewFile(new[] { path }));
+            Assert.Equal("made", File.ReadAllText(path));
+            Assert.True(CommandManager.Current.CanUndo);
+
+            CommandManager.Current.Undo();
+            Assert.False(File.Exists(path));
+            Assert.Equal("made", File.ReadAllText(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories).Single()));
+            CommandManager.Current.Redo();
+            Assert.Equal("made", File.ReadAllText(path));
+            Assert.Empty(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories));
+        }
+
+        // ---- helpers ----
+
+        /// <summary>A new tree, made the open tree of the program (its media folder holds profiles and backups).</summary>
+        private TestTree OpenTree()
+        {
+            var tree = new TestTree();
+            FileUtils.FtmTreeDataFilePath = tree.Path;
+            _mediaDirs.Add(tree.Db.MediaDirectory);
+            return tree;
+        }
+
+        private string WriteFile(string name, string text)
+        {
+            var path = Path.Combine(_dir, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        private IMedia CreateTextMedia(TestTree tree, string name, string text) =>
+            tree.Data.Media.Create(new MediaData { Filename = WriteFile(name, text), FileType = FileTypeEnum.ImageFile });
+
+        private IMedia CreateTapMedia(TestTree tree, params AWTapSpot[] spots)
+        {
+            var data = new AWTapData();
+            data.TapFile.Spots.AddRange(spots);
+            var path = WriteFile("story.tap", JsonConvert.SerializeObject(data));
+            return tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.AW });
+        }
+
+        private IMedia CreateImageMedia(TestTree tree, string name, int width, int height)
+        {
+            var path = Path.Combine(_dir, name);
+            using (var bitmap = new Bitmap(width, height))
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.SteelBlue);
+                bitmap.Save(path, ImageFormat.Png);
+            }
+            return tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.ImageFile });
+        }
+
+        private static Size ImageSize(string path)
+        {
+            using (var bitmap = new Bitmap(path))
+                return bitmap.Size;
+        }
+
+        /// <summary>Writes rows nothing in the library writes (album-walk nodes come with the tree); through IDbCommand, as this project does not reference Mono.Data.Sqlite.</summary>
+        private static void Execute(TestTree tree, string sql, params object[] args)
+        {
+            using (var cmd = (IDbCommand)typeof(FtmDatabaseNext).GetMethod("CreateCommand").Invoke(tree.Db, new object[] { sql, args }))
+                cmd.ExecuteNonQuery();
+        }
+
+        private static AWTapData ReadTap(IMedia media) => JsonConvert.DeserializeObject<AWTapData>(File.ReadAllText(media.Filename));
+
+        private static AWTapSpot ReadSpot(IMedia media) => ReadTap(media).TapFile.Spots.Single();
+
+        /// <summary>The spot, or null while the file is being written.</summary>
+        private static AWTapSpot TryReadSpot(IMedia media)
+        {
+            try
+            {
+                return ReadSpot(media);
+            }
+            catch (IOException)
+            {
+                return null;
+            }
+        }
+
+        private static void WriteImage(IMedia media, string text)
+        {
+            var data = ReadTap(media);
+            data.ImageName = "bg.jpg";
+            data.ImageData = Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
+            File.WriteAllText(media.Filename, JsonConvert.SerializeObject(data));
+        }
+
+        private static string ReadImage(IMedia media) => Encoding.UTF8.GetString(Convert.FromBase64String(ReadTap(media).ImageData));
+
+        private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
+    }
+}
