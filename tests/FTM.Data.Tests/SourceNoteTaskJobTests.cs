@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Notes;
 using FTM.Data.Commands.Repository;
@@ -127,6 +128,16 @@ namespace FTM.Data.Tests
                 Assert.Equal("p. 4", tree.Data.Citations.GetAll().Single().Location);
                 CommandManager.Current.Undo();
                 Assert.Equal(0, tree.Data.Citations.Count);
+
+                // Made on a fact, a citation is linked to it; deleting it there deletes it from the tree.
+                var fact = NameFact(Person(tree, "Ann /Lee/"));
+                var onFact = Citations(fact).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 6" });
+                Assert.Equal("p. 6", Citations(ms).GetAll().Single().Location);
+                using (SourceCommandCreator.Create<CommandDeleteCitation>((int)onFact.ID, onFact.ToString()))
+                    Citations(fact).Delete(onFact);
+                Assert.Equal(0, tree.Data.Citations.Count);
+                CommandManager.Current.Undo();
+                Assert.Equal("p. 6", Citations(fact).GetAll().Single().Location);
                 Assert.Equal(3, ((IDataService)tree.Data).CalculateEvidenceScore(true, null, true, true));
             }
         }
@@ -171,7 +182,7 @@ namespace FTM.Data.Tests
         // ---- job 37: citation and source queries ----
 
         [Fact]
-        public void CitationQueriesFindLinkedUnlinkedAndFilteredCitations()
+        public async Task CitationQueriesFindLinkedUnlinkedAndFilteredCitations()
         {
             using (var tree = new TestTree())
             {
@@ -185,6 +196,7 @@ namespace FTM.Data.Tests
                 Citations(NameFact(ann)).Attach(cited);
 
                 Assert.Equal(new[] { loose.ID }, tree.Data.Citations.GetUnlinkedCitations(default(SourceListFilterType)).Select(c => c.ID));
+                Assert.Equal(2, tree.Data.Citations.GetAssociatedCitations().Count());
                 Assert.Equal(NameFact(ann), ((IOwned)tree.Data.Citations.GetReferences(cited).Single()).Owner);
                 Assert.Equal(loose.ID, tree.Data.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 9" }).ID);
                 Assert.Null(tree.Data.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 10" }));
@@ -200,8 +212,8 @@ namespace FTM.Data.Tests
                 var webLink = NextDbLinks.NewLinkedRow(tree.Db.DbWebLinkManagerImpl, (int)loose.ID, NextDbSourceMetaData.Table.LinkTableID);
                 webLink.Save();
                 Assert.Equal(new[] { loose.ID }, ((IFtmCitationManagerForMerge)tree.Data.Citations).GetCitationsByWebLinkId(webLink.ID).Select(c => c.ID));
-                var sorted = ((ISortedCitation)tree.Data.Citations).CreatePreparedCitationSortedList(
-                    new Dictionary<int, string> { { (int)cited.ID, "Census" }, { (int)loose.ID, "bible" } }).Result;
+                var sorted = await ((ISortedCitation)tree.Data.Citations).CreatePreparedCitationSortedList(
+                    new Dictionary<int, string> { { (int)cited.ID, "Census" }, { (int)loose.ID, "bible" } });
                 Assert.Equal(new[] { (int)loose.ID, (int)cited.ID }, sorted.GetOrderedIDs());
             }
         }
@@ -491,12 +503,12 @@ namespace FTM.Data.Tests
         }
 
         [Fact]
-        public void SourceAndRepositoryListsAreSortedAndFollowChanges()
+        public async Task SourceAndRepositoryListsAreSortedAndFollowChanges()
         {
             using (var tree = new TestTree())
             {
                 var b = tree.Data.MasterSources.Create(new MasterSourceData { Title = "b census" });
-                var list = ((IFtmMasterSourceManager)tree.Data.MasterSources).GetSortedByTitle().Result;
+                var list = await ((IFtmMasterSourceManager)tree.Data.MasterSources).GetSortedByTitle();
                 var a = tree.Data.MasterSources.Create(new MasterSourceData { Title = "A bible" });
                 Assert.Equal(new[] { "A bible", "b census" }, tree.Data.MasterSources.GetAll().Select(m => m.Title));
                 Assert.Equal(new[] { (int)a.ID, (int)b.ID }, list.GetOrderedIDs());
@@ -506,7 +518,7 @@ namespace FTM.Data.Tests
                 Assert.Equal("0 early census", list[0].Title);
                 Assert.Equal(1, list.Count);
 
-                var names = ((IFtmRepositoryManager)tree.Data.Repositories).GetSortedByName().Result;
+                var names = await ((IFtmRepositoryManager)tree.Data.Repositories).GetSortedByName();
                 var z = tree.Data.Repositories.Create(new RepositoryData { Name = "z" });
                 var y = tree.Data.Repositories.Create(new RepositoryData { Name = "Y" });
                 Assert.Equal(new[] { (int)y.ID, (int)z.ID }, names.GetOrderedIDs());

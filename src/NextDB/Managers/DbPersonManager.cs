@@ -289,7 +289,7 @@ namespace FTM.Data.NextDB.Managers
         {
             var all = GetAll();
             IEnumerable<int> adultsOrEmail = all.Where(IsAdultLivingOrHasEmail).Select(p => p.ID).ToList();
-            IEnumerable<int> livingSet = all.Where(p => p.LivingState == 1).Select(p => p.ID).ToList();
+            IEnumerable<int> livingSet = all.Where(IsLivingAdult).Select(p => p.ID).ToList();
             return Tuple.Create(adultsOrEmail, livingSet);
         }
 

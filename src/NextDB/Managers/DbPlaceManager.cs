@@ -16,7 +16,7 @@ namespace FTM.Data.NextDB.Managers
     /// The Place table. Facts name their place by the PlaceID column of the Fact table, which is
     /// what the reference lookups read.
     /// </summary>
-    public class DbPlaceManager : DbDataManager<NextDbPlace>, IDbPlaceManager, IExtendedDbPlaceManager
+    public class DbPlaceManager : DbDataManager<NextDbPlace>, IDbPlaceManager, IExtendedDbPlaceManager, IDbPlaceManagerForReports
     {
         public DbPlaceManager(FtmDatabaseNext database)
             : base(database, NextDbPlaceMetaData.Table)
@@ -97,6 +97,36 @@ namespace FTM.Data.NextDB.Managers
             string sql = PersonPlacesSql("1");
             if (sql == null) return false;
             return Scalar("SELECT EXISTS (" + string.Format(sql, FactPlaceColumn) + ")", PersonPlacesArgs(personId)) is object o && Convert.ToInt32(o) != 0;
+        }
+
+        /// <summary>
+        /// The places that the facts of the persons (their own and their relationships') name, each
+        /// once, in id order: the place's full name; the places of the tree that hold it by name
+        /// ("Illinois, USA" and "USA" for "Springfield, Illinois, USA"), nearest first; its standard
+        /// place (its authority code, or n for a place filed under the standard place n by the code
+        /// -n) with that place's full name and own name as the tree stores them (null when no place of
+        /// the tree has the code); and whether the place is itself a standard (global) place.
+        /// </summary>
+        public IEnumerable<(int place_id, string normal_set, IEnumerable<int> father_place_ids, int geo_place_id, string geo_normal_set, string geo_name_set, bool global)> GetPlaceDataForPlaceUsageReport(IEnumerable<int> personIds)
+        {
+            var used = new HashSet<int>();
+            foreach (int personId in (personIds ?? Enumerable.Empty<int>()).Distinct())
+                used.UnionWith(GetPlacesAssociatedWithPerson(personId));
+            var places = GetAll().OrderBy(p => p.ID).Select(p => (id: p.ID, name: p.Name.DecodePlaceName() ?? new PlaceName(string.Empty))).ToList();
+            var idsByName = places.ToLookup(p => p.name.Name, p => p.id, StringComparer.Ordinal);
+            var namesByCode = places.Where(p => p.name.Code > 0).ToLookup(p => p.name.Code.Value, p => p.name.Name);
+            var result = new List<(int, string, IEnumerable<int>, int, string, string, bool)>();
+            foreach (var place in places.Where(p => used.Contains(p.id)))
+            {
+                string[] parts = place.name.Name.Split(new[] { ", " }, StringSplitOptions.None);
+                var fathers = Enumerable.Range(1, Math.Max(0, parts.Length - 1))
+                    .SelectMany(i => idsByName[string.Join(", ", parts, i, parts.Length - i)]).Where(id => id != place.id).ToList();
+                int code = place.name.Code ?? 0;
+                int geo = code > 0 ? code : code < -1 ? -code : 0;
+                string geoName = geo > 0 ? namesByCode[geo].FirstOrDefault() : null;
+                result.Add((place.id, place.name.Name, fathers, geo, geoName, geoName?.Split(new[] { ", " }, StringSplitOptions.None)[0], code > 0));
+            }
+            return result;
         }
 
         /// <summary>The facts that name the place, in id order.</summary>

@@ -16,7 +16,7 @@ namespace FTM.Data.NextDB.Managers.Extended
         /// <summary>The living adults.</summary>
         IEnumerable<long> GetIsLivingAdultPersonIds();
 
-        /// <summary>The persons that are living adults or have an email fact, and the persons whose living state is set by hand to living.</summary>
+        /// <summary>The persons that are living adults or have an email fact, and the living adults (the two queries above in one pass).</summary>
         Tuple<IEnumerable<int>, IEnumerable<int>> GetAdultLivingOrHasEmailAndIsLivingIDs();
 
         /// <summary>Those of the persons that are living adults or have an email fact.</summary>
