@@ -786,7 +786,7 @@ namespace FTM.Data
                 return false;
             }
 
-            return (destPersonId != TaldaTor.Shared.Interfaces.PersonID.None);
+            return (destPersonId != (TaldaTor.Shared.Interfaces.PersonID)(string)null);
         }
 
         #endregion
@@ -797,7 +797,7 @@ namespace FTM.Data
         {
             // A null result from the manager is reported as 0, the value the other filter methods
             // treat as "no filter".
-            return _dbNext.DbDynamicFilterManager.AddDynamicFilter(Enumerable.Empty<long>(), name, DynamicFilterType.Default, 0, color, isFroze, false)?.ID ?? 0;
+            return _dbNext.DbDynamicFilterManager.AddDynamicFilter(Enumerable.Empty<long>(), name, DynamicFilterType.Regular, 0, color, isFroze, false)?.ID ?? 0;
         }
 
         public int AddCustomGroup(IEnumerable<long> persons, Color? color, string name)

@@ -28,8 +28,6 @@ namespace FTM.Data.DB
 
         public static FactTypeClass operator &(FactTypeClass a, FactTypeClass b) => new FactTypeClass(a._value & b._value);
 
-        public static FactTypeClass operator |(FactTypeClass a, FactTypeClass b) => new FactTypeClass(a._value | b._value);
-
         public static FactTypeInfo operator &(FactTypeClass a, FactTypeInfo b) => (FactTypeInfo)(a._value & (int)b);
 
         public static bool operator ==(FactTypeClass a, FactTypeClass b) => a._value == b._value;

@@ -19,8 +19,5 @@ namespace FTM.Data.DB
 
         /// <summary>The first colour, null when the filter has none.</summary>
         Color? Color1 { get; }
-
-        /// <summary>A frozen filter keeps its persons until it is refreshed explicitly.</summary>
-        bool IsFroze { get; }
     }
 }

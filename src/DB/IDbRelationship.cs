@@ -29,8 +29,6 @@ namespace FTM.Data.DB
 
         IList<IDbMediaFile> MediaFiles { get; }
 
-        IList<IDbNote> Notes { get; }
-
         /// <summary>Links the person as a child of the relationship and saves the link; an existing link is returned as it is.</summary>
         IDbChildRelationship AddChild(IDbPerson child);
 

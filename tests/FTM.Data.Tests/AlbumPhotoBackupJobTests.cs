@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.Data;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -37,135 +35,113 @@ namespace FTM.Data.Tests
     {
         private readonly string _dir;
         private readonly string _treePathBefore = FileUtils.FtmTreeDataFilePath;
-        private readonly List<string> _mediaDirs = new List<string>();
+        private readonly TestTree _tree = new TestTree();
 
+        /// <summary>The new tree is made the open tree of the program (its media folder holds profiles and backups).</summary>
         public AlbumPhotoBackupJobTests()
         {
             CommandManager.Current = new CommandManager();
+            FileUtils.FtmTreeDataFilePath = _tree.Path;
             _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"))).FullName;
         }
 
         public void Dispose()
         {
             FileUtils.FtmTreeDataFilePath = _treePathBefore;
-            foreach (var dir in _mediaDirs.Append(_dir).Where(Directory.Exists))
-                Directory.Delete(dir, true);
+            _tree.Dispose();
+            Directory.Delete(_dir, true);
         }
 
         // ---- job 46: tap-story spots ----
 
         [Fact]
-        public void SpotMoveIsSavedToTheTapFileAndUndone()
+        public void SpotMoveIsSavedToTheTapFileAndUndoneAndAnUnchangedValueOrUnknownSpotRecordsNoStep()
         {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                var pool = new AlbumWalkTapFilePool(tree.Data);
+            var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+            var pool = new AlbumWalkTapFilePool(_tree.Data);
+            AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "10,10");
+            AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "s1", 5);
+            AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "missing", 9);
+            Assert.False(CommandManager.Current.CanUndo);
 
-                AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "20,30");
-                Assert.Equal("20,30", ReadSpot(media).Center);
-                Assert.Equal("Story spot moved", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+            AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "20,30");
+            Assert.Equal("20,30", ReadSpot(media).Center);
+            Assert.Equal("Story spot moved", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
 
-                CommandManager.Current.Undo();
-                Assert.Equal("10,10", ReadSpot(media).Center);
-                CommandManager.Current.Redo();
-                Assert.Equal("20,30", ReadSpot(media).Center);
-            }
-        }
-
-        [Fact]
-        public void UnchangedValueOrUnknownSpotRecordsNoStep()
-        {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                var pool = new AlbumWalkTapFilePool(tree.Data);
-
-                AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "10,10");
-                AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "s1", 5);
-                AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "missing", 9);
-
-                Assert.False(CommandManager.Current.CanUndo);
-            }
+            CommandManager.Current.Undo();
+            Assert.Equal("10,10", ReadSpot(media).Center);
+            CommandManager.Current.Redo();
+            Assert.Equal("20,30", ReadSpot(media).Center);
         }
 
         [Fact]
         public void SpotEditsAreSavedAfterAPauseAndADragIsOneUndoStep()
         {
-            using (var tree = OpenTree())
+            var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+            var tapFile = new AlbumWalkTapFilePool(_tree.Data)[media];
+
+            tapFile.SetStorySpotCenter("s1", "11,11", true);
+            tapFile.SetStorySpotCenter("s1", "12,12", true);
+            tapFile.SetStorySpotRadius("s1", 8, true);
+            Assert.Equal("10,10", ReadSpot(media).Center);
+
+            // The aggregator saves on its timer, 1 s after the last change, and then stamps the media with the file's time.
+            var watch = Stopwatch.StartNew();
+            while (!(TryReadSpot(media)?.Radius == 8 && media.FileModifiedTime == File.GetLastWriteTimeUtc(media.Filename)))
             {
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                var tapFile = new AlbumWalkTapFilePool(tree.Data)[media];
-
-                tapFile.SetStorySpotCenter("s1", "11,11", true);
-                tapFile.SetStorySpotCenter("s1", "12,12", true);
-                tapFile.SetStorySpotRadius("s1", 8, true);
-                Assert.Equal("10,10", ReadSpot(media).Center);
-
-                // The aggregator saves on its timer, 1 s after the last change, and then stamps the media with the file's time.
-                var watch = Stopwatch.StartNew();
-                while (!(TryReadSpot(media)?.Radius == 8 && media.FileModifiedTime == File.GetLastWriteTimeUtc(media.Filename)))
-                {
-                    Assert.True(watch.ElapsedMilliseconds < 5000, "the spot changes were not saved");
-                    Thread.Sleep(50);
-                }
-                Assert.Equal("12,12", ReadSpot(media).Center);
-
-                CommandManager.Current.Undo();
-                Assert.Equal(5, ReadSpot(media).Radius);
-                Assert.Equal("12,12", ReadSpot(media).Center);
-                CommandManager.Current.Undo();
-                Assert.Equal("10,10", ReadSpot(media).Center);
-                Assert.False(CommandManager.Current.CanUndo);
+                Assert.True(watch.ElapsedMilliseconds < 5000, "the spot changes were not saved");
+                Thread.Sleep(50);
             }
+            Assert.Equal("12,12", ReadSpot(media).Center);
+
+            CommandManager.Current.Undo();
+            Assert.Equal(5, ReadSpot(media).Radius);
+            Assert.Equal("12,12", ReadSpot(media).Center);
+            CommandManager.Current.Undo();
+            Assert.Equal("10,10", ReadSpot(media).Center);
+            Assert.False(CommandManager.Current.CanUndo);
         }
 
         [Fact]
         public void LinkedPersonIsStoredByGuidResolvedFromTheTreeAndUndone()
         {
-            using (var tree = OpenTree())
-            {
-                var ann = tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
-                var tom = tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Tom /Lee/"), Sex = Sex.Male });
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                var tapFile = new AlbumWalkTapFilePool(tree.Data)[media];
+            var ann = _tree.Person("Ann /Lee/");
+            var tom = _tree.Person("Tom /Lee/", Sex.Male);
+            var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+            var tapFile = new AlbumWalkTapFilePool(_tree.Data)[media];
 
-                tapFile.SetStorySpotLinkedPerson("s1", ann, true);
-                tapFile.SetStorySpotLinkedPerson("s1", tom, true);
-                Assert.Equal((Guid)tom.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
-                var reloaded = new AlbumWalkTapFilePool(tree.Data)[media].TapData.TapFile.Spots.Single();
-                Assert.Equal(tom.ID, reloaded.Metadata.LinkedPerson.ID);
+            tapFile.SetStorySpotLinkedPerson("s1", ann, true);
+            tapFile.SetStorySpotLinkedPerson("s1", tom, true);
+            Assert.Equal((Guid)tom.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
+            var reloaded = new AlbumWalkTapFilePool(_tree.Data)[media].TapData.TapFile.Spots.Single();
+            Assert.Equal(tom.ID, reloaded.Metadata.LinkedPerson.ID);
 
-                // A change of person is two steps: unlink the old one, link the new one.
-                CommandManager.Current.Undo();
-                Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
-                CommandManager.Current.Undo();
-                Assert.Equal((Guid)ann.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
-                CommandManager.Current.Undo();
-                Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
-            }
+            // A change of person is two steps: unlink the old one, link the new one.
+            CommandManager.Current.Undo();
+            Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
+            CommandManager.Current.Undo();
+            Assert.Equal((Guid)ann.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
+            CommandManager.Current.Undo();
+            Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
         }
 
         [Fact]
         public void PoolKeepsOneTapFilePerMediaUntilCleared()
         {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                var pool = new AlbumWalkTapFilePool(tree.Data);
+            var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+            var pool = new AlbumWalkTapFilePool(_tree.Data);
 
-                var tapFile = pool[media];
-                var image = tapFile.ImageFilePath;
-                Assert.Same(tapFile, pool[media]);
-                Assert.Same(media, pool.GetAssociatedMedia(tapFile));
-                Assert.Same(tapFile, pool.CreateTemporary(media.Filename));
-                Assert.Null(pool[tree.Data.Media.Create(new MediaData { Filename = "" })]);
+            var tapFile = pool[media];
+            var image = tapFile.ImageFilePath;
+            Assert.Same(tapFile, pool[media]);
+            Assert.Same(media, pool.GetAssociatedMedia(tapFile));
+            Assert.Same(tapFile, pool.CreateTemporary(media.Filename));
+            Assert.Null(pool[_tree.Data.Media.Create(new MediaData { Filename = "" })]);
 
-                pool.Clear(media.Filename);
-                Assert.False(tapFile.IsValid);
-                Assert.False(File.Exists(image));
-                Assert.NotSame(tapFile, pool[media]);
-            }
+            pool.Clear(media.Filename);
+            Assert.False(tapFile.IsValid);
+            Assert.False(File.Exists(image));
+            Assert.NotSame(tapFile, pool[media]);
         }
 
         // ---- job 47: tap background ----
@@ -173,34 +149,31 @@ namespace FTM.Data.Tests
         [Fact]
         public void TapBackgroundIsReplacedAndRevertedWithUndo()
         {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTapMedia(tree, new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-                WriteImage(media, "old");
-                var pool = new AlbumWalkTapFilePool(tree.Data);
-                var newImage = Path.Combine(_dir, "new.jpg");
-                File.WriteAllText(newImage, "new");
+            var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
+            WriteImage(media, "old");
+            var pool = new AlbumWalkTapFilePool(_tree.Data);
+            var newImage = Path.Combine(_dir, "new.jpg");
+            File.WriteAllText(newImage, "new");
 
-                using (MediaCommandCreator.Create<CommandReplaceTapMediaBackground>(media))
-                    CommandManager.Current.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
-                Assert.Equal("new", ReadImage(media));
-                Assert.True(pool[media].HasBackup);
-                Assert.Equal("Story background replaced", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+            using (MediaCommandCreator.Create<CommandReplaceTapMediaBackground>(media))
+                CommandManager.Current.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
+            Assert.Equal("new", ReadImage(media));
+            Assert.True(pool[media].HasBackup);
+            Assert.Equal("Story background replaced", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
 
-                using (MediaCommandCreator.Create<CommandRestoreTapMediaBackground>(media))
-                    CommandManager.Current.Execute(new CommandRevertTapBackgroundMedia(pool, media));
-                Assert.Equal("old", ReadImage(media));
-                Assert.False(pool[media].HasBackup);
+            using (MediaCommandCreator.Create<CommandRestoreTapMediaBackground>(media))
+                CommandManager.Current.Execute(new CommandRevertTapBackgroundMedia(pool, media));
+            Assert.Equal("old", ReadImage(media));
+            Assert.False(pool[media].HasBackup);
 
-                CommandManager.Current.Undo();
-                Assert.Equal("new", ReadImage(media));
-                Assert.True(pool[media].HasBackup);
-                CommandManager.Current.Undo();
-                Assert.Equal("old", ReadImage(media));
-                Assert.False(pool[media].HasBackup);
-                CommandManager.Current.Redo();
-                Assert.Equal("new", ReadImage(media));
-            }
+            CommandManager.Current.Undo();
+            Assert.Equal("new", ReadImage(media));
+            Assert.True(pool[media].HasBackup);
+            CommandManager.Current.Undo();
+            Assert.Equal("old", ReadImage(media));
+            Assert.False(pool[media].HasBackup);
+            CommandManager.Current.Redo();
+            Assert.Equal("new", ReadImage(media));
         }
 
         // ---- job 48: album-walk node ----
@@ -208,23 +181,20 @@ namespace FTM.Data.Tests
         [Fact]
         public void AlbumNodeReadsItsAlbumAndFilesFromTheTree()
         {
-            using (var tree = OpenTree())
-            {
-                var album = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "trip.tap"), FileType = FileTypeEnum.ImageFile });
-                var story = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.tap"), FileType = FileTypeEnum.AW, ParentID = (int)album.ID });
-                var photo = tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.jpg"), FileType = FileTypeEnum.ImageFile });
-                Execute(tree, "INSERT INTO AwNode (MediaFileID, Payload) VALUES (@p0, @p1)", (int)album.ID, "{\"title\":\"Trip\",\"id\":\"a1\"}");
-                Execute(tree, "INSERT INTO AwNodeMedia (NodeID, FileName) VALUES (@p0, @p1)", 1, "p1.jpg");
+            var album = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "trip.tap"), FileType = FileTypeEnum.ImageFile });
+            var story = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.tap"), FileType = FileTypeEnum.AW, ParentID = (int)album.ID });
+            var photo = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.jpg"), FileType = FileTypeEnum.ImageFile });
+            Execute("INSERT INTO AwNode (MediaFileID, Payload) VALUES (@p0, @p1)", (int)album.ID, "{\"title\":\"Trip\",\"id\":\"a1\"}");
+            Execute("INSERT INTO AwNodeMedia (NodeID, FileName) VALUES (@p0, @p1)", 1, "p1.jpg");
 
-                var node = ((IFtmAwNodeContainer)album).FtmAwNode;
-                Assert.Equal(AlbumWalkNodeType.AWTap, node.Type);
-                Assert.Equal("Trip", node.AWAlbum.Title);
-                Assert.Equal("a1", node.AWAlbum.Id);
-                Assert.Equal(new[] { Path.Combine(tree.Db.MediaDirectory, "Albums", "p1.jpg") }, node.AlbumMediaFiles);
-                Assert.Equal(new[] { story.ID }, node.AlbumTapMediaFiles.Select(m => m.ID));
-                Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(tree.Data)[story]).Album.Title);
-                Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
-            }
+            var node = ((IFtmAwNodeContainer)album).FtmAwNode;
+            Assert.Equal(AlbumWalkNodeType.AWTap, node.Type);
+            Assert.Equal("Trip", node.AWAlbum.Title);
+            Assert.Equal("a1", node.AWAlbum.Id);
+            Assert.Equal(new[] { Path.Combine(_tree.Db.MediaDirectory, "Albums", "p1.jpg") }, node.AlbumMediaFiles);
+            Assert.Equal(new[] { story.ID }, node.AlbumTapMediaFiles.Select(m => m.ID));
+            Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(_tree.Data)[story]).Album.Title);
+            Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
         }
 
         // ---- job 15: person photo ----
@@ -232,69 +202,51 @@ namespace FTM.Data.Tests
         [Fact]
         public void PhotoIsCroppedIntoThePersonProfilesFolderKeptInTheTreeAndUndone()
         {
-            using (var tree = OpenTree())
-            {
-                var ann = (FtmPerson)tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
-                var photo = CreateImageMedia(tree, "ann.png", 40, 30);
-                var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
-                Assert.Equal(Path.Combine(tree.Db.MediaDirectory, "Person Profiles", ann.ID + ".png"), profile);
+            var ann = (FtmPerson)_tree.Person("Ann /Lee/");
+            var photo = CreateImageMedia("ann.png", 40, 30);
+            var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
+            Assert.Equal(Path.Combine(_tree.Db.MediaDirectory, "Person Profiles", ann.ID + ".png"), profile);
 
-                using (PersonCommandCreator.Create<CommandSetPhoto>("Ann Lee", (int)ann.ID))
-                {
-                    ann.UpdateCroppedMedia(photo, new CropRect(10, 5, 20, 15, 40, 30, photo.FileHash));
-                    ann.RefreshPersonPhoto(null, true);
-                }
+            Crop<CommandSetPhoto>(ann, photo, 10, 5, 20, 15);
 
-                var shown = ((IPerson)ann).Photo;
-                Assert.Equal(profile, shown.Filename);
-                Assert.Equal(photo.ID, ((IFtmCroppedMedia)shown).SourceMedia.ID);
-                Assert.Equal(new Size(20, 15), ImageSize(profile));
+            var shown = ((IPerson)ann).Photo;
+            Assert.Equal(profile, shown.Filename);
+            Assert.Equal(photo.ID, ((IFtmCroppedMedia)shown).SourceMedia.ID);
+            Assert.Equal(new Size(20, 15), ImageSize(profile));
 
-                CommandManager.Current.Undo();
-                Assert.Null(((IPerson)ann).Photo);
-                CommandManager.Current.Redo();
-                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+            CommandManager.Current.Undo();
+            Assert.Null(((IPerson)ann).Photo);
+            CommandManager.Current.Redo();
+            Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
 
-                tree.Reopen();
-                var reopened = (IPerson)tree.Data.People.Get(ann.ID);
-                Assert.Equal(profile, reopened.Photo.Filename);
-                Assert.Equal(HashUtil.GetFileMd5(profile), ((FtmPerson)reopened).PreferredMediaFileCrop.CroppedFileHash);
-            }
+            _tree.Reopen();
+            var reopened = (IPerson)_tree.Data.People.Get(ann.ID);
+            Assert.Equal(profile, reopened.Photo.Filename);
+            Assert.Equal(HashUtil.GetFileMd5(profile), ((FtmPerson)reopened).PreferredMediaFileCrop.CroppedFileHash);
         }
 
         [Fact]
         public void EditedAndRemovedPhotoAreUndone()
         {
-            using (var tree = OpenTree())
-            {
-                var ann = (FtmPerson)tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
-                var photo = CreateImageMedia(tree, "ann.png", 40, 30);
-                var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
-                using (PersonCommandCreator.Create<CommandSetPhoto>("Ann Lee", (int)ann.ID))
-                {
-                    ann.UpdateCroppedMedia(photo, new CropRect(10, 5, 20, 15, 40, 30, photo.FileHash));
-                    ann.RefreshPersonPhoto(null, true);
-                }
+            var ann = (FtmPerson)_tree.Person("Ann /Lee/");
+            var photo = CreateImageMedia("ann.png", 40, 30);
+            var profile = PersonProfilesUtil.ConstructMediaPath((int)ann.ID);
+            Crop<CommandSetPhoto>(ann, photo, 10, 5, 20, 15);
 
-                using (PersonCommandCreator.Create<CommandEditPhoto>("Ann Lee", (int)ann.ID))
-                {
-                    ann.UpdateCroppedMedia(photo, new CropRect(0, 0, 8, 6, 40, 30, photo.FileHash));
-                    ann.RefreshPersonPhoto(null, true);
-                }
-                Assert.Equal(new Size(8, 6), ImageSize(((IPerson)ann).Photo.Filename));
+            Crop<CommandEditPhoto>(ann, photo, 0, 0, 8, 6);
+            Assert.Equal(new Size(8, 6), ImageSize(((IPerson)ann).Photo.Filename));
 
-                using (PersonCommandCreator.Create<CommandRemovePhoto>("Ann Lee", (int)ann.ID))
-                    ((IPerson)ann).Photo = null;
-                Assert.Null(((IPerson)ann).Photo);
-                Assert.False(File.Exists(profile));
+            using (PersonCommandCreator.Create<CommandRemovePhoto>("Ann Lee", (int)ann.ID))
+                ((IPerson)ann).Photo = null;
+            Assert.Null(((IPerson)ann).Photo);
+            Assert.False(File.Exists(profile));
 
-                CommandManager.Current.Undo();
-                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
-                Assert.Equal(new Size(8, 6), ImageSize(profile));
-                CommandManager.Current.Undo();
-                Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
-                Assert.Equal(new Size(20, 15), ImageSize(profile));
-            }
+            CommandManager.Current.Undo();
+            Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+            Assert.Equal(new Size(8, 6), ImageSize(profile));
+            CommandManager.Current.Undo();
+            Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
+            Assert.Equal(new Size(20, 15), ImageSize(profile));
         }
 
         // ---- job 43: media backup ----
@@ -302,54 +254,48 @@ namespace FTM.Data.Tests
         [Fact]
         public void ReplacedMediaIsBackedUpAndRevertedWithUndo()
         {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTextMedia(tree, "a.jpg", "original");
-                var edited = WriteFile("edited.jpg", "edited");
+            var media = CreateTextMedia("a.jpg", "original");
+            var edited = WriteFile("edited.jpg", "edited");
 
-                CommandManager.Current.Execute(new CommandReplaceMedia(edited, media));
-                Assert.Equal("edited", File.ReadAllText(media.Filename));
-                Assert.Equal(Path.Combine(tree.Db.MediaDirectory, "Darkroom Originals", $"a({media.ID}).jpg"), media.Backuper.GetBackupPath());
-                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
-                Assert.NotNull(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+            CommandManager.Current.Execute(new CommandReplaceMedia(edited, media));
+            Assert.Equal("edited", File.ReadAllText(media.Filename));
+            Assert.Equal(Path.Combine(_tree.Db.MediaDirectory, "Darkroom Originals", $"a({media.ID}).jpg"), media.Backuper.GetBackupPath());
+            Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+            Assert.NotNull(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
 
-                CommandManager.Current.Execute(new CommandRevertMedia(media));
-                Assert.Equal("original", File.ReadAllText(media.Filename));
-                Assert.False(media.Backuper.IsBackupExists());
-                Assert.Null(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+            CommandManager.Current.Execute(new CommandRevertMedia(media));
+            Assert.Equal("original", File.ReadAllText(media.Filename));
+            Assert.False(media.Backuper.IsBackupExists());
+            Assert.Null(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
 
-                CommandManager.Current.Undo();
-                Assert.Equal("edited", File.ReadAllText(media.Filename));
-                Assert.True(media.Backuper.IsBackupExists());
-                CommandManager.Current.Undo();
-                Assert.Equal("original", File.ReadAllText(media.Filename));
-                Assert.False(media.Backuper.IsBackupExists());
-            }
+            CommandManager.Current.Undo();
+            Assert.Equal("edited", File.ReadAllText(media.Filename));
+            Assert.True(media.Backuper.IsBackupExists());
+            CommandManager.Current.Undo();
+            Assert.Equal("original", File.ReadAllText(media.Filename));
+            Assert.False(media.Backuper.IsBackupExists());
         }
 
         [Fact]
         public void BackupThatExistedBeforeSurvivesUndoAndEmptyNameMediaKeepsNoFile()
         {
-            using (var tree = OpenTree())
-            {
-                var media = CreateTextMedia(tree, "a.jpg", "original");
-                CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("first.jpg", "first"), media));
-                CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("second.jpg", "second"), media));
-                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+            var media = CreateTextMedia("a.jpg", "original");
+            CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("first.jpg", "first"), media));
+            CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("second.jpg", "second"), media));
+            Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
 
-                CommandManager.Current.Undo();
-                Assert.Equal("first", File.ReadAllText(media.Filename));
-                Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
+            CommandManager.Current.Undo();
+            Assert.Equal("first", File.ReadAllText(media.Filename));
+            Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
 
-                // A media without a file name has no backup file; deleting its backup drops only the tree's record.
-                var empty = new EmptyNameMediaBackupController((int)media.ID, tree.Db.DbMediaFileOriginalManager);
-                Assert.False(empty.IsBackupExists());
-                Assert.NotEqual(empty.GetTempFilePath(), empty.GetTempFilePath());
-                empty.DeleteBackup(fileOnly: true);
-                Assert.NotNull(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
-                empty.DeleteBackup();
-                Assert.Null(tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
-            }
+            // A media without a file name has no backup file; deleting its backup drops only the tree's record.
+            var empty = new EmptyNameMediaBackupController((int)media.ID, _tree.Db.DbMediaFileOriginalManager);
+            Assert.False(empty.IsBackupExists());
+            Assert.NotEqual(empty.GetTempFilePath(), empty.GetTempFilePath());
+            empty.DeleteBackup(fileOnly: true);
+            Assert.NotNull(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
+            empty.DeleteBackup();
+            Assert.Null(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
         }
 
         // ---- job 63: new file ----
@@ -374,15 +320,6 @@ namespace FTM.Data.Tests
 
         // ---- helpers ----
 
-        /// <summary>A new tree, made the open tree of the program (its media folder holds profiles and backups).</summary>
-        private TestTree OpenTree()
-        {
-            var tree = new TestTree();
-            FileUtils.FtmTreeDataFilePath = tree.Path;
-            _mediaDirs.Add(tree.Db.MediaDirectory);
-            return tree;
-        }
-
         private string WriteFile(string name, string text)
         {
             var path = Path.Combine(_dir, name);
@@ -390,18 +327,18 @@ namespace FTM.Data.Tests
             return path;
         }
 
-        private IMedia CreateTextMedia(TestTree tree, string name, string text) =>
-            tree.Data.Media.Create(new MediaData { Filename = WriteFile(name, text), FileType = FileTypeEnum.ImageFile });
+        private IMedia CreateTextMedia(string name, string text) =>
+            _tree.Data.Media.Create(new MediaData { Filename = WriteFile(name, text), FileType = FileTypeEnum.ImageFile });
 
-        private IMedia CreateTapMedia(TestTree tree, params AWTapSpot[] spots)
+        private IMedia CreateTapMedia(params AWTapSpot[] spots)
         {
             var data = new AWTapData();
             data.TapFile.Spots.AddRange(spots);
             var path = WriteFile("story.tap", JsonConvert.SerializeObject(data));
-            return tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.AW });
+            return _tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.AW });
         }
 
-        private IMedia CreateImageMedia(TestTree tree, string name, int width, int height)
+        private IMedia CreateImageMedia(string name, int width, int height)
         {
             var path = Path.Combine(_dir, name);
             using (var bitmap = new Bitmap(width, height))
@@ -410,7 +347,17 @@ namespace FTM.Data.Tests
                     g.Clear(Color.SteelBlue);
                 bitmap.Save(path, ImageFormat.Png);
             }
-            return tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.ImageFile });
+            return _tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.ImageFile });
+        }
+
+        /// <summary>Crops the 40 x 30 photo into the person's picture under the photo command T, as the photo dialog does.</summary>
+        private static void Crop<T>(FtmPerson person, IMedia photo, int x, int y, int width, int height) where T : class, IPersonCommand
+        {
+            using (PersonCommandCreator.Create<T>("Ann Lee", (int)person.ID))
+            {
+                person.UpdateCroppedMedia(photo, new CropRect(x, y, width, height, 40, 30, photo.FileHash));
+                person.RefreshPersonPhoto(null, true);
+            }
         }
 
         private static Size ImageSize(string path)
@@ -419,10 +366,10 @@ namespace FTM.Data.Tests
                 return bitmap.Size;
         }
 
-        /// <summary>Writes rows nothing in the library writes (album-walk nodes come with the tree); through IDbCommand, as this project does not reference Mono.Data.Sqlite.</summary>
-        private static void Execute(TestTree tree, string sql, params object[] args)
+        /// <summary>Writes rows nothing in the library writes (album-walk nodes come with the tree).</summary>
+        private void Execute(string sql, params object[] args)
         {
-            using (var cmd = (IDbCommand)typeof(FtmDatabaseNext).GetMethod("CreateCommand").Invoke(tree.Db, new object[] { sql, args }))
+            using (var cmd = _tree.Db.CreateCommand(sql, args))
                 cmd.ExecuteNonQuery();
         }
 

@@ -36,10 +36,10 @@ namespace FTM.Data.Tests
         public ColorFilterStickyJobTests()
         {
             CommandManager.Current = new CommandManager();
-            _ff = Person("FF /A/", Sex.Male); _fm = Person("FM /B/", Sex.Female);
-            _mf = Person("MF /C/", Sex.Male); _mm = Person("MM /D/", Sex.Female);
-            _fa = Person("Fa /A/", Sex.Male); _mo = Person("Mo /C/", Sex.Female);
-            _root = Person("Root /A/", Sex.Male); _wife = Person("Wife /E/", Sex.Female); _kid = Person("Kid /A/", Sex.Male);
+            _ff = _tree.Person("FF /A/", Sex.Male); _fm = _tree.Person("FM /B/", Sex.Female);
+            _mf = _tree.Person("MF /C/", Sex.Male); _mm = _tree.Person("MM /D/", Sex.Female);
+            _fa = _tree.Person("Fa /A/", Sex.Male); _mo = _tree.Person("Mo /C/", Sex.Female);
+            _root = _tree.Person("Root /A/", Sex.Male); _wife = _tree.Person("Wife /E/", Sex.Female); _kid = _tree.Person("Kid /A/", Sex.Male);
             Child(_ff, _fm, _fa); Child(_mf, _mm, _mo); Child(_fa, _mo, _root); Child(_root, _wife, _kid);
             CommandManager.Current = new CommandManager();
         }
@@ -79,7 +79,7 @@ namespace FTM.Data.Tests
         }
 
         [Fact]
-        public void ColouringAncestorsStopsAtTheRoot()
+        public void ColouringAncestorsStopsAtTheRootAndWithDescendantsReplacesTheAncestorsOnlyGroupAndNullClearsIt()
         {
             Colors.ColorAllAncestors(_root, Color.Green, false);
 
@@ -90,17 +90,7 @@ namespace FTM.Data.Tests
             Assert.Empty(PersonColors(_kid));
             Assert.Equal("Ancestors colors changed", LastDescription());
 
-            CommandManager.Current.Undo();
-            Assert.Null(Colors.GetColorForAncestors(Id(_root)));
-            Assert.Empty(PersonColors(_ff));
-        }
-
-        [Fact]
-        public void AncestorsColourWithDescendantsReplacesTheAncestorsOnlyGroupAndNullClearsIt()
-        {
-            Colors.ColorAllAncestors(_root, Color.Green, false);
             Colors.ColorAllAncestors(_root, Color.Red, true);
-
             Assert.Null(Colors.GetColorForAncestors(Id(_root)));
             Assert.Equal(Argb(Color.Red), Argb(Colors.GetColorForAncestorsDescendants(Id(_root)).Value));
             Assert.Equal(new[] { Argb(Color.Red) }, PersonColors(_kid));
@@ -110,6 +100,14 @@ namespace FTM.Data.Tests
             Assert.Null(Colors.GetColorForAncestorsDescendants(Id(_root)));
             Assert.Empty(PersonColors(_ff));
             Assert.Equal("Ancestors colors cleared", LastDescription());
+
+            CommandManager.Current.Undo();
+            CommandManager.Current.Undo();
+            Assert.Equal(new[] { Argb(Color.Green) }, PersonColors(_ff));
+            Assert.Empty(PersonColors(_kid));
+            CommandManager.Current.Undo();
+            Assert.Null(Colors.GetColorForAncestors(Id(_root)));
+            Assert.Empty(PersonColors(_ff));
         }
 
         [Fact]
@@ -227,7 +225,7 @@ namespace FTM.Data.Tests
             long custom = Colors.SaveCustomGroup(new long[] { Id(_ff), Id(_kid) }, Color.Pink, "Mine");
             Colors.ColorAllDescendants(_root, Color.Yellow);
             long descendants = Colors.GetGroups(false).Single(g => g.RootPersonID == Id(_root)).GroupID;
-            IPerson grandchild = Person("Grand /A/", Sex.Female);
+            IPerson grandchild = _tree.Person("Grand /A/", Sex.Female);
             Child(_kid, null, grandchild);
 
             Colors.PauseUpdate();
@@ -271,7 +269,7 @@ namespace FTM.Data.Tests
         }
 
         [Fact]
-        public void OldVersionItemKeepsTheOldFiltersPersonsInItsOwnList()
+        public void OldVersionItemKeepsTheOldFiltersPersonsInItsOwnListThatUndoOfItsRemovalRestores()
         {
             int old = Dm.AddCustomGroup(new long[] { Id(_mm), Id(_mo) }, null, "Old");
             int filter = Dm.AddRegularDynamicFilter(null, "Copy");
@@ -285,8 +283,14 @@ namespace FTM.Data.Tests
             string temp = Dm.CreateTempFilterItemListWithIDs(new List<int> { (int)Id(_kid) });
             Assert.Equal(new[] { (int)Id(_kid) }, Dm.GetPersonsFromFilterData(new List<Tuple<string, int>> { Tuple.Create(temp, 1) }));
 
-            Dm.RemoveDynamicFilterItem(item);
+            using (new CommandBoundary("remove item"))
+                Dm.RemoveDynamicFilterItem(item);
             Assert.Equal(0, Dm.GetPersonsCountInFilterItemList(item));
+            Assert.Empty(Dm.GetAllDynamicFilterItemIds(filter));
+
+            CommandManager.Current.Undo();
+            Dm.RefreshDynamicFilter(filter);
+            Assert.Equal(new[] { Id(_mm), Id(_mo) }, Dm.GetDynamicFilterPersons(filter));
         }
 
         [Fact]
@@ -401,8 +405,6 @@ namespace FTM.Data.Tests
         // ---- helpers ----
 
         private const string IncludeAll = "{\"Type\":1}";
-
-        private IPerson Person(string name, Sex sex) => Dm.People.Create(new PersonData { Name = PersonName.Decode(name), Sex = sex });
 
         private void Child(IPerson father, IPerson mother, IPerson child)
         {

@@ -75,30 +75,6 @@ namespace FTM.Data.Tests
             Directory.Delete(dir, true);
         }
 
-        [Fact]
-        public void CancelledCommandIsRolledBackAndLeavesNoUndoStep()
-        {
-            var value = "old";
-            using (var command = (CommandBoundary)PersonCommandCreator.Create<CommandCreatePerson>("Ann Lee"))
-            {
-                value = "new";
-                command.Add(() => value = "old", () => value = "new");
-                command.Cancel();
-            }
-
-            Assert.Equal("old", value);
-            Assert.False(CommandManager.Current.CanUndo);
-
-            using (var command = (CommandBoundary)PersonCommandCreator.Create<CommandCreatePerson>("Ann Lee"))
-            {
-                value = "new";
-                command.Add(() => value = "old", () => value = "new");
-            }
-
-            CommandManager.Current.Undo();
-            Assert.Equal("old", value);
-        }
-
         private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
     }
 }

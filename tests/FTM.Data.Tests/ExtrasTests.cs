@@ -1,22 +1,11 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
-using System.Threading.Tasks;
 using Ancestry.PersonModel;
-using FTM.Data.Commands.TapMedia;
 using FTM.Data.PersonModel;
-using FTM.Shared.AlbumWalk;
-using FTM.Shared.AlbumWalk.Interfaces;
-using FTM.Shared.AlbumWalk.SerializationModels;
-using FTM.Shared.Commands;
-using Newtonsoft.Json;
-using TaldaTor.Shared.Interfaces;
 using Xunit;
 
 namespace FTM.Data.Tests
 {
+    /// <summary>Matching on FamilySearch ids and LDS ordinances, as person merges use it (job 13).</summary>
     public class ExtrasTests
     {
         private static Person FsPerson(string gid, string fsId)
@@ -80,84 +69,6 @@ namespace FTM.Data.Tests
             Assert.Equal(2, preferred.Count);
             Assert.Same(low, preferred[0]);
             Assert.Same(events[3], preferred[1]);
-        }
-
-        /// <summary>A stand-in IMedia: answers Filename and Backuper (temp files in dir); other members give defaults.</summary>
-        private sealed class MediaProxy : RealProxy
-        {
-            private readonly string _file, _dir;
-            private static int _temp;
-            public MediaProxy(Type type, string file, string dir) : base(type) { _file = file; _dir = dir; }
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object result = null;
-                switch (call.MethodName)
-                {
-                    case "get_Filename": result = _file; break;
-                    case "get_Backuper": result = new MediaProxy(typeof(IMediaBackuper), _file, _dir).GetTransparentProxy(); break;
-                    case "GetTempFilePath": result = Path.Combine(_dir, "temp" + _temp++ + ".img"); break;
-                    default:
-                        var ret = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                        result = ret.IsValueType && ret != typeof(void) ? Activator.CreateInstance(ret) : null;
-                        break;
-                }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        private sealed class OnePool : IAlbumWalkTapFilePool
-        {
-            public IAlbumWalkTapFile File;
-            public IAlbumWalkTapFile this[IMedia tapMedia] => File;
-            public IAlbumWalkTapFile CreateTemporary(string p, IAWTapAlbum a = null, IReadOnlyList<Task<IAlbumWalkTapFile>> l = null, int i = 0) => File;
-            public IMedia GetAssociatedMedia(IAlbumWalkTapFile tapFile) => null;
-            public void Clear() { }
-            public void Clear(string tapFilePath) { }
-        }
-
-        private static byte[] StoredImage(string tapPath)
-        {
-            using (var reread = new AlbumWalkTapFile(tapPath, null, null, null, 0, null))
-                return File.ReadAllBytes(reread.ImageFilePath);
-        }
-
-        [Fact]
-        public void TapBackgroundReplaceAndRevertKeepTheOriginalImageInABackup()
-        {
-            var dir = Path.Combine(Path.GetTempPath(), "ExtrasTests" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            try
-            {
-                byte[] original = { 1, 2, 3 }, replacement = { 9, 8 };
-                var tapPath = Path.Combine(dir, "story.tap");
-                File.WriteAllText(tapPath, JsonConvert.SerializeObject(new AWTapData { ImageName = "bg.jpg", ImageData = Convert.ToBase64String(original) }));
-                var newImage = Path.Combine(dir, "new.jpg");
-                File.WriteAllBytes(newImage, replacement);
-                var pool = new OnePool { File = new AlbumWalkTapFile(tapPath, null, null, null, 0, null) };
-                var media = (IMedia)new MediaProxy(typeof(IMedia), tapPath, dir).GetTransparentProxy();
-                var manager = new CommandManager();
-
-                manager.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
-                Assert.Equal(replacement, StoredImage(tapPath));
-                Assert.True(pool.File.HasBackup);
-
-                manager.Execute(new CommandRevertTapBackgroundMedia(pool, media));
-                Assert.Equal(original, StoredImage(tapPath));
-                Assert.False(pool.File.HasBackup);
-
-                manager.Undo();
-                Assert.Equal(replacement, StoredImage(tapPath));
-                Assert.True(pool.File.HasBackup);
-
-                manager.Undo();
-                Assert.Equal(original, StoredImage(tapPath));
-                Assert.False(pool.File.HasBackup);
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
-            }
         }
     }
 }

@@ -6,7 +6,6 @@ using FTM.Data.CommandDescription;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Fact;
 using FTM.Data.Commands.FactType;
-using FTM.Data.Commands.Person;
 using FTM.Data.Commands.Places;
 using FTM.Data.Commands.Places.CommandCreators;
 using FTM.Shared.Commands;
@@ -36,16 +35,6 @@ namespace FTM.Data.Tests
         private static CommandManager Commands => CommandManager.Current;
 
         private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
-
-        private IPerson Add(string given, string family, Sex sex)
-        {
-            using (var cmd = PersonCommandCreator.Create<CommandCreatePerson>(given + " " + family))
-            {
-                var person = Dm.People.Create(new PersonData { Name = new PersonName(given, family, null), Sex = sex });
-                cmd.UpdateCommand((int)person.ID);
-                return person;
-            }
-        }
 
         /// <summary>Job 19 as the program runs it: one undo step per fact.</summary>
         private IFact AddFact(IFactContainer owner, int typeId, string date, string place, string text = null)
@@ -77,7 +66,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void CreateFactStoresDateAndPlaceAndUndoRemovesBoth()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var data = new FactData(new FactTypeData(Dm.FactTypes.Get((FactTypeID)CoreFactTypeId.Birth)), null, Date.Parse("1 Jan 1900"),
                 new Place { Name = new PlaceName("Leeds, England") });
             IFact birth;
@@ -104,14 +93,14 @@ namespace FTM.Data.Tests
         [Fact]
         public void FamilyFactGoesToThePreferredRelationshipOrToANewOne()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
-            var bob = Add("Bob", "Lee", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var union = Marry(ann, bob);
             var marriage = AddFact(ann, CoreFactTypeId.Marriage, "1925", null);
             Assert.Equal(union.ID, ((IRelationship)((IOwned)marriage).Owner).ID);
             Assert.Equal(marriage.ID, bob.Facts.GetPreferred((FactTypeID)CoreFactTypeId.Marriage).ID);
 
-            var cal = Add("Cal", "Roe", Sex.Male);
+            var cal = _tree.Person("Cal /Roe/", Sex.Male);
             var single = AddFact(cal, CoreFactTypeId.Marriage, "1930", null);
             var made = cal.GetPreferredRelationship();
             Assert.NotNull(made);
@@ -124,7 +113,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void EditFactWritesOnlyTheMaskedMemberAndClearingIsADelete()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1 Jan 1900", null, "at home");
             using (var cmd = FactCommandCreator.Create<CommandEditFact>(birth))
             {
@@ -167,7 +156,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void EditNameAndSexFactsChangeThePerson()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var name = ann.Facts.GetPreferred((FactTypeID)CoreFactTypeId.Name);
             using (var cmd = FactCommandCreator.Create<CommandEditNameFact>(name))
             {
@@ -205,7 +194,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void EditFactPlaceFollowsTheSharedPlaceRules()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "Leeds");
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", "Leeds");
             var burial = AddFact(ann, 5, "1950", null);
@@ -240,7 +229,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void MovePlaceToDescriptionAppendsToOneOrEveryFactOfThePlace()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var visit = CustomType("Visit");
             var first = AddFact(ann, (int)visit.ID, "1920", "Paris", "museum");
             var second = AddFact(ann, (int)visit.ID, "1921", "Paris");
@@ -269,7 +258,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void DeleteFactTakesAnOrphanPlaceAlongButKeepsASharedOne()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "Leeds");
             AddFact(ann, 5, "1950", "Leeds");
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", "York");
@@ -294,9 +283,9 @@ namespace FTM.Data.Tests
         [Fact]
         public void MoveFactBetweenOwnersAndUndoMovesItBack()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
-            var bob = Add("Bob", "Lee", Sex.Male);
-            var cat = Add("Cat", "Roe", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
+            var cat = _tree.Person("Cat /Roe/");
             var burial = AddFact(ann, 5, "1950", null);
             using (var cmd = FactCommandCreator.Create<CommandMoveFact>(burial))
             {
@@ -328,7 +317,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void PrivacyPreferredAndBulkChangeAreUndone()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var first = AddFact(ann, CoreFactTypeId.Birth, "1900", null);
             var second = AddFact(ann, CoreFactTypeId.Birth, "1899", null);
             using (var cmd = FactCommandCreator.Create<CommandSetFactPrivacy>(first))
@@ -362,7 +351,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void CustomFactTypeIsCreatedEditedUsedAndDeleted()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             IFactType hobby;
             using (var cmd = CustomFactTypeCommandCreator.Create<CommandCreateCustomFactType>())
             {
@@ -398,7 +387,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void FbcFactIsMadeOnceOnTheCurrentPersonThenEdited()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             Dm.CurrentPerson = ann.ID;
             var made = Dm.AddOrUpdateFBCFact(FBCFactTypes.Biography, "rtf one");
             var edited = Dm.AddOrUpdateFBCFact(FBCFactTypes.Biography, "rtf two");
@@ -414,8 +403,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void FactLookupsFindByTypeAndCountDescriptions()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
-            var bob = Add("Bob", "Lee", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", null, "at home");
             AddFact(bob, CoreFactTypeId.Birth, "1901", null, "at home");
             AddFact(bob, 5, "1960", null, "churchyard");
@@ -434,8 +423,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void PreparedFactBoxesAndTheUndocumentedFactsReportReadTheOwnersFacts()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
-            var bob = Add("Bob", "Lee", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", null);
             AddFact(ann, CoreFactTypeId.Birth, "1899", null);
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", null);
@@ -467,7 +456,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void EditPlaceNameRenamesOrMergesIntoTheExistingPlace()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "Leeds");
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", "York");
             using (var cmd = PlacesCommandCreator.Create<CommandEditPlace>(birth.Place))
@@ -496,7 +485,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void CombinePlacesMovesTheFactsAndDeletesTheSource()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "Leeds");
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", "Leeds, England");
             var dest = death.Place;
@@ -516,7 +505,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void PlaceLocationShortNameAndDeleteAreUndone()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "York");
             var york = birth.Place;
             using (var cmd = PlacesCommandCreator.CreateCommandEditPlaceLocation(york))
@@ -557,7 +546,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void ResolvePlacesRenamesThemInOneCountedStep()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
             AddFact(ann, CoreFactTypeId.Birth, "1900", "Leeds");
             AddFact(ann, CoreFactTypeId.Death, "1950", "York");
             var cmd = PlacesCommandCreator.Create<CommandResolvePlaces>();
@@ -583,8 +572,8 @@ namespace FTM.Data.Tests
         [Fact]
         public async Task PlaceHierarchyAndLookups()
         {
-            var ann = Add("Ann", "Lee", Sex.Female);
-            var bob = Add("Bob", "Lee", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "York");
             AddFact(ann, CoreFactTypeId.Death, "1950", "York");
             AddFact(Marry(ann, bob), CoreFactTypeId.Marriage, "1925", "Hull");
@@ -604,7 +593,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { 2 }, places.GetPlacesAssociatedWithPerson((int)bob.ID));
             Assert.Equal(new[] { 1, 2 }, places.GetPlacesAssociatedWithPerson((int)ann.ID));
             Assert.True(places.PersonHasAssociatedPlaces((int)bob.ID));
-            Assert.False(places.PersonHasAssociatedPlaces((int)Add("Cal", "Roe", Sex.Male).ID));
+            Assert.False(places.PersonHasAssociatedPlaces((int)_tree.Person("Cal /Roe/", Sex.Male).ID));
             var sorted = await places.GetSortedByName();
             Assert.Equal("England,Hull,Leeds, England,York", string.Join(",", Enumerable.Range(0, sorted.Count).Select(i => sorted[i].ToString())));
             Assert.Equal("England,Hull,Leeds, England,York", string.Join(",", places.GetAllFullPlaceNames().Select(g => g.Key).OrderBy(s => s)));

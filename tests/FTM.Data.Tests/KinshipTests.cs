@@ -64,8 +64,7 @@ namespace FTM.Data.Tests
 
         public void Dispose() => _tree.Dispose();
 
-        private IPerson Person(string given, Sex sex) =>
-            _dm.People.Create(new PersonData { Name = new PersonName(given, "Lee", ""), Sex = sex });
+        private IPerson Person(string given, Sex sex) => _tree.Person(given + " /Lee/", sex);
 
         private IRelationship Marry(IPerson husband, IPerson wife, params IPerson[] children)
         {

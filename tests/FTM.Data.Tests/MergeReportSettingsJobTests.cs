@@ -32,16 +32,6 @@ namespace FTM.Data.Tests
 
         private static CommandManager Commands => CommandManager.Current;
 
-        private IPerson Add(string name, Sex sex)
-        {
-            using (var cmd = PersonCommandCreator.Create<CommandCreatePerson>(name))
-            {
-                var person = Dm.People.Create(new PersonData { Name = new PersonName(name), Sex = sex });
-                cmd.UpdateCommand((int)person.ID);
-                return person;
-            }
-        }
-
         private IFact AddFact(IFactContainer owner, FactTypeID type, string date, string place = null, string text = null) =>
             BusinessRules.Facts.CreateFact(owner, new FactData(new FactTypeData(Dm.FactTypes.Get(type)), text == null ? null : new Text(text),
                 date == null ? null : Date.Parse(date), place == null ? null : new Place { Name = new PlaceName(place) }));
@@ -61,8 +51,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void PersonMergeMovesTheDuplicatesFactsAndNoteUnderOneEntryAndUndoSplitsThemAgain()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var dup = Add("Ann /Lee/", Sex.Female);
+            var ann = _tree.Person("Ann /Lee/");
+            var dup = _tree.Person("Ann /Lee/");
             var birth = AddFact(dup, FactTypeID.Birth, "1900", "Leeds, England");
             var note = Notes(dup).Create(new NoteData { Text = "from the census" });
             ((IFindmypastPerson)dup).Id = "FMP-1";
@@ -103,8 +93,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void MergeLookupsFindThePartnersOfARelationshipRowAndACancelledMergeLeavesNoStep()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
             var marriage = AddFact(union, FactTypeID.Marriage, "1925");
             var note = Notes(union).Create(new NoteData { Text = "banns read" });
@@ -143,8 +133,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void DuplicateFactMergeIsTitledByItsOwnerAndBatchMergeWritesNoHistoryForItsChanges()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var first = AddFact(ann, FactTypeID.Birth, "1900");
             var second = AddFact(ann, FactTypeID.Birth, "1900");
             using (var cmd = (CommandBoundary)MergeCommandCreator.Create<CommandMergeDuplicateFacts>(2, first))
@@ -181,9 +171,9 @@ namespace FTM.Data.Tests
         [Fact]
         public void EmailListsTakeOnlyValidAddressesAndTheAdultLivingRules()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Fox/", Sex.Male);
-            var cal = Add("Cal /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Fox/", Sex.Male);
+            var cal = _tree.Person("Cal /Lee/", Sex.Male);
             AddFact(ann, FactTypeID.Birth, "1950");
             AddFact(cal, FactTypeID.Birth, (DateTime.Now.Year - 5).ToString());
             AddFact(ann, FactTypeID.Email, null, text: "not an address");
@@ -211,10 +201,10 @@ namespace FTM.Data.Tests
         [Fact]
         public void KinshipIsReducedToTheWordAnEmailGreetingUses()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Lee/", Sex.Male);
-            var cal = Add("Cal /Lee/", Sex.Male);
-            var ray = Add("Ray /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
+            var cal = _tree.Person("Cal /Lee/", Sex.Male);
+            var ray = _tree.Person("Ray /Lee/", Sex.Male);
             var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
             Dm.Kinship.AttachChild(cal, union);
             BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = bob }, "F", ray, Dm);
@@ -231,9 +221,9 @@ namespace FTM.Data.Tests
         [Fact]
         public void ReportListsGiveThePeopleRelationshipsAndPlacesOfTheChosenPersons()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Fox/", Sex.Male);
-            var cal = Add("Cal", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Fox/", Sex.Male);
+            var cal = _tree.Person("Cal", Sex.Male);
             var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
             var usa = Dm.Places.Create(new PlaceName("USA"));
             var springfield = Dm.Places.Create(new PlaceName("Springfield, Illinois, USA") { Code = 5 });
@@ -265,8 +255,8 @@ namespace FTM.Data.Tests
         [Fact]
         public void FindmypastIdIsKeptPerPersonAndFamilySearchIdIsReadFromItsFact()
         {
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var fmp = (IFindmypastPerson)ann;
             Assert.Null(fmp.Id);
 
@@ -312,8 +302,8 @@ namespace FTM.Data.Tests
             settings.TreeVaultAutoBackup = false;
             settings.TotalMediaSize = 4096;
             settings.LastFileLocationURI = new Uri("https://example.org/trees/7");
-            var ann = Add("Ann /Lee/", Sex.Female);
-            var bob = Add("Bob /Lee/", Sex.Male);
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/", Sex.Male);
             Dm.Settings.PersonsMRUList = new List<IPerson> { bob, ann };
             Dm.LastVisitedWS = 3;
 

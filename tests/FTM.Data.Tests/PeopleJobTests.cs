@@ -114,23 +114,23 @@ namespace FTM.Data.Tests
             IRelationship union, parents;
             using (PersonCommandCreator.Create<CommandCreateSpouse>("Bob Lee", "Ann Lee", (int)ann.ID))
             {
-                bob = Dm.People.Create(new PersonData { Name = new PersonName("Bob /Lee/"), Sex = Sex.Male });
+                bob = _tree.Person("Bob /Lee/", Sex.Male);
                 union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
             }
             using (PersonCommandCreator.Create<CommandCreateChild>("Cal Lee", "Ann Lee", (int)ann.ID))
             {
-                cal = Dm.People.Create(new PersonData { Name = new PersonName("Cal /Lee/"), Sex = Sex.Male });
+                cal = _tree.Person("Cal /Lee/", Sex.Male);
                 BusinessRules.Relationships.AttachChild(new FamilyInfo { FocusPerson = ann, Union = ann.GetPreferredRelationship() }, cal, Dm);
             }
             using (PersonCommandCreator.Create<CommandCreateParent>("Ray Fox", "Ann Lee", (int)ann.ID))
             {
-                ray = Dm.People.Create(new PersonData { Name = new PersonName("Ray /Fox/"), Sex = Sex.Male });
+                ray = _tree.Person("Ray /Fox/", Sex.Male);
                 parents = BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = ann, Parents = ann.GetPreferredParents() }, "F", ray, Dm).Parents;
             }
             // The second parent joins the parents the first one made.
             using (PersonCommandCreator.Create<CommandCreateParent>("Sue Fox", "Ann Lee", (int)ann.ID))
             {
-                sue = Dm.People.Create(new PersonData { Name = new PersonName("Sue /Fox/"), Sex = Sex.Female });
+                sue = _tree.Person("Sue /Fox/");
                 Assert.Equal(parents, BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = ann, Parents = ann.GetPreferredParents() }, "M", sue, Dm).Parents);
             }
 

@@ -24,41 +24,41 @@ namespace FTM.Data.Tests
     /// publications (jobs 33-38, 49-51, 64), run on a tree as the program runs them.
     /// </summary>
     [Collection("CommandManager")]
-    public class SourceNoteTaskJobTests
+    public class SourceNoteTaskJobTests : IDisposable
     {
-        public SourceNoteTaskJobTests()
-        {
-            CommandManager.Current = new CommandManager();
-        }
+        private readonly TestTree _tree = new TestTree();
+
+        public SourceNoteTaskJobTests() => CommandManager.Current = new CommandManager();
+
+        public void Dispose() => _tree.Dispose();
+
+        private DataManager Dm => _tree.Data;
 
         // ---- job 33: create / edit a master source ----
 
         [Fact]
         public void MasterSourceIsCreatedAndEditedUnderItsCommandsAndUndone()
         {
-            using (var tree = new TestTree())
+            IMasterSource ms;
+            using (var cmd = SourceCommandCreator.Create<CommandCreateSource>())
             {
-                IMasterSource ms;
-                using (var cmd = SourceCommandCreator.Create<CommandCreateSource>())
-                {
-                    ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Parish register", Author = "Rev. Smith" });
-                    cmd.UpdateCommand((int)ms.ID, ms.Title);
-                }
-                using (var cmd = SourceCommandCreator.Create<CommandEditSource>())
-                {
-                    ms.Title = "Parish register 1800";
-                    cmd.UpdateCommand((int)ms.ID, ms.Title);
-                }
-                Assert.Equal("Parish register 1800", tree.Data.MasterSources.GetAll().Single().Title);
-                Assert.Equal("Rev. Smith", tree.Data.MasterSources.Get(ms.ID).Author);
-
-                CommandManager.Current.Undo();
-                Assert.Equal("Parish register", ms.Title);
-                CommandManager.Current.Undo();
-                Assert.Equal(0, tree.Data.MasterSources.Count);
-                CommandManager.Current.Redo();
-                Assert.Equal("Parish register", tree.Data.MasterSources.GetAll().Single().Title);
+                ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Parish register", Author = "Rev. Smith" });
+                cmd.UpdateCommand((int)ms.ID, ms.Title);
             }
+            using (var cmd = SourceCommandCreator.Create<CommandEditSource>())
+            {
+                ms.Title = "Parish register 1800";
+                cmd.UpdateCommand((int)ms.ID, ms.Title);
+            }
+            Assert.Equal("Parish register 1800", Dm.MasterSources.GetAll().Single().Title);
+            Assert.Equal("Rev. Smith", Dm.MasterSources.Get(ms.ID).Author);
+
+            CommandManager.Current.Undo();
+            Assert.Equal("Parish register", ms.Title);
+            CommandManager.Current.Undo();
+            Assert.Equal(0, Dm.MasterSources.Count);
+            CommandManager.Current.Redo();
+            Assert.Equal("Parish register", Dm.MasterSources.GetAll().Single().Title);
         }
 
         // ---- job 34: delete / replace a master source ----
@@ -66,36 +66,33 @@ namespace FTM.Data.Tests
         [Fact]
         public void DeletingAMasterSourceTakesItsCitationsAndLinksAndUndoBringsThemBack()
         {
-            using (var tree = new TestTree())
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
+            var cit = Citations(ms).Create(new CitationData { Location = "p. 4" });
+            var fact = NameFact(_tree.Person("Ann /Lee/"));
+            Citations(fact).Attach(cit);
+
+            using (SourceCommandCreator.Create<CommandDeleteSource>((int)ms.ID, ms.Title))
+                Dm.MasterSources.Delete(ms);
+            Assert.Equal(0, Dm.MasterSources.Count);
+            Assert.Equal(0, Dm.Citations.Count);
+            Assert.Empty(Citations(fact).GetAll());
+
+            CommandManager.Current.Undo();
+            var back = Dm.MasterSources.GetAll().Single();
+            Assert.Equal("p. 4", Citations(back).GetAll().Single().Location);
+            Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
+
+            // Replace: the citations move to the other source, the old one goes, one undo step.
+            var other = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851 (copy)" });
+            using (SourceCommandCreator.Create<CommandReplaceSource>((int)back.ID, back.Title))
             {
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
-                var cit = Citations(ms).Create(new CitationData { Location = "p. 4" });
-                var fact = NameFact(Person(tree, "Ann /Lee/"));
-                Citations(fact).Attach(cit);
-
-                using (SourceCommandCreator.Create<CommandDeleteSource>((int)ms.ID, ms.Title))
-                    tree.Data.MasterSources.Delete(ms);
-                Assert.Equal(0, tree.Data.MasterSources.Count);
-                Assert.Equal(0, tree.Data.Citations.Count);
-                Assert.Empty(Citations(fact).GetAll());
-
-                CommandManager.Current.Undo();
-                var back = tree.Data.MasterSources.GetAll().Single();
-                Assert.Equal("p. 4", Citations(back).GetAll().Single().Location);
-                Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
-
-                // Replace: the citations move to the other source, the old one goes, one undo step.
-                var other = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census 1851 (copy)" });
-                using (SourceCommandCreator.Create<CommandReplaceSource>((int)back.ID, back.Title))
-                {
-                    foreach (var c in Citations(back).GetAll()) c.Master = other;
-                    tree.Data.MasterSources.Delete(back);
-                }
-                Assert.Equal("Census 1851 (copy)", Citations(fact).GetAll().Single().Master.Title);
-                CommandManager.Current.Undo();
-                Assert.Equal(2, tree.Data.MasterSources.Count);
-                Assert.Equal("Census 1851", Citations(fact).GetAll().Single().Master.Title);
+                foreach (var c in Citations(back).GetAll()) c.Master = other;
+                Dm.MasterSources.Delete(back);
             }
+            Assert.Equal("Census 1851 (copy)", Citations(fact).GetAll().Single().Master.Title);
+            CommandManager.Current.Undo();
+            Assert.Equal(2, Dm.MasterSources.Count);
+            Assert.Equal("Census 1851", Citations(fact).GetAll().Single().Master.Title);
         }
 
         // ---- job 35: create / edit / delete a citation ----
@@ -103,43 +100,40 @@ namespace FTM.Data.Tests
         [Fact]
         public void CitationIsCreatedEditedAndDeletedUnderItsCommandsAndUndone()
         {
-            using (var tree = new TestTree())
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
+            ICitation cit;
+            using (var cmd = SourceCommandCreator.Create<CommandCreateCitation>())
             {
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
-                ICitation cit;
-                using (var cmd = SourceCommandCreator.Create<CommandCreateCitation>())
-                {
-                    cit = Citations(ms).Create(new CitationData { Location = "p. 4", CitationText = "Ann, 3" });
-                    cmd.UpdateCommand((int)cit.ID, cit.ToString());
-                }
-                using (var cmd = SourceCommandCreator.Create<CommandEditCitation>())
-                {
-                    cit.Location = "p. 5";
-                    cmd.UpdateCommand((int)cit.ID, cit.ToString());
-                }
-                Assert.Equal("Census 1851", tree.Data.Citations.Get(cit.ID).Master.Title);
-                using (SourceCommandCreator.Create<CommandDeleteCitation>((int)cit.ID, cit.ToString()))
-                    tree.Data.Citations.Delete(cit);
-                Assert.Equal(0, Citations(ms).Count);
-
-                CommandManager.Current.Undo();
-                Assert.Equal("p. 5", Citations(ms).GetAll().Single().Location);
-                CommandManager.Current.Undo();
-                Assert.Equal("p. 4", tree.Data.Citations.GetAll().Single().Location);
-                CommandManager.Current.Undo();
-                Assert.Equal(0, tree.Data.Citations.Count);
-
-                // Made on a fact, a citation is linked to it; deleting it there deletes it from the tree.
-                var fact = NameFact(Person(tree, "Ann /Lee/"));
-                var onFact = Citations(fact).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 6" });
-                Assert.Equal("p. 6", Citations(ms).GetAll().Single().Location);
-                using (SourceCommandCreator.Create<CommandDeleteCitation>((int)onFact.ID, onFact.ToString()))
-                    Citations(fact).Delete(onFact);
-                Assert.Equal(0, tree.Data.Citations.Count);
-                CommandManager.Current.Undo();
-                Assert.Equal("p. 6", Citations(fact).GetAll().Single().Location);
-                Assert.Equal(3, ((IDataService)tree.Data).CalculateEvidenceScore(true, null, true, true));
+                cit = Citations(ms).Create(new CitationData { Location = "p. 4", CitationText = "Ann, 3" });
+                cmd.UpdateCommand((int)cit.ID, cit.ToString());
             }
+            using (var cmd = SourceCommandCreator.Create<CommandEditCitation>())
+            {
+                cit.Location = "p. 5";
+                cmd.UpdateCommand((int)cit.ID, cit.ToString());
+            }
+            Assert.Equal("Census 1851", Dm.Citations.Get(cit.ID).Master.Title);
+            using (SourceCommandCreator.Create<CommandDeleteCitation>((int)cit.ID, cit.ToString()))
+                Dm.Citations.Delete(cit);
+            Assert.Equal(0, Citations(ms).Count);
+
+            CommandManager.Current.Undo();
+            Assert.Equal("p. 5", Citations(ms).GetAll().Single().Location);
+            CommandManager.Current.Undo();
+            Assert.Equal("p. 4", Dm.Citations.GetAll().Single().Location);
+            CommandManager.Current.Undo();
+            Assert.Equal(0, Dm.Citations.Count);
+
+            // Made on a fact, a citation is linked to it; deleting it there deletes it from the _tree.
+            var fact = NameFact(_tree.Person("Ann /Lee/"));
+            var onFact = Citations(fact).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 6" });
+            Assert.Equal("p. 6", Citations(ms).GetAll().Single().Location);
+            using (SourceCommandCreator.Create<CommandDeleteCitation>((int)onFact.ID, onFact.ToString()))
+                Citations(fact).Delete(onFact);
+            Assert.Equal(0, Dm.Citations.Count);
+            CommandManager.Current.Undo();
+            Assert.Equal("p. 6", Citations(fact).GetAll().Single().Location);
+            Assert.Equal(3, ((IDataService)Dm).CalculateEvidenceScore(true, null, true, true));
         }
 
         // ---- job 36: attach, detach, copy citations ----
@@ -147,36 +141,33 @@ namespace FTM.Data.Tests
         [Fact]
         public void CitationIsAttachedDetachedAndCopiedWithItsNotes()
         {
-            using (var tree = new TestTree())
-            {
-                var ann = Person(tree, "Ann /Lee/");
-                var fact = NameFact(ann);
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
-                var cit = Citations(ms).Create(new CitationData { Location = "p. 4" });
-                Notes(cit).Create(new NoteData { Text = "faded ink" });
+            var ann = _tree.Person("Ann /Lee/");
+            var fact = NameFact(ann);
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
+            var cit = Citations(ms).Create(new CitationData { Location = "p. 4" });
+            Notes(cit).Create(new NoteData { Text = "faded ink" });
 
-                using (SourceCommandCreator.Create<CommandAttachCitation>((IFactContainer)ann, fact))
-                    Citations(fact).Attach(cit);
-                Assert.Equal(cit.ID, Citations(fact).GetAll().Single().ID);
-                Assert.Equal(cit.ID, Citations(ann).GetAll().Single().ID);
-                CommandManager.Current.Undo();
-                Assert.Empty(Citations(fact).GetAll());
-                CommandManager.Current.Redo();
-                using (SourceCommandCreator.Create<CommandDetachCitation>((IFactContainer)ann, fact))
-                    Citations(fact).Detach(cit);
-                Assert.Empty(Citations(fact).GetAll());
-                Assert.Equal(1, tree.Data.Citations.Count);
+            using (SourceCommandCreator.Create<CommandAttachCitation>((IFactContainer)ann, fact))
+                Citations(fact).Attach(cit);
+            Assert.Equal(cit.ID, Citations(fact).GetAll().Single().ID);
+            Assert.Equal(cit.ID, Citations(ann).GetAll().Single().ID);
+            CommandManager.Current.Undo();
+            Assert.Empty(Citations(fact).GetAll());
+            CommandManager.Current.Redo();
+            using (SourceCommandCreator.Create<CommandDetachCitation>((IFactContainer)ann, fact))
+                Citations(fact).Detach(cit);
+            Assert.Empty(Citations(fact).GetAll());
+            Assert.Equal(1, Dm.Citations.Count);
 
-                ICitation copy;
-                using (SourceCommandCreator.Create<CommandCopyCitation>((int)ann.ID, ann.ToString()))
-                    copy = BusinessRules.CopyCitation((ICitationContainer)fact, cit);
-                Assert.NotEqual(cit.ID, copy.ID);
-                Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
-                Assert.Equal("faded ink", Notes(copy).GetAll().Single().Text);
-                CommandManager.Current.Undo();
-                Assert.Equal(1, tree.Data.Citations.Count);
-                Assert.Equal(1, tree.Data.Notes.Count);
-            }
+            ICitation copy;
+            using (SourceCommandCreator.Create<CommandCopyCitation>((int)ann.ID, ann.ToString()))
+                copy = BusinessRules.CopyCitation((ICitationContainer)fact, cit);
+            Assert.NotEqual(cit.ID, copy.ID);
+            Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
+            Assert.Equal("faded ink", Notes(copy).GetAll().Single().Text);
+            CommandManager.Current.Undo();
+            Assert.Equal(1, Dm.Citations.Count);
+            Assert.Equal(1, Dm.Notes.Count);
         }
 
         // ---- job 37: citation and source queries ----
@@ -184,64 +175,58 @@ namespace FTM.Data.Tests
         [Fact]
         public async Task CitationQueriesFindLinkedUnlinkedAndFilteredCitations()
         {
-            using (var tree = new TestTree())
-            {
-                var ds = (IDataService)tree.Data;
-                var repo = tree.Data.Repositories.Create(new RepositoryData { Name = "Archive" });
-                var census = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census 1851", RepositoryID = (int)repo.ID });
-                var bible = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Bible" });
-                var cited = Citations(census).Create(new CitationData { Location = "p. 4" });
-                var loose = Citations(bible).Create(new CitationData { Location = "p. 9" });
-                var ann = Person(tree, "Ann /Lee/");
-                Citations(NameFact(ann)).Attach(cited);
+            var ds = (IDataService)Dm;
+            var repo = Dm.Repositories.Create(new RepositoryData { Name = "Archive" });
+            var census = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851", RepositoryID = (int)repo.ID });
+            var bible = Dm.MasterSources.Create(new MasterSourceData { Title = "Bible" });
+            var cited = Citations(census).Create(new CitationData { Location = "p. 4" });
+            var loose = Citations(bible).Create(new CitationData { Location = "p. 9" });
+            var ann = _tree.Person("Ann /Lee/");
+            Citations(NameFact(ann)).Attach(cited);
 
-                Assert.Equal(new[] { loose.ID }, tree.Data.Citations.GetUnlinkedCitations(default(SourceListFilterType)).Select(c => c.ID));
-                Assert.Equal(2, tree.Data.Citations.GetAssociatedCitations().Count());
-                Assert.Equal(NameFact(ann), ((IOwned)tree.Data.Citations.GetReferences(cited).Single()).Owner);
-                Assert.Equal(loose.ID, tree.Data.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 9" }).ID);
-                Assert.Null(tree.Data.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 10" }));
-                Assert.Equal(new[] { cited.ID }, tree.Data.Citations.FindAll(ds.FilterCitation_ByRepository(repo.ID)).Select(c => c.ID));
-                Assert.Equal(new[] { cited.ID }, tree.Data.Citations.FindAll(ds.FilterCitation_ByPerson(ann.ID)).Select(c => c.ID));
-                Assert.Equal(new[] { loose.ID }, tree.Data.Citations.FindAll(ds.FilterCitation_ByMasterSource(bible.ID)).Select(c => c.ID));
-                Assert.Equal(new[] { census.ID }, tree.Data.MasterSources.FindAll(ds.FilterMasterSource_ByCitation(cited.ID)).Select(m => m.ID));
-                Assert.Equal(new[] { census.ID }, tree.Data.MasterSources.FindAll(ds.FilterMasterSource_ByRepository(repo.ID)).Select(m => m.ID));
-                Assert.Equal(new[] { repo.ID }, tree.Data.Repositories.FindAll(ds.FilterRepository_ByCitation(cited.ID)).Select(r => r.ID));
-                Assert.Equal(new[] { ann.ID }, tree.Data.People.FindAll(ds.FilterPerson_ByCitation(cited.ID)).Select(p => p.ID));
+            Assert.Equal(new[] { loose.ID }, Dm.Citations.GetUnlinkedCitations(default(SourceListFilterType)).Select(c => c.ID));
+            Assert.Equal(2, Dm.Citations.GetAssociatedCitations().Count());
+            Assert.Equal(NameFact(ann), ((IOwned)Dm.Citations.GetReferences(cited).Single()).Owner);
+            Assert.Equal(loose.ID, Dm.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 9" }).ID);
+            Assert.Null(Dm.Citations.FindCitation(new SourceCitation { Master = bible, Location = "p. 10" }));
+            Assert.Equal(new[] { cited.ID }, Dm.Citations.FindAll(ds.FilterCitation_ByRepository(repo.ID)).Select(c => c.ID));
+            Assert.Equal(new[] { cited.ID }, Dm.Citations.FindAll(ds.FilterCitation_ByPerson(ann.ID)).Select(c => c.ID));
+            Assert.Equal(new[] { loose.ID }, Dm.Citations.FindAll(ds.FilterCitation_ByMasterSource(bible.ID)).Select(c => c.ID));
+            Assert.Equal(new[] { census.ID }, Dm.MasterSources.FindAll(ds.FilterMasterSource_ByCitation(cited.ID)).Select(m => m.ID));
+            Assert.Equal(new[] { census.ID }, Dm.MasterSources.FindAll(ds.FilterMasterSource_ByRepository(repo.ID)).Select(m => m.ID));
+            Assert.Equal(new[] { repo.ID }, Dm.Repositories.FindAll(ds.FilterRepository_ByCitation(cited.ID)).Select(r => r.ID));
+            Assert.Equal(new[] { ann.ID }, Dm.People.FindAll(ds.FilterPerson_ByCitation(cited.ID)).Select(p => p.ID));
 
-                // A web link that a citation owns (as an imported tree holds it) names that citation.
-                var webLink = NextDbLinks.NewLinkedRow(tree.Db.DbWebLinkManagerImpl, (int)loose.ID, NextDbSourceMetaData.Table.LinkTableID);
-                webLink.Save();
-                Assert.Equal(new[] { loose.ID }, ((IFtmCitationManagerForMerge)tree.Data.Citations).GetCitationsByWebLinkId(webLink.ID).Select(c => c.ID));
-                var sorted = await ((ISortedCitation)tree.Data.Citations).CreatePreparedCitationSortedList(
-                    new Dictionary<int, string> { { (int)cited.ID, "Census" }, { (int)loose.ID, "bible" } });
-                Assert.Equal(new[] { (int)loose.ID, (int)cited.ID }, sorted.GetOrderedIDs());
-            }
+            // A web link that a citation owns (as an imported tree holds it) names that citation.
+            var webLink = NextDbLinks.NewLinkedRow(_tree.Db.DbWebLinkManagerImpl, (int)loose.ID, NextDbSourceMetaData.Table.LinkTableID);
+            webLink.Save();
+            Assert.Equal(new[] { loose.ID }, ((IFtmCitationManagerForMerge)Dm.Citations).GetCitationsByWebLinkId(webLink.ID).Select(c => c.ID));
+            var sorted = await ((ISortedCitation)Dm.Citations).CreatePreparedCitationSortedList(
+                new Dictionary<int, string> { { (int)cited.ID, "Census" }, { (int)loose.ID, "bible" } });
+            Assert.Equal(new[] { (int)loose.ID, (int)cited.ID }, sorted.GetOrderedIDs());
         }
 
         [Fact]
         public void NoneAndAnyFiltersSplitSourcesByTheirLinks()
         {
-            using (var tree = new TestTree())
-            {
-                var ds = (IDataService)tree.Data;
-                var repo = tree.Data.Repositories.Create(new RepositoryData { Name = "Archive" });
-                tree.Data.Repositories.Create(new RepositoryData { Name = "Empty shelf" });
-                var kept = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census", RepositoryID = (int)repo.ID });
-                var bare = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Diary" });
-                var cited = Citations(kept).Create(new CitationData { Location = "p. 4" });
-                var ann = Person(tree, "Ann /Lee/");
-                Person(tree, "Bob /Lee/");
-                Citations(NameFact(ann)).Attach(cited);
-                var loose = tree.Data.Citations.Create(new CitationData { Location = "loose page" });
+            var ds = (IDataService)Dm;
+            var repo = Dm.Repositories.Create(new RepositoryData { Name = "Archive" });
+            Dm.Repositories.Create(new RepositoryData { Name = "Empty shelf" });
+            var kept = Dm.MasterSources.Create(new MasterSourceData { Title = "Census", RepositoryID = (int)repo.ID });
+            var bare = Dm.MasterSources.Create(new MasterSourceData { Title = "Diary" });
+            var cited = Citations(kept).Create(new CitationData { Location = "p. 4" });
+            var ann = _tree.Person("Ann /Lee/");
+            _tree.Person("Bob /Lee/");
+            Citations(NameFact(ann)).Attach(cited);
+            var loose = Dm.Citations.Create(new CitationData { Location = "loose page" });
 
-                Assert.Equal(new[] { loose.ID }, tree.Data.Citations.GetAll().Where(c => ds.FilterCitation_ByRepository(RepositoryID.None)(c)).Select(c => c.ID));
-                Assert.Equal(new[] { cited.ID }, tree.Data.Citations.GetAll().Where(c => ds.FilterCitation_ByRepository(RepositoryID.Any)(c)).Select(c => c.ID));
-                Assert.Equal(new[] { loose.ID }, tree.Data.Citations.GetAll().Where(c => ds.FilterCitation_ByPerson(PersonID.None)(c)).Select(c => c.ID));
-                Assert.Equal(new[] { bare.ID }, tree.Data.MasterSources.GetAll().Where(m => ds.FilterMasterSource_ByCitation(SourceID.None)(m)).Select(m => m.ID));
-                Assert.Equal(new[] { kept.ID }, tree.Data.MasterSources.GetAll().Where(m => ds.FilterMasterSource_ByRepository(RepositoryID.Any)(m)).Select(m => m.ID));
-                Assert.Equal(new[] { "Empty shelf" }, tree.Data.Repositories.GetAll().Where(r => ds.FilterRepository_ByCitation(SourceID.None)(r)).Select(r => r.Name));
-                Assert.Equal(new[] { ann.ID }, tree.Data.People.FindAll(ds.FilterPerson_ByCitation(SourceID.Any)).Select(p => p.ID));
-            }
+            Assert.Equal(new[] { loose.ID }, Dm.Citations.GetAll().Where(c => ds.FilterCitation_ByRepository(RepositoryID.None)(c)).Select(c => c.ID));
+            Assert.Equal(new[] { cited.ID }, Dm.Citations.GetAll().Where(c => ds.FilterCitation_ByRepository(RepositoryID.Any)(c)).Select(c => c.ID));
+            Assert.Equal(new[] { loose.ID }, Dm.Citations.GetAll().Where(c => ds.FilterCitation_ByPerson(PersonID.None)(c)).Select(c => c.ID));
+            Assert.Equal(new[] { bare.ID }, Dm.MasterSources.GetAll().Where(m => ds.FilterMasterSource_ByCitation(SourceID.None)(m)).Select(m => m.ID));
+            Assert.Equal(new[] { kept.ID }, Dm.MasterSources.GetAll().Where(m => ds.FilterMasterSource_ByRepository(RepositoryID.Any)(m)).Select(m => m.ID));
+            Assert.Equal(new[] { "Empty shelf" }, Dm.Repositories.GetAll().Where(r => ds.FilterRepository_ByCitation(SourceID.None)(r)).Select(r => r.Name));
+            Assert.Equal(new[] { ann.ID }, Dm.People.FindAll(ds.FilterPerson_ByCitation(SourceID.Any)).Select(p => p.ID));
         }
 
         // ---- job 38: repositories ----
@@ -249,40 +234,37 @@ namespace FTM.Data.Tests
         [Fact]
         public void RepositoryIsCreatedEditedAndDeletedAndDeletingUnlinksItsSources()
         {
-            using (var tree = new TestTree())
+            IRepository repo;
+            using (var cmd = RepositoryCommandCreator.Create<CommandCreateRepository>())
             {
-                IRepository repo;
-                using (var cmd = RepositoryCommandCreator.Create<CommandCreateRepository>())
-                {
-                    repo = tree.Data.Repositories.Create(new RepositoryData { Name = "Archive" });
-                    cmd.UpdateCommand((int)repo.ID, repo.Name);
-                }
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census" });
-                ms.Repository = repo;
-                using (RepositoryCommandCreator.Create<CommandEditRepository>((int)repo.ID, repo.Name))
-                    repo.Name = "State Archive";
-                Assert.Equal("State Archive", ms.Repository.Name);
-                using (RepositoryCommandCreator.Create<CommandDeleteRepository>((int)repo.ID, repo.Name))
-                    tree.Data.Repositories.Delete(repo);
-                Assert.Null(ms.Repository);
-                Assert.Equal(0, tree.Data.Repositories.Count);
-
-                CommandManager.Current.Undo();
-                Assert.Equal("State Archive", ms.Repository.Name);
-                CommandManager.Current.Undo();
-                Assert.Equal("Archive", ms.Repository.Name);
-
-                var other = tree.Data.Repositories.Create(new RepositoryData { Name = "Library" });
-                using (RepositoryCommandCreator.Create<CommandReplaceRepository>((int)ms.Repository.ID, "Archive", "Library"))
-                {
-                    var old = ms.Repository;
-                    ms.Repository = other;
-                    tree.Data.Repositories.Delete(old);
-                }
-                Assert.Equal(new[] { "Library" }, tree.Data.Repositories.GetAll().Select(r => r.Name));
-                CommandManager.Current.Undo();
-                Assert.Equal("Archive", ms.Repository.Name);
+                repo = Dm.Repositories.Create(new RepositoryData { Name = "Archive" });
+                cmd.UpdateCommand((int)repo.ID, repo.Name);
             }
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census" });
+            ms.Repository = repo;
+            using (RepositoryCommandCreator.Create<CommandEditRepository>((int)repo.ID, repo.Name))
+                repo.Name = "State Archive";
+            Assert.Equal("State Archive", ms.Repository.Name);
+            using (RepositoryCommandCreator.Create<CommandDeleteRepository>((int)repo.ID, repo.Name))
+                Dm.Repositories.Delete(repo);
+            Assert.Null(ms.Repository);
+            Assert.Equal(0, Dm.Repositories.Count);
+
+            CommandManager.Current.Undo();
+            Assert.Equal("State Archive", ms.Repository.Name);
+            CommandManager.Current.Undo();
+            Assert.Equal("Archive", ms.Repository.Name);
+
+            var other = Dm.Repositories.Create(new RepositoryData { Name = "Library" });
+            using (RepositoryCommandCreator.Create<CommandReplaceRepository>((int)ms.Repository.ID, "Archive", "Library"))
+            {
+                var old = ms.Repository;
+                ms.Repository = other;
+                Dm.Repositories.Delete(old);
+            }
+            Assert.Equal(new[] { "Library" }, Dm.Repositories.GetAll().Select(r => r.Name));
+            CommandManager.Current.Undo();
+            Assert.Equal("Archive", ms.Repository.Name);
         }
 
         // ---- job 49: notes ----
@@ -290,58 +272,52 @@ namespace FTM.Data.Tests
         [Fact]
         public void PersonNoteIsCreatedEditedMadePrivateAndDeletedWithUndo()
         {
-            using (var tree = new TestTree())
-            {
-                var ann = Person(tree, "Ann /Lee/");
-                var owner = new NoteOwnerOf { NoteOwner = NoteOwner.Person, Person = ann };
-                var notes = Notes(ann);
-                INote note;
-                using (NoteCommandCreator.Create<CommandCreateNote>(owner, tree.Data))
-                    note = notes.Create(new NoteData { Type = NoteType.Person, Text = "Born at sea" });
-                using (NoteCommandCreator.Create<CommandEditNote>(owner, tree.Data))
-                    note.Text = "Born at sea, 1850";
-                using (NoteCommandCreator.Create<CommandSetNotePrivacy>(owner, tree.Data, true))
-                    note.IsPrivate = true;
-                Assert.True(tree.Data.Notes.Get(note.ID).IsPrivate);
-                using (NoteCommandCreator.Create<CommandDeleteNote>(owner, tree.Data))
-                    notes.Delete(note);
-                Assert.Equal(0, notes.Count);
+            var ann = _tree.Person("Ann /Lee/");
+            var owner = new NoteOwnerOf { NoteOwner = NoteOwner.Person, Person = ann };
+            var notes = Notes(ann);
+            INote note;
+            using (NoteCommandCreator.Create<CommandCreateNote>(owner, Dm))
+                note = notes.Create(new NoteData { Type = NoteType.Person, Text = "Born at sea" });
+            using (NoteCommandCreator.Create<CommandEditNote>(owner, Dm))
+                note.Text = "Born at sea, 1850";
+            using (NoteCommandCreator.Create<CommandSetNotePrivacy>(owner, Dm, true))
+                note.IsPrivate = true;
+            Assert.True(Dm.Notes.Get(note.ID).IsPrivate);
+            using (NoteCommandCreator.Create<CommandDeleteNote>(owner, Dm))
+                notes.Delete(note);
+            Assert.Equal(0, notes.Count);
 
-                CommandManager.Current.Undo();
-                Assert.Equal("Born at sea, 1850", notes.Find(NoteType.Person).Text);
-                CommandManager.Current.Undo();
-                Assert.False(notes.Find(NoteType.Person).IsPrivate);
-                CommandManager.Current.Undo();
-                Assert.Equal("Born at sea", notes.Find(NoteType.Person).Text);
-                CommandManager.Current.Undo();
-                Assert.Equal(0, notes.Count);
+            CommandManager.Current.Undo();
+            Assert.Equal("Born at sea, 1850", notes.Find(NoteType.Person).Text);
+            CommandManager.Current.Undo();
+            Assert.False(notes.Find(NoteType.Person).IsPrivate);
+            CommandManager.Current.Undo();
+            Assert.Equal("Born at sea", notes.Find(NoteType.Person).Text);
+            CommandManager.Current.Undo();
+            Assert.Equal(0, notes.Count);
 
-                var fact = NameFact(ann);
-                using (NoteCommandCreator.Create<CommandCreateNote>(new NoteOwnerOf { NoteOwner = NoteOwner.Fact, Fact = fact }, tree.Data))
-                    Notes(fact).Create(new NoteData { Text = "Also spelled Lea" });
-                Assert.Equal(fact, ((IOwned)tree.Data.Notes.GetAll().Single()).Owner);
-            }
+            var fact = NameFact(ann);
+            using (NoteCommandCreator.Create<CommandCreateNote>(new NoteOwnerOf { NoteOwner = NoteOwner.Fact, Fact = fact }, Dm))
+                Notes(fact).Create(new NoteData { Text = "Also spelled Lea" });
+            Assert.Equal(fact, ((IOwned)Dm.Notes.GetAll().Single()).Owner);
         }
 
         [Fact]
         public void NotesKeepOneOfEachTypePerOwnerAndAreMadeOnlyByTheirOwner()
         {
-            using (var tree = new TestTree())
-            {
-                var ann = Person(tree, "Ann /Lee/");
-                var bob = Person(tree, "Bob /Lee/");
-                var annResearch = Notes(ann).Create(new NoteData { Type = NoteType.Research, Text = "check census" });
-                Notes(bob).Create(new NoteData { Type = NoteType.Research, Text = "ask aunt" });
+            var ann = _tree.Person("Ann /Lee/");
+            var bob = _tree.Person("Bob /Lee/");
+            var annResearch = Notes(ann).Create(new NoteData { Type = NoteType.Research, Text = "check census" });
+            Notes(bob).Create(new NoteData { Type = NoteType.Research, Text = "ask aunt" });
 
-                Assert.Throws<InvalidOperationException>(() => Notes(bob).Attach(annResearch));
-                Assert.Throws<InvalidOperationException>(() => Notes(ann).Detach(annResearch));
-                Assert.Throws<InvalidOperationException>(() => tree.Data.Notes.Create(new NoteData { Text = "no owner" }));
+            Assert.Throws<InvalidOperationException>(() => Notes(bob).Attach(annResearch));
+            Assert.Throws<InvalidOperationException>(() => Notes(ann).Detach(annResearch));
+            Assert.Throws<InvalidOperationException>(() => Dm.Notes.Create(new NoteData { Text = "no owner" }));
 
-                var moved = Notes(bob).Attach(Notes(ann).Create(new NoteData { Type = NoteType.Person, Text = "bio" }));
-                Assert.Equal(bob, ((IOwned)moved).Owner);
-                Assert.Equal(new[] { "check census" }, Notes(ann).GetAll().Select(n => n.Text));
-                Assert.Equal(2, Notes(bob).Count);
-            }
+            var moved = Notes(bob).Attach(Notes(ann).Create(new NoteData { Type = NoteType.Person, Text = "bio" }));
+            Assert.Equal(bob, ((IOwned)moved).Owner);
+            Assert.Equal(new[] { "check census" }, Notes(ann).GetAll().Select(n => n.Text));
+            Assert.Equal(2, Notes(bob).Count);
         }
 
         // ---- job 50: research tasks ----
@@ -349,58 +325,52 @@ namespace FTM.Data.Tests
         [Fact]
         public void PersonTaskIsCreatedEditedAndDeletedWithUndoAndFoundByCategory()
         {
-            using (var tree = new TestTree())
+            var ann = _tree.Person("Ann /Lee/");
+            var tasks = ((ITaskContainer)ann).Tasks;
+            ITask task;
+            using (var cmd = TaskCommandCreator.Create<CommandCreateTask>(CommandOwner.Person))
             {
-                var ann = Person(tree, "Ann /Lee/");
-                var tasks = ((ITaskContainer)ann).Tasks;
-                ITask task;
-                using (var cmd = TaskCommandCreator.Create<CommandCreateTask>(CommandOwner.Person))
-                {
-                    task = tasks.Create(new TaskData { Text = "Find baptism", Priority = 2 });
-                    cmd.Update(ann);
-                }
-                Assert.Same(task, tree.Data.Tasks.Get(task.ID));
-                Assert.Equal(ann, task.Owner);
-                using (TaskCommandCreator.Create<CommandEditTask>(task))
-                    task.IsComplete = true;
-                using (TaskCommandCreator.Create<CommandDeleteTask>(1, task))
-                    tasks.Delete(task);
-                Assert.Equal(0, tree.Data.Tasks.Count);
-
-                CommandManager.Current.Undo();
-                Assert.True(tasks.GetAll().Single().IsComplete);
-                CommandManager.Current.Undo();
-                Assert.False(tree.Data.Tasks.GetAll().Single().IsComplete);
-                CommandManager.Current.Undo();
-                Assert.Equal(0, tasks.Count);
-
-                var census = tasks.Create(new TaskData { Text = "Census 1851" });
-                tasks.Create(new TaskData { Text = "Will" });
-                tree.Data.GetCategories(CategoryType.Task).Add("Census");
-                census.Categories.Add("Census");
-                int tagId = tree.Data.GetCategoryId(CategoryType.Task, "Census").Value;
-                Assert.Equal(new[] { census.ID }, ((IFtmTaskManagerForMerge)tree.Data.Tasks).GetTasksByTagId(tagId).Select(t => t.ID));
+                task = tasks.Create(new TaskData { Text = "Find baptism", Priority = 2 });
+                cmd.Update(ann);
             }
+            Assert.Same(task, Dm.Tasks.Get(task.ID));
+            Assert.Equal(ann, task.Owner);
+            using (TaskCommandCreator.Create<CommandEditTask>(task))
+                task.IsComplete = true;
+            using (TaskCommandCreator.Create<CommandDeleteTask>(1, task))
+                tasks.Delete(task);
+            Assert.Equal(0, Dm.Tasks.Count);
+
+            CommandManager.Current.Undo();
+            Assert.True(tasks.GetAll().Single().IsComplete);
+            CommandManager.Current.Undo();
+            Assert.False(Dm.Tasks.GetAll().Single().IsComplete);
+            CommandManager.Current.Undo();
+            Assert.Equal(0, tasks.Count);
+
+            var census = tasks.Create(new TaskData { Text = "Census 1851" });
+            tasks.Create(new TaskData { Text = "Will" });
+            Dm.GetCategories(CategoryType.Task).Add("Census");
+            census.Categories.Add("Census");
+            int tagId = Dm.GetCategoryId(CategoryType.Task, "Census").Value;
+            Assert.Equal(new[] { census.ID }, ((IFtmTaskManagerForMerge)Dm.Tasks).GetTasksByTagId(tagId).Select(t => t.ID));
         }
 
         [Fact]
         public void TaskDueDateKeepsTheDayOrNoneAndATreeTaskBelongsToTheTree()
         {
-            using (var tree = new TestTree())
-            {
-                var task = tree.Data.Tasks.Create(new TaskData { Text = "Visit archive", DueDate = new DateTime(2024, 5, 6, 13, 30, 0) });
-                Assert.Equal(new DateTime(2024, 5, 6), task.DueDate);
-                Assert.Same(tree.Data, task.Owner);
-                task.DueDate = null;
-                tree.Reopen();
+            var task = Dm.Tasks.Create(new TaskData { Text = "Visit archive", DueDate = new DateTime(2024, 5, 6, 13, 30, 0) });
+            Assert.Equal(new DateTime(2024, 5, 6), task.DueDate);
+            Assert.Same(Dm, task.Owner);
+            task.DueDate = null;
+            _tree.Reopen();
 
-                task = tree.Data.Tasks.GetAll().Single();
-                Assert.Null(task.DueDate);
-                var data = tree.Data.Tasks.Delete(task);
-                Assert.Equal("Visit archive", data.Text);
-                Assert.Null(data.DueDate);
-                Assert.Equal(0, tree.Data.Tasks.Count);
-            }
+            task = Dm.Tasks.GetAll().Single();
+            Assert.Null(task.DueDate);
+            var data = Dm.Tasks.Delete(task);
+            Assert.Equal("Visit archive", data.Text);
+            Assert.Null(data.DueDate);
+            Assert.Equal(0, Dm.Tasks.Count);
         }
 
         // ---- job 51: web links ----
@@ -408,27 +378,24 @@ namespace FTM.Data.Tests
         [Fact]
         public void PersonWebLinkIsCreatedEditedAndDeletedWithUndo()
         {
-            using (var tree = new TestTree())
-            {
-                var ann = Person(tree, "Ann /Lee/");
-                var links = ((IWebLinkContainer)ann).WebLinks;
-                IWebLink link;
-                using (WebLinkCommandCreator.Create<CommandCreateWebLink>((int)ann.ID, ann.ToString()))
-                    link = links.Create(new WebLinkData { Name = "Grave", URL = "http://example.org/1" });
-                using (WebLinkCommandCreator.Create<CommandEditWebLink>((int)ann.ID, ann.ToString()))
-                    link.URL = "http://example.org/2";
-                Assert.Equal(ann, links.GetAll().Single().Owner);
-                using (WebLinkCommandCreator.Create<CommandDeleteWebLink>((int)ann.ID, ann.ToString()))
-                    links.Delete(link);
-                Assert.Equal(0, links.Count);
+            var ann = _tree.Person("Ann /Lee/");
+            var links = ((IWebLinkContainer)ann).WebLinks;
+            IWebLink link;
+            using (WebLinkCommandCreator.Create<CommandCreateWebLink>((int)ann.ID, ann.ToString()))
+                link = links.Create(new WebLinkData { Name = "Grave", URL = "http://example.org/1" });
+            using (WebLinkCommandCreator.Create<CommandEditWebLink>((int)ann.ID, ann.ToString()))
+                link.URL = "http://example.org/2";
+            Assert.Equal(ann, links.GetAll().Single().Owner);
+            using (WebLinkCommandCreator.Create<CommandDeleteWebLink>((int)ann.ID, ann.ToString()))
+                links.Delete(link);
+            Assert.Equal(0, links.Count);
 
-                CommandManager.Current.Undo();
-                Assert.Equal("http://example.org/2", links.GetAll().Single().URL);
-                CommandManager.Current.Undo();
-                Assert.Equal("http://example.org/1", links.GetAll().Single().URL);
-                CommandManager.Current.Undo();
-                Assert.Equal(0, links.Count);
-            }
+            CommandManager.Current.Undo();
+            Assert.Equal("http://example.org/2", links.GetAll().Single().URL);
+            CommandManager.Current.Undo();
+            Assert.Equal("http://example.org/1", links.GetAll().Single().URL);
+            CommandManager.Current.Undo();
+            Assert.Equal(0, links.Count);
         }
 
         // ---- job 64: publications ----
@@ -436,21 +403,18 @@ namespace FTM.Data.Tests
         [Fact]
         public void PublicationIsStoredSummarisedAndDeleted()
         {
-            using (var tree = new TestTree())
-            {
-                var pub = tree.Data.Publications.Create(new PublicationData { Name = "Lee book", Type = "Book", Category = PublicationCategory.Book, Xml = "<book/>" });
-                tree.Reopen();
+            var pub = Dm.Publications.Create(new PublicationData { Name = "Lee book", Type = "Book", Category = PublicationCategory.Book, Xml = "<book/>" });
+            _tree.Reopen();
 
-                var pubs = tree.Data.Publications;
-                var info = pubs.GetAllInfo().Single();
-                Assert.Equal(new object[] { "Lee book", PublicationCategory.Book, 7 }, new object[] { info.Name, info.Category, info.Size });
-                Assert.Equal("Book", pubs.GetType(pub.ID));
-                Assert.Equal("Lee book", pubs.GetInfo(pub.ID).Name);
-                Assert.Equal("<book/>", pubs.Get(pub.ID).Xml);
-                Assert.Equal("<book/>", pubs.Delete(pubs.GetAll().Single()).Xml);
-                Assert.Equal(0, pubs.Count);
-                Assert.Null(pubs.GetInfo(pub.ID));
-            }
+            var pubs = Dm.Publications;
+            var info = pubs.GetAllInfo().Single();
+            Assert.Equal(new object[] { "Lee book", PublicationCategory.Book, 7 }, new object[] { info.Name, info.Category, info.Size });
+            Assert.Equal("Book", pubs.GetType(pub.ID));
+            Assert.Equal("Lee book", pubs.GetInfo(pub.ID).Name);
+            Assert.Equal("<book/>", pubs.Get(pub.ID).Xml);
+            Assert.Equal("<book/>", pubs.Delete(pubs.GetAll().Single()).Xml);
+            Assert.Equal(0, pubs.Count);
+            Assert.Null(pubs.GetInfo(pub.ID));
         }
 
         // ---- rules the jobs rest on ----
@@ -458,99 +422,84 @@ namespace FTM.Data.Tests
         [Fact]
         public void EmptyDataMakesNoCitationOrRepositoryAndASourceOwnsTheCitationsMadeUnderIt()
         {
-            using (var tree = new TestTree())
-            {
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census" });
-                var repo = ((IFactory<IRepository, RepositoryData>)ms).Create(new RepositoryData { Name = "Archive" });
-                Assert.Equal(repo.ID, ms.Repository.ID);
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census" });
+            var repo = ((IFactory<IRepository, RepositoryData>)ms).Create(new RepositoryData { Name = "Archive" });
+            Assert.Equal(repo.ID, ms.Repository.ID);
 
-                Assert.Null(tree.Data.Citations.Create(new CitationData()));
-                Assert.Null(tree.Data.Repositories.Create(new RepositoryData { Name = " ", Address = "" }));
-                Assert.Null(((IFactory<IRepository, RepositoryData>)ms).Create(new RepositoryData()));
-                Assert.Equal(repo.ID, ms.Repository.ID);
-                Assert.Equal(0, tree.Data.Citations.Count);
-                Assert.Equal(1, tree.Data.Repositories.Count);
+            Assert.Null(Dm.Citations.Create(new CitationData()));
+            Assert.Null(Dm.Repositories.Create(new RepositoryData { Name = " ", Address = "" }));
+            Assert.Null(((IFactory<IRepository, RepositoryData>)ms).Create(new RepositoryData()));
+            Assert.Equal(repo.ID, ms.Repository.ID);
+            Assert.Equal(0, Dm.Citations.Count);
+            Assert.Equal(1, Dm.Repositories.Count);
 
-                var other = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Bible" });
-                var cit = Citations(ms).Create(new CitationData { MasterSourceID = (int)other.ID, Location = "p. 1" });
-                Assert.Equal(ms.ID, cit.Master.ID);
-                Assert.Equal(0, Citations(other).Count);
-            }
+            var other = Dm.MasterSources.Create(new MasterSourceData { Title = "Bible" });
+            var cit = Citations(ms).Create(new CitationData { MasterSourceID = (int)other.ID, Location = "p. 1" });
+            Assert.Equal(ms.ID, cit.Master.ID);
+            Assert.Equal(0, Citations(other).Count);
         }
 
         [Fact]
         public void MasterSourceEditSessionSavesOnEndAndCancelRestoresTheValues()
         {
-            using (var tree = new TestTree())
-            {
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census", Author = "Registrar" });
-                var edit = (IEditableObject)ms;
-                edit.BeginEdit();
-                ms.Title = "Census 1851";
-                ms.Author = "Crown";
-                edit.CancelEdit();
-                Assert.Equal(new[] { "Census", "Registrar" }, new[] { ms.Title, ms.Author });
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census", Author = "Registrar" });
+            var edit = (IEditableObject)ms;
+            edit.BeginEdit();
+            ms.Title = "Census 1851";
+            ms.Author = "Crown";
+            edit.CancelEdit();
+            Assert.Equal(new[] { "Census", "Registrar" }, new[] { ms.Title, ms.Author });
 
-                edit.BeginEdit();
-                ms.Title = "Census 1861";
-                ((ITemplatized)ms).Data = new object[] { "Kent", "RG9" };
-                edit.EndEdit();
-                tree.Reopen();
-                var again = tree.Data.MasterSources.GetAll().Single();
-                Assert.Equal("Census 1861", again.Title);
-                Assert.Equal(new object[] { "Kent", "RG9" }, ((ITemplatized)again).Data);
-            }
+            edit.BeginEdit();
+            ms.Title = "Census 1861";
+            ((ITemplatized)ms).Data = new object[] { "Kent", "RG9" };
+            edit.EndEdit();
+            _tree.Reopen();
+            var again = Dm.MasterSources.GetAll().Single();
+            Assert.Equal("Census 1861", again.Title);
+            Assert.Equal(new object[] { "Kent", "RG9" }, ((ITemplatized)again).Data);
         }
 
         [Fact]
         public async Task SourceAndRepositoryListsAreSortedAndFollowChanges()
         {
-            using (var tree = new TestTree())
-            {
-                var b = tree.Data.MasterSources.Create(new MasterSourceData { Title = "b census" });
-                var list = await ((IFtmMasterSourceManager)tree.Data.MasterSources).GetSortedByTitle();
-                var a = tree.Data.MasterSources.Create(new MasterSourceData { Title = "A bible" });
-                Assert.Equal(new[] { "A bible", "b census" }, tree.Data.MasterSources.GetAll().Select(m => m.Title));
-                Assert.Equal(new[] { (int)a.ID, (int)b.ID }, list.GetOrderedIDs());
-                b.Title = "0 early census";
-                Assert.Equal(new[] { (int)b.ID, (int)a.ID }, list.GetOrderedIDs());
-                tree.Data.MasterSources.Delete(a);
-                Assert.Equal("0 early census", list[0].Title);
-                Assert.Equal(1, list.Count);
+            var b = Dm.MasterSources.Create(new MasterSourceData { Title = "b census" });
+            var list = await ((IFtmMasterSourceManager)Dm.MasterSources).GetSortedByTitle();
+            var a = Dm.MasterSources.Create(new MasterSourceData { Title = "A bible" });
+            Assert.Equal(new[] { "A bible", "b census" }, Dm.MasterSources.GetAll().Select(m => m.Title));
+            Assert.Equal(new[] { (int)a.ID, (int)b.ID }, list.GetOrderedIDs());
+            b.Title = "0 early census";
+            Assert.Equal(new[] { (int)b.ID, (int)a.ID }, list.GetOrderedIDs());
+            Dm.MasterSources.Delete(a);
+            Assert.Equal("0 early census", list[0].Title);
+            Assert.Equal(1, list.Count);
 
-                var names = await ((IFtmRepositoryManager)tree.Data.Repositories).GetSortedByName();
-                var z = tree.Data.Repositories.Create(new RepositoryData { Name = "z" });
-                var y = tree.Data.Repositories.Create(new RepositoryData { Name = "Y" });
-                Assert.Equal(new[] { (int)y.ID, (int)z.ID }, names.GetOrderedIDs());
-                Assert.Equal(new[] { "Y", "z" }, tree.Data.Repositories.GetAll().Select(r => r.Name));
-            }
+            var names = await ((IFtmRepositoryManager)Dm.Repositories).GetSortedByName();
+            var z = Dm.Repositories.Create(new RepositoryData { Name = "z" });
+            var y = Dm.Repositories.Create(new RepositoryData { Name = "Y" });
+            Assert.Equal(new[] { (int)y.ID, (int)z.ID }, names.GetOrderedIDs());
+            Assert.Equal(new[] { "Y", "z" }, Dm.Repositories.GetAll().Select(r => r.Name));
         }
 
         [Fact]
         public void CitationsLinksNotesTasksAndWebLinksSurviveReopening()
         {
-            using (var tree = new TestTree())
-            {
-                var ann = Person(tree, "Ann /Lee/");
-                var ms = tree.Data.MasterSources.Create(new MasterSourceData { Title = "Census" });
-                var cit = Citations(NameFact(ann)).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 4", Url = "http://example.org/c" });
-                Notes(cit).Create(new NoteData { Text = "faded ink" });
-                ((ITaskContainer)ann).Tasks.Create(new TaskData { Text = "Find baptism", Priority = 2 });
-                ((IWebLinkContainer)ann).WebLinks.Create(new WebLinkData { Name = "Grave", URL = "http://example.org/g" });
-                tree.Reopen();
+            var ann = _tree.Person("Ann /Lee/");
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census" });
+            var cit = Citations(NameFact(ann)).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 4", Url = "http://example.org/c" });
+            Notes(cit).Create(new NoteData { Text = "faded ink" });
+            ((ITaskContainer)ann).Tasks.Create(new TaskData { Text = "Find baptism", Priority = 2 });
+            ((IWebLinkContainer)ann).WebLinks.Create(new WebLinkData { Name = "Grave", URL = "http://example.org/g" });
+            _tree.Reopen();
 
-                ann = tree.Data.People.Get(ann.ID);
-                var again = Citations(NameFact(ann)).GetAll().Single();
-                Assert.Equal(new[] { "Census", "p. 4", "http://example.org/c" }, new[] { again.Master.Title, again.Location, again.Url });
-                Assert.Equal("faded ink", Notes(again).GetAll().Single().Text);
-                Assert.Equal(again.ID, ((ICitation)((IOwned)tree.Data.Notes.GetAll().Single()).Owner).ID);
-                Assert.Equal(2, ((ITaskContainer)ann).Tasks.GetAll().Single().Priority);
-                Assert.Equal("http://example.org/g", ((IWebLinkContainer)ann).WebLinks.GetAll().Single().URL);
-            }
+            ann = Dm.People.Get(ann.ID);
+            var again = Citations(NameFact(ann)).GetAll().Single();
+            Assert.Equal(new[] { "Census", "p. 4", "http://example.org/c" }, new[] { again.Master.Title, again.Location, again.Url });
+            Assert.Equal("faded ink", Notes(again).GetAll().Single().Text);
+            Assert.Equal(again.ID, ((ICitation)((IOwned)Dm.Notes.GetAll().Single()).Owner).ID);
+            Assert.Equal(2, ((ITaskContainer)ann).Tasks.GetAll().Single().Priority);
+            Assert.Equal("http://example.org/g", ((IWebLinkContainer)ann).WebLinks.GetAll().Single().URL);
         }
-
-        private static IPerson Person(TestTree tree, string name) =>
-            tree.Data.People.Create(new PersonData { Name = PersonName.Decode(name), Sex = Sex.Female });
 
         private static IFact NameFact(IPerson person) => ((IFactContainer)person).Facts.GetAll().First(f => f.Type.Name == "NAME");
 

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using FTM.Data.NextDB;
+using TaldaTor.Shared;
+using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.Tests
 {
@@ -22,6 +24,10 @@ namespace FTM.Data.Tests
         public FtmDatabaseNext Db { get; private set; }
 
         public DataManager Data { get; private set; }
+
+        /// <summary>A new person of the tree, named as stored ("Ann /Lee/").</summary>
+        public IPerson Person(string name, Sex sex = Sex.Female) =>
+            Data.People.Create(new PersonData { Name = PersonName.Decode(name), Sex = sex });
 
         /// <summary>Closes the tree and opens the same file again, with a new database and DataManager.</summary>
         public void Reopen()

@@ -33,7 +33,7 @@ namespace FTM.Data.Tests
         {
             using (var tree = new TestTree())
             {
-                tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Ann /Lee/"), Sex = Sex.Female });
+                tree.Person("Ann /Lee/");
                 using (var db = new FtmDatabaseNext(tree.Path, readOnly: true))
                 using (var data = new DataManager(db, isReadOnly: true))
                 {

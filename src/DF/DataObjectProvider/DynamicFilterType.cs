@@ -22,6 +22,8 @@ namespace FTM.Data.DF.DataObjectProvider
         CoupleDelete,
         Colleague,
         MemberOf,
-        MemberOfDelete
+        MemberOfDelete,
+        /// <summary>A saved filter whose persons come from its items.</summary>
+        Regular
     }
 }

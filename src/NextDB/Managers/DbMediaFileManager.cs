@@ -147,25 +147,12 @@ namespace FTM.Data.NextDB.Managers
         public IEnumerable<int> GetMediaByFileName(string fileName)
         {
             if (string.IsNullOrEmpty(fileName)) return new List<int>();
-            string onlyName = SafeFileName(fileName);
+            string onlyName = MediaFileComparer.OnlyFileName(fileName);
             return Where("IsFolder = 0")
                 .Where(m => string.Equals(m.FileName, fileName, StringComparison.OrdinalIgnoreCase) ||
-                            string.Equals(SafeFileName(m.FileName), onlyName, StringComparison.OrdinalIgnoreCase))
+                            string.Equals(MediaFileComparer.OnlyFileName(m.FileName), onlyName, StringComparison.OrdinalIgnoreCase))
                 .Select(m => m.ID)
                 .ToList();
-        }
-
-        private static string SafeFileName(string path)
-        {
-            if (string.IsNullOrEmpty(path)) return path;
-            try
-            {
-                return Path.GetFileName(path);
-            }
-            catch (ArgumentException)
-            {
-                return path;
-            }
         }
 
         public long GetMediaFileIdByFileName(string fileName, bool ignoreCase)

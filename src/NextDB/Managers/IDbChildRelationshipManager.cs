@@ -15,7 +15,5 @@ namespace FTM.Data.NextDB.Managers
 
         /// <summary>Calls the action with the relationship id and the child's person id of every child link.</summary>
         void IterateChildRelationship(Action<int, int> action);
-
-        void RemoveObject(IDbDataObject obj);
     }
 }

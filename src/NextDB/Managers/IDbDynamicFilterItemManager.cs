@@ -7,8 +7,6 @@ namespace FTM.Data.NextDB.Managers
     /// <summary>The items (conditions) of the dynamic filters and the fixed person lists some of them own.</summary>
     public interface IDbDynamicFilterItemManager
     {
-        event EventHandler<DataEventArgs> Saved;
-
         IDbDynamicFilterItem Get(int id);
 
         void RemoveObject(IDbDataObject obj);

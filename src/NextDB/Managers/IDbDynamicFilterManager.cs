@@ -28,8 +28,6 @@ namespace FTM.Data.NextDB.Managers
 
         IDbDynamicFilter Get(int id);
 
-        IDbDataObject GetDataObject(int id);
-
         /// <summary>Stores a new filter with these persons; with refresh its items are run at once.</summary>
         IDbDynamicFilter AddDynamicFilter(IEnumerable<long> persons, string name, DynamicFilterType type, long rootPersonId,
             Color? color, bool isFroze, bool refresh);

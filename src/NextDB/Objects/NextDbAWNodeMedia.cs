@@ -11,8 +11,6 @@ namespace FTM.Data.NextDB.Objects
         {
         }
 
-        public int NodeID => GetInt(1);
-
         public string FileName => GetString(2);
     }
 }

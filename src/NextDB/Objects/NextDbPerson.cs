@@ -78,8 +78,6 @@ namespace FTM.Data.NextDB.Objects
         /// <summary>The reversed name in lower case, the key of name sorting and search.</summary>
         public string SortName => GetString(P.SortName) ?? string.Empty;
 
-        public DateTime CreateDate => NextDbUtil.DecodeDateTime(GetInt(P.CreateDate));
-
         public int PreferredRelationshipId { get => GetInt(P.PreferredRelID); set => Set(P.PreferredRelID, value); }
 
         public int PreferredRelID => GetInt(P.PreferredRelID);

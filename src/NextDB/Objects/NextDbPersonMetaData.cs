@@ -23,6 +23,6 @@ namespace FTM.Data.NextDB.Objects
             PreferredRelID = 7, PreferredChildRelID = 8, PreferredMediaFileID = 9, PreferredMediaFileCrop = 10,
             Title = 11, FullName = 12, FullNameReversed = 13, GivenName = 14, NameSuffix = 15, SortName = 16,
             BirthDate = 17, BirthYear = 18, BirthPlaceID = 19, DeathDate = 20, DeathYear = 21, DeathPlaceID = 22,
-            IsLiving = 23, HasEmail = 24, CreateDate = 25, ChangeDate = 26, FamilyName = 27;
+            IsLiving = 23, HasEmail = 24, CreateDate = 25, FamilyName = 27;
     }
 }

@@ -32,8 +32,6 @@ namespace FTM.Data.NextDB.Objects
 
         public IList<IDbMediaFile> MediaFiles => NextDbLinks.MediaFiles(Db, ID, Table.LinkTableID);
 
-        public IList<IDbNote> Notes => NextDbLinks.Rows<IDbNote>(Db.DbNoteManagerImpl, ID, Table.LinkTableID);
-
         public IList<IDbFact> Facts => FactOwner.Facts(this);
 
         public IList<IDbFact> PreferredFacts => FactOwner.PreferredFacts(this);

@@ -65,9 +65,7 @@ namespace FTM.Data.NextDB.Sort
 
         private void ApplyFilter()
         {
-            if (_filterMode == FilterMode.Include) _shown = _all.Where(i => _filter.Contains(i.ID)).ToList();
-            else if (_filterMode == FilterMode.Exclude) _shown = _all.Where(i => !_filter.Contains(i.ID)).ToList();
-            else _shown = _all;
+            _shown = _all.Where(i => SortedListFilter.Passes(_filterMode, _filter, i.ID)).ToList();
             _positions = new Dictionary<int, int>();
             for (int i = 0; i < _shown.Count; i++) _positions[_shown[i].ID] = i;
         }
@@ -123,29 +121,7 @@ namespace FTM.Data.NextDB.Sort
             lock (_lock)
             {
                 Refresh();
-                var ids = filteredIds ?? new List<int>();
-                if (ids.Count == 0 && emptyIdsListResetsFilter) filterMode = FilterMode.None;
-                switch (filterMode)
-                {
-                    case FilterMode.Include:
-                    case FilterMode.Exclude:
-                        _filterMode = filterMode;
-                        _filter = new HashSet<int>(ids);
-                        break;
-                    case FilterMode.Union:
-                        if (_filterMode == FilterMode.None) break;
-                        _filter = new HashSet<int>(_shown.Select(i => i.ID).Concat(ids));
-                        _filterMode = FilterMode.Include;
-                        break;
-                    case FilterMode.Intersection:
-                        _filter = new HashSet<int>(_shown.Select(i => i.ID).Intersect(ids));
-                        _filterMode = FilterMode.Include;
-                        break;
-                    default:
-                        _filterMode = FilterMode.None;
-                        _filter = null;
-                        break;
-                }
+                _filter = SortedListFilter.Set(ref _filterMode, _filter, _shown.Select(i => i.ID), filteredIds, filterMode, emptyIdsListResetsFilter);
                 ApplyFilter();
             }
             return Task.CompletedTask;

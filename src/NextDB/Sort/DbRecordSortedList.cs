@@ -108,38 +108,7 @@ namespace FTM.Data.NextDB.Sort
         {
             lock (_sync)
             {
-                var ids = new HashSet<int>(filteredIds ?? new int[0]);
-                if ((ids.Count == 0 && emptyIdsListResetsFilter) || filterMode == FilterMode.None)
-                {
-                    _filterIds = null;
-                    _filterMode = FilterMode.None;
-                }
-                else
-                {
-                    switch (filterMode)
-                    {
-                        case FilterMode.Exclude:
-                            _filterMode = FilterMode.Exclude;
-                            _filterIds = ids;
-                            break;
-                        case FilterMode.Union:
-                            if (_filterMode == FilterMode.Include) ids.UnionWith(_filterIds);
-                            else if (_filterMode == FilterMode.Exclude) ids = new HashSet<int>(_filterIds.Except(ids));
-                            if (_filterMode != FilterMode.Exclude) _filterMode = FilterMode.Include;
-                            _filterIds = ids;
-                            break;
-                        case FilterMode.Intersection:
-                            if (_filterMode == FilterMode.Include) ids.IntersectWith(_filterIds);
-                            else if (_filterMode == FilterMode.Exclude) ids.ExceptWith(_filterIds);
-                            _filterMode = FilterMode.Include;
-                            _filterIds = ids;
-                            break;
-                        default:
-                            _filterMode = FilterMode.Include;
-                            _filterIds = ids;
-                            break;
-                    }
-                }
+                _filterIds = SortedListFilter.Set(ref _filterMode, _filterIds, Visible, filteredIds, filterMode, emptyIdsListResetsFilter);
                 Invalidate();
             }
             return Task.FromResult(0);
@@ -265,10 +234,7 @@ namespace FTM.Data.NextDB.Sort
             {
                 if (_visible == null)
                 {
-                    IEnumerable<Entry> shown = _all;
-                    if (_filterMode == FilterMode.Include) shown = _all.Where(x => _filterIds.Contains(x.Id));
-                    else if (_filterMode == FilterMode.Exclude) shown = _all.Where(x => !_filterIds.Contains(x.Id));
-                    _visible = shown.Select(x => x.Id).ToList();
+                    _visible = _all.Where(x => SortedListFilter.Passes(_filterMode, _filterIds, x.Id)).Select(x => x.Id).ToList();
                 }
                 return _visible;
             }

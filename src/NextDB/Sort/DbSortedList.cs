@@ -14,12 +14,11 @@ namespace FTM.Data.NextDB.Sort
     /// watched table is saved it reads and sorts the rows again on the next read. The filter keeps
     /// a set of ids (Include or Exclude) and applies to the sorted keys.
     /// </summary>
-    public class DbSortedList<T> : IUpdatableSortedList<T> where T : class
+    public abstract class DbSortedList<T> : IUpdatableSortedList<T> where T : class
     {
         private readonly object _lock = new object();
         private readonly DbDataManager _manager;
         private readonly DbDataManager[] _watched;
-        private readonly Func<IList<int>> _loadKeys;
         private List<int> _keys = new List<int>();
         private List<int> _visible = new List<int>();
         private Dictionary<int, int> _positions = new Dictionary<int, int>();
@@ -27,13 +26,6 @@ namespace FTM.Data.NextDB.Sort
         private FilterMode _filterMode = FilterMode.None;
         private bool _dirty = true;
         private bool _disposed;
-
-        /// <summary>A list whose keys are row ids of the manager's table, as loadKeys gives them in order.</summary>
-        public DbSortedList(DbDataManager manager, Func<IList<int>> loadKeys, params DbDataManager[] alsoWatched)
-            : this(manager, alsoWatched)
-        {
-            _loadKeys = loadKeys ?? throw new ArgumentNullException(nameof(loadKeys));
-        }
 
         /// <summary>For a derived list that overrides LoadKeys.</summary>
         protected DbSortedList(DbDataManager manager, params DbDataManager[] alsoWatched)
@@ -46,7 +38,7 @@ namespace FTM.Data.NextDB.Sort
         protected DbDataManager Manager => _manager;
 
         /// <summary>The keys of every row, sorted.</summary>
-        protected virtual IList<int> LoadKeys() => _loadKeys();
+        protected abstract IList<int> LoadKeys();
 
         /// <summary>The id of the row that a key stands for.</summary>
         protected virtual int IdOfKey(int key) => key;
@@ -134,35 +126,7 @@ namespace FTM.Data.NextDB.Sort
             lock (_lock)
             {
                 Ensure();
-                var ids = new HashSet<int>(filteredIds ?? new int[0]);
-                if ((ids.Count == 0 && emptyIdsListResetsFilter) || filterMode == FilterMode.None)
-                {
-                    _filter = null;
-                    _filterMode = FilterMode.None;
-                }
-                else
-                {
-                    var passing = new HashSet<int>(_visible.Select(IdOfKey));
-                    switch (filterMode)
-                    {
-                        case FilterMode.Include:
-                        case FilterMode.Exclude:
-                            _filter = ids;
-                            _filterMode = filterMode;
-                            break;
-                        case FilterMode.Union:
-                            if (_filterMode == FilterMode.None) break;
-                            passing.UnionWith(ids);
-                            _filter = passing;
-                            _filterMode = FilterMode.Include;
-                            break;
-                        case FilterMode.Intersection:
-                            passing.IntersectWith(ids);
-                            _filter = passing;
-                            _filterMode = FilterMode.Include;
-                            break;
-                    }
-                }
+                _filter = SortedListFilter.Set(ref _filterMode, _filter, _visible.Select(IdOfKey), filteredIds, filterMode, emptyIdsListResetsFilter);
                 ApplyFilter();
             }
             return Task.FromResult(0);
@@ -175,8 +139,6 @@ namespace FTM.Data.NextDB.Sort
                 lock (_lock) return _filterMode;
             }
         }
-
-        public bool IsDisposed => _disposed;
 
         public void Dispose()
         {
@@ -235,15 +197,42 @@ namespace FTM.Data.NextDB.Sort
 
         private void ApplyFilter()
         {
-            IEnumerable<int> keys = _keys;
-            if (_filterMode == FilterMode.Include && _filter != null)
-                keys = keys.Where(k => _filter.Contains(IdOfKey(k)));
-            else if (_filterMode == FilterMode.Exclude && _filter != null)
-                keys = keys.Where(k => !_filter.Contains(IdOfKey(k)));
-            _visible = keys.ToList();
+            _visible = _keys.Where(k => SortedListFilter.Passes(_filterMode, _filter, IdOfKey(k))).ToList();
             _positions = new Dictionary<int, int>(_visible.Count);
             for (int i = 0; i < _visible.Count; i++)
                 if (!_positions.ContainsKey(_visible[i])) _positions[_visible[i]] = i;
         }
+    }
+
+    /// <summary>The filter of ids that the sorted lists of the tree share.</summary>
+    internal static class SortedListFilter
+    {
+        /// <summary>
+        /// The filter after SetFilteredIds, from the ids shown now: Include and Exclude take the ids;
+        /// Union adds them to those shown (no change without a filter) and Intersection keeps those
+        /// shown among them, both as Include; None, or no ids where that resets, drops the filter (null).
+        /// </summary>
+        internal static HashSet<int> Set(ref FilterMode mode, HashSet<int> filter, IEnumerable<int> shownIds, IList<int> ids, FilterMode requested, bool emptyIdsListResetsFilter)
+        {
+            var given = new HashSet<int>(ids ?? new int[0]);
+            if ((given.Count == 0 && emptyIdsListResetsFilter) || requested == FilterMode.None)
+            {
+                mode = FilterMode.None;
+                return null;
+            }
+            if (requested == FilterMode.Union)
+            {
+                if (mode == FilterMode.None) return filter;
+                given.UnionWith(shownIds);
+            }
+            else if (requested == FilterMode.Intersection)
+                given.IntersectWith(shownIds);
+            mode = requested == FilterMode.Exclude ? FilterMode.Exclude : FilterMode.Include;
+            return given;
+        }
+
+        /// <summary>Whether the id passes the filter.</summary>
+        internal static bool Passes(FilterMode mode, HashSet<int> filter, int id) =>
+            mode == FilterMode.Include ? filter.Contains(id) : mode != FilterMode.Exclude || !filter.Contains(id);
     }
 }

@@ -32,7 +32,8 @@ namespace FTM.Data.NextDB.Sort
             return OnlyFileName(media.FileName);
         }
 
-        private static string OnlyFileName(string fileName)
+        /// <summary>The file name without its folder; the name as it is when it is no valid path.</summary>
+        internal static string OnlyFileName(string fileName)
         {
             if (string.IsNullOrEmpty(fileName)) return string.Empty;
             try

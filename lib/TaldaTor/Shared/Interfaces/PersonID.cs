@@ -21,6 +21,9 @@ namespace TaldaTor.Shared.Interfaces
         public static implicit operator PersonID(int value) => new PersonID(value, Guid.Empty);
         public static explicit operator PersonID(Guid guid) => new PersonID(0, guid);
         public static explicit operator Guid(PersonID id) => id._guid;
+        /// <summary>An id written as text (a number or a Guid); null or text that is neither gives None.</summary>
+        public static explicit operator PersonID(string text) =>
+            int.TryParse(text, out int value) ? value : Guid.TryParse(text, out Guid guid) ? (PersonID)guid : None;
 
         public static bool operator ==(PersonID a, PersonID b) => a.Equals(b);
         public static bool operator !=(PersonID a, PersonID b) => !a.Equals(b);

@@ -101,14 +101,15 @@ namespace TaldaTor.Shared
 
         // ---- the public calls ----
 
-        public override TItem Create(TData data)
+        /// <summary>Creates an item from its data; null when nothing was created (read-only, empty data).</summary>
+        public TItem Create(TData data)
         {
             if (IsReadOnly) return null;
             return InnerCreate(data);
         }
 
         /// <summary>Deletes the item; its cached object leaves the cache and is disposed.</summary>
-        public override TData Delete(TItem item)
+        public TData Delete(TItem item)
         {
             if (item == null) throw new ArgumentNullException(nameof(item));
             if (IsReadOnly) return null;

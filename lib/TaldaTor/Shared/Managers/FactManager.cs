@@ -28,9 +28,9 @@ namespace TaldaTor.Shared
 
         public override int Count => _GetCount != null ? _GetCount() : base.Count;
 
-        public override IFact Create(FactData data) => Call(_Create, nameof(Create))(data);
+        public IFact Create(FactData data) => Call(_Create, nameof(Create))(data);
 
-        public override FactData Delete(IFact item) => Call(_Delete, nameof(Delete))(item);
+        public FactData Delete(IFact item) => Call(_Delete, nameof(Delete))(item);
 
         public override IFact Get(FactID id) => Call(_Get, nameof(Get))(id);
 

@@ -24,12 +24,6 @@ namespace TaldaTor.Shared
         /// <summary>The number of items.</summary>
         public virtual int Count => GetAll().Count;
 
-        /// <summary>Creates an item from its data; null when nothing was created (read-only, empty data).</summary>
-        public abstract TItem Create(TData data);
-
-        /// <summary>Deletes an item and returns its data as it was; null when nothing was deleted.</summary>
-        public abstract TData Delete(TItem item);
-
         /// <summary>The item with this id, or null.</summary>
         public abstract TItem Get(TId id);
 
