@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using FTM.Data.CommandDescription;
 using FTM.Data.DB;
@@ -82,10 +83,8 @@ namespace FTM.Data.NextDB.Managers
                     int id = Convert.ToInt32(reader.GetValue(0));
                     if (!_records.TryGetValue(id, out var record))
                     {
-                        var values = new object[Table.Columns.Length];
-                        for (int i = 0; i < values.Length; i++) values[i] = Table.FromDb(i, reader.GetValue(i));
                         record = NewRecordObject();
-                        record.Data = values;
+                        record.Data = ReadRow(reader);
                         _records[id] = record;
                     }
                     result.Add(record);
@@ -141,11 +140,15 @@ namespace FTM.Data.NextDB.Managers
             using (var cmd = Database.CreateCommand("SELECT * FROM [" + Table.TableName + "] WHERE ID = @p0", id))
             using (var reader = cmd.ExecuteReader())
             {
-                if (!reader.Read()) return null;
-                var values = new object[Table.Columns.Length];
-                for (int i = 0; i < values.Length; i++) values[i] = Table.FromDb(i, reader.GetValue(i));
-                return values;
+                return reader.Read() ? ReadRow(reader) : null;
             }
+        }
+
+        private object[] ReadRow(IDataRecord reader)
+        {
+            var values = new object[Table.Columns.Length];
+            for (int i = 0; i < values.Length; i++) values[i] = Table.FromDb(i, reader.GetValue(i));
+            return values;
         }
 
         private void Insert(NextDbRecord record, object[] values, bool withId)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
 using FTM.Shared;
@@ -9,7 +10,7 @@ namespace FTM.Data.NextDB.Managers
     /// <summary>
     /// The history is a log of the commands, not tree data: entries are written straight to the
     /// table, outside the open command's undo steps (the application removes the top entry
-    /// itself when it undoes a command), and read as new row objects each time.
+    /// itself when it undoes a command).
     /// </summary>
     public class DbHistoryListManager : DbDataManager<NextDbHistoryList>, IDbHistoryListManager
     {
@@ -20,23 +21,8 @@ namespace FTM.Data.NextDB.Managers
 
         protected override NextDbRecord NewRecordObject() => new NextDbHistoryList(this);
 
-        public new IList<IDbHistoryList> GetAll()
-        {
-            var result = new List<IDbHistoryList>();
-            using (var cmd = Database.CreateCommand("SELECT * FROM [" + Table.TableName + "] ORDER BY HistoryDate DESC, ID DESC"))
-            using (var reader = cmd.ExecuteReader())
-            {
-                while (reader.Read())
-                {
-                    var values = new object[Table.Columns.Length];
-                    for (int i = 0; i < values.Length; i++) values[i] = Table.FromDb(i, reader.GetValue(i));
-                    var entry = (NextDbHistoryList)NewRecordObject();
-                    entry.Data = values;
-                    result.Add(entry);
-                }
-            }
-            return result;
-        }
+        public new IList<IDbHistoryList> GetAll() =>
+            SelectOrdered(null, "HistoryDate DESC, ID DESC").Cast<IDbHistoryList>().ToList();
 
         public void AddHistoryItem(int id, string title, string description, HistoryEntryType type, DateTime time)
         {

@@ -3,18 +3,18 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Runtime.CompilerServices;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
-using FTM.Shared.Commands;
 using TaldaTor.Shared.Interfaces;
 
 namespace FTM.Data.NextDB.Managers
 {
     /// <summary>
-    /// Settings are preferences of the tree, not its data: they are written straight to the
-    /// table, outside the history. A value changed while a command is open (setting the home
-    /// person, deleting the person who was home) is one of its undo steps.
+    /// Settings are name/value rows of the tree, outside the history (no builder describes them).
+    /// A value changed while a command is open (setting the home person, deleting the person who
+    /// was home) is one of its undo steps, as every row change is.
     /// </summary>
     public class DbSettingsManager : DbDataManager<NextDbSetting>, IDbSettingsManager
     {
@@ -28,37 +28,22 @@ namespace FTM.Data.NextDB.Managers
         public void SetValue(string name, string value)
         {
             if (name == null) throw new ArgumentNullException(nameof(name));
-            TryGetValue(name, out string oldValue);
-            Write(name, value);
-            if (oldValue != value)
-                CommandManager.Current.CurrentBoundary?.Add(() => Write(name, oldValue), () => Write(name, value));
-        }
-
-        private void Write(string name, string value)
-        {
-            Database.CheckWritable();
-            using (var update = Database.CreateCommand("UPDATE [" + Table.TableName + "] SET Value = @p1 WHERE Name = @p0", name, value))
-            {
-                if (update.ExecuteNonQuery() > 0) return;
-            }
-            using (var insert = Database.CreateCommand("INSERT INTO [" + Table.TableName + "] (Name, Value) VALUES (@p0, @p1)", name, value))
-                insert.ExecuteNonQuery();
+            NextDbSetting setting = FindSetting(name);
+            if (setting != null && setting.Value == value) return;
+            setting = setting ?? Create();
+            setting.Name = name;
+            setting.Value = value;
+            setting.SaveWithoutTimeStamp();
         }
 
         public bool TryGetValue(string name, out string value)
         {
-            using (var cmd = Database.CreateCommand("SELECT Value FROM [" + Table.TableName + "] WHERE Name = @p0 ORDER BY ID LIMIT 1", name))
-            using (var reader = cmd.ExecuteReader())
-            {
-                if (reader.Read())
-                {
-                    value = reader.IsDBNull(0) ? null : reader.GetString(0);
-                    return true;
-                }
-            }
-            value = null;
-            return false;
+            NextDbSetting setting = FindSetting(name);
+            value = setting?.Value;
+            return setting != null;
         }
+
+        private NextDbSetting FindSetting(string name) => Where("Name = @p0", name).FirstOrDefault();
 
         public int HomePerson { get => GetInt(); set => SetInt(value); }
 

@@ -12,7 +12,7 @@ namespace FTM.Data.NextDB.Objects
     /// </summary>
     public static class NextDbPersonMetaData
     {
-        public static readonly NextDbTable Table = new NextDbTable("Person", 1,
+        public static readonly NextDbTable Table = new NextDbTable("Person", NextDbUtil.Person,
             "Guid:s", "Sex:s", "NameFactID:i", "SexFactID:i", "BirthFactID:i", "DeathFactID:i",
             "PreferredRelID:i", "PreferredChildRelID:i", "PreferredMediaFileID:i", "PreferredMediaFileCrop:s",
             "Title:s", "FullName:s", "FullNameReversed:s", "GivenName:s", "NameSuffix:s", "SortName:s",

@@ -10,5 +10,9 @@ namespace FTM.Data.NextDB.Objects
             : base(manager)
         {
         }
+
+        public string Name { get => GetString(1); set => Set(1, value); }
+
+        public string Value { get => GetString(2); set => Set(2, value); }
     }
 }

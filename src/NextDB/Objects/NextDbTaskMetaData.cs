@@ -6,7 +6,7 @@ namespace FTM.Data.NextDB.Objects
     /// </summary>
     public static class NextDbTaskMetaData
     {
-        public static readonly NextDbTable Table = new NextDbTable("Task", 9,
+        public static readonly NextDbTable Table = new NextDbTable("Task", NextDbUtil.Task,
             "LinkID:i", "LinkTableID:i", "TaskText:s", "Category:i", "TaskPriority:i", "DueDate:i", "Complete:b",
             "SystemTask:b", "CreateDate:i");
     }
