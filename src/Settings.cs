@@ -395,7 +395,7 @@ namespace FTM.Data
                     {
                         // IDs with no matching person are dropped silently, so the list can be
                         // shorter than the stored text.
-                        var personPID = int.TryParse(personMRU, out var personId) ? _dataManager.People.Get(personId) : null;
+                        var personPID = _dataManager.People.Get((PersonID)personMRU);
                         if (personPID != null)
                         {
                             _personsMruList.Add(personPID);

@@ -1,4 +1,5 @@
 using FTM.Data.Commands;
+using CommandCreators = FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Media;
 using FTM.Data.Commands.TapMedia;
 using FTM.Shared.AlbumWalk.Interfaces;
@@ -54,7 +55,7 @@ namespace FTM.Data.AlbumWalk
         {
             var setter = GetCenterSetter(tapFilePool, tapMedia, spotId);
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandMoveTapMediaSoundSpot>(tapMedia))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandMoveTapMediaSoundSpot>(tapMedia))
             {
                 var changeDataCommand = new FtmDelayedChangeDataCommand<string>(setter, oldValue, newValue);
                 (command as CommandBoundary)?.Add(changeDataCommand);
@@ -71,7 +72,7 @@ namespace FTM.Data.AlbumWalk
             if (string.Equals(getter() ?? string.Empty, newValue, StringComparison.Ordinal))
                 return;
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandMoveTapMediaSoundSpot>(tapMedia))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandMoveTapMediaSoundSpot>(tapMedia))
             {
                 var changeDataCommand = new FtmChangeDataCommand<string>(getter, setter, newValue);
                 (command as CommandBoundary)?.Add(changeDataCommand);
@@ -119,7 +120,7 @@ namespace FTM.Data.AlbumWalk
         {
             var setter = GetRadiusSetter(tapFilePool, tapMedia, spotId);
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandResizeTapMediaSoundSpot>(tapMedia))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandResizeTapMediaSoundSpot>(tapMedia))
             {
                 var changeDataCommand = new FtmDelayedChangeDataCommand<double>(setter, oldRadius, newRadius);
                 (command as CommandBoundary)?.Add(changeDataCommand);
@@ -139,7 +140,7 @@ namespace FTM.Data.AlbumWalk
             if (double.IsNaN(oldValue) || Math.Abs(oldValue - newValue) < double.Epsilon)
                 return;
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandResizeTapMediaSoundSpot>(tapMedia))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandResizeTapMediaSoundSpot>(tapMedia))
             {
                 var changeDataCommand = new FtmChangeDataCommand<double>(getter, setter, newValue);
                 (command as CommandBoundary)?.Add(changeDataCommand);
@@ -186,7 +187,7 @@ namespace FTM.Data.AlbumWalk
         {
             var setter = GetLinkedPersonSetter(tapFilePool, tapMedia, spotId);
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandAssignPersonTapMedia>(tapMedia, person))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandAssignPersonTapMedia>(tapMedia, person))
             {
                 var changeDataCommand = new FtmDelayedChangeDataCommand<IPerson>(setter, null, person);
                 (command as CommandBoundary)?.Add(changeDataCommand);
@@ -201,7 +202,7 @@ namespace FTM.Data.AlbumWalk
         {
             var setter = GetLinkedPersonSetter(tapFilePool, tapMedia, spotId);
 
-            using (var command = Commands.CommandCreators.MediaCommandCreator.Create<CommandRemovePersonTapMedia>(tapMedia, person))
+            using (var command = CommandCreators.MediaCommandCreator.Create<CommandRemovePersonTapMedia>(tapMedia, person))
             {
                 var changeDataCommand = new FtmDelayedChangeDataCommand<IPerson>(setter, person, null);
                 (command as CommandBoundary)?.Add(changeDataCommand);

@@ -37,8 +37,8 @@ namespace FTM.Data.DB
         IList<IDbMediaFile> MediaFiles { get; }
 
         /// <summary>
-        /// Corrects the counts that the master source keeps of its citations and of their media,
-        /// by the given differences (for example -1 and minus the citation's media before the
+        /// Called with the differences that a change will make to the counts of the master source's
+        /// citations and of their media (for example -1 and minus the citation's media before the
         /// citation is removed).
         /// </summary>
         void UpdateCounts(int sourceCountDelta, int mediaCountDelta);

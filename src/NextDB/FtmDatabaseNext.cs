@@ -57,6 +57,7 @@ namespace FTM.Data.NextDB
                 foreach (var manager in _managers)
                     using (var cmd = CreateCommand(manager.Table.CreateSql())) cmd.ExecuteNonQuery();
                 DbFactTypeManagerImpl.EnsureBuiltIn();   // a new tree has the built-in fact types from the start
+                DbTagManagerImpl.EnsureBuiltIn();
             }
         }
 
@@ -134,9 +135,10 @@ namespace FTM.Data.NextDB
             public void Dispose() { _db?.Execute("PRAGMA journal_mode=DELETE"); _db = null; }
         }
 
-        private void Execute(string sql)
+        /// <summary>Runs a statement (values bound as in CreateCommand); returns the number of rows it changed.</summary>
+        internal int Execute(string sql, params object[] args)
         {
-            using (var cmd = CreateCommand(sql)) cmd.ExecuteNonQuery();
+            using (var cmd = CreateCommand(sql, args)) return cmd.ExecuteNonQuery();
         }
 
         internal DbPersonManager DbPersonManagerImpl { get; }

@@ -1,4 +1,7 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 
 namespace FTM.Data.NextDB
 {
@@ -15,6 +18,30 @@ namespace FTM.Data.NextDB
         public static DateTime DecodeDateTime(int value)
         {
             return Epoch.AddSeconds(value);
+        }
+
+        /// <summary>A date and time as an integer column stores it (the Kind is not looked at).</summary>
+        internal static int EncodeDateTime(DateTime value)
+        {
+            return (int)((value.Ticks - Epoch.Ticks) / TimeSpan.TicksPerSecond);
+        }
+
+        /// <summary>An image as the PNG bytes a column stores.</summary>
+        internal static byte[] ToPng(Image image)
+        {
+            using (var stream = new MemoryStream())
+            {
+                image.Save(stream, ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
+
+        /// <summary>The image of stored bytes (a copy that keeps no stream open).</summary>
+        internal static Image FromPng(byte[] bytes)
+        {
+            using (var stream = new MemoryStream(bytes))
+            using (var image = Image.FromStream(stream))
+                return new Bitmap(image);
         }
     }
 }

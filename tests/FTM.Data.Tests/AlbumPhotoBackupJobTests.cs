@@ -1,26 +1,21 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
 using FTM.Data.AlbumWalk;
-using FTM.Data.CommandDescription;
 using FTM.Data.Commands;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Media;
 using FTM.Data.Commands.Person;
 using FTM.Data.Commands.TapMedia;
-using FTM.Data.NextDB;
 using FTM.Shared;
 using FTM.Shared.AlbumWalk;
 using FTM.Shared.AlbumWalk.SerializationModels;
-using FTM.Shared.Commands;
 using Newtonsoft.Json;
 using TaldaTor.Shared;
-using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
 using Xunit;
 
@@ -31,25 +26,17 @@ namespace FTM.Data.Tests
     /// run on a tree as the program runs them.
     /// </summary>
     [Collection("CommandManager")]
-    public class AlbumPhotoBackupJobTests : IDisposable
+    public class AlbumPhotoBackupJobTests : TreeTestBase
     {
-        private readonly string _dir;
         private readonly string _treePathBefore = FileUtils.FtmTreeDataFilePath;
-        private readonly TestTree _tree = new TestTree();
 
         /// <summary>The new tree is made the open tree of the program (its media folder holds profiles and backups).</summary>
-        public AlbumPhotoBackupJobTests()
-        {
-            CommandManager.Current = new CommandManager();
-            FileUtils.FtmTreeDataFilePath = _tree.Path;
-            _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "jobtest-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
+        public AlbumPhotoBackupJobTests() => FileUtils.FtmTreeDataFilePath = _tree.Path;
 
-        public void Dispose()
+        public override void Dispose()
         {
             FileUtils.FtmTreeDataFilePath = _treePathBefore;
-            _tree.Dispose();
-            Directory.Delete(_dir, true);
+            base.Dispose();
         }
 
         // ---- job 46: tap-story spots ----
@@ -58,19 +45,19 @@ namespace FTM.Data.Tests
         public void SpotMoveIsSavedToTheTapFileAndUndoneAndAnUnchangedValueOrUnknownSpotRecordsNoStep()
         {
             var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-            var pool = new AlbumWalkTapFilePool(_tree.Data);
+            var pool = new AlbumWalkTapFilePool(Dm);
             AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "10,10");
             AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "s1", 5);
             AlbumWalkUndoHelper.RegisterRadiusChange(pool, media, "missing", 9);
-            Assert.False(CommandManager.Current.CanUndo);
+            Assert.False(Commands.CanUndo);
 
             AlbumWalkUndoHelper.RegisterCenterChange(pool, media, "s1", "20,30");
             Assert.Equal("20,30", ReadSpot(media).Center);
-            Assert.Equal("Story spot moved", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+            Assert.Equal("Story spot moved", LastDescription());
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("10,10", ReadSpot(media).Center);
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal("20,30", ReadSpot(media).Center);
         }
 
@@ -78,7 +65,7 @@ namespace FTM.Data.Tests
         public void SpotEditsAreSavedAfterAPauseAndADragIsOneUndoStep()
         {
             var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-            var tapFile = new AlbumWalkTapFilePool(_tree.Data)[media];
+            var tapFile = new AlbumWalkTapFilePool(Dm)[media];
 
             tapFile.SetStorySpotCenter("s1", "11,11", true);
             tapFile.SetStorySpotCenter("s1", "12,12", true);
@@ -94,12 +81,12 @@ namespace FTM.Data.Tests
             }
             Assert.Equal("12,12", ReadSpot(media).Center);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(5, ReadSpot(media).Radius);
             Assert.Equal("12,12", ReadSpot(media).Center);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("10,10", ReadSpot(media).Center);
-            Assert.False(CommandManager.Current.CanUndo);
+            Assert.False(Commands.CanUndo);
         }
 
         [Fact]
@@ -108,20 +95,20 @@ namespace FTM.Data.Tests
             var ann = _tree.Person("Ann /Lee/");
             var tom = _tree.Person("Tom /Lee/", Sex.Male);
             var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-            var tapFile = new AlbumWalkTapFilePool(_tree.Data)[media];
+            var tapFile = new AlbumWalkTapFilePool(Dm)[media];
 
             tapFile.SetStorySpotLinkedPerson("s1", ann, true);
             tapFile.SetStorySpotLinkedPerson("s1", tom, true);
             Assert.Equal((Guid)tom.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
-            var reloaded = new AlbumWalkTapFilePool(_tree.Data)[media].TapData.TapFile.Spots.Single();
+            var reloaded = new AlbumWalkTapFilePool(Dm)[media].TapData.TapFile.Spots.Single();
             Assert.Equal(tom.ID, reloaded.Metadata.LinkedPerson.ID);
 
             // A change of person is two steps: unlink the old one, link the new one.
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal((Guid)ann.PID, ReadSpot(media).Metadata.LinkedPersonGuid);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Null(ReadSpot(media).Metadata.LinkedPersonGuid);
         }
 
@@ -129,14 +116,14 @@ namespace FTM.Data.Tests
         public void PoolKeepsOneTapFilePerMediaUntilCleared()
         {
             var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
-            var pool = new AlbumWalkTapFilePool(_tree.Data);
+            var pool = new AlbumWalkTapFilePool(Dm);
 
             var tapFile = pool[media];
             var image = tapFile.ImageFilePath;
             Assert.Same(tapFile, pool[media]);
             Assert.Same(media, pool.GetAssociatedMedia(tapFile));
             Assert.Same(tapFile, pool.CreateTemporary(media.Filename));
-            Assert.Null(pool[_tree.Data.Media.Create(new MediaData { Filename = "" })]);
+            Assert.Null(pool[Dm.Media.Create(new MediaData { Filename = "" })]);
 
             pool.Clear(media.Filename);
             Assert.False(tapFile.IsValid);
@@ -151,28 +138,27 @@ namespace FTM.Data.Tests
         {
             var media = CreateTapMedia(new AWTapSpot { Id = "s1", Center = "10,10", Radius = 5 });
             WriteImage(media, "old");
-            var pool = new AlbumWalkTapFilePool(_tree.Data);
-            var newImage = Path.Combine(_dir, "new.jpg");
-            File.WriteAllText(newImage, "new");
+            var pool = new AlbumWalkTapFilePool(Dm);
+            var newImage = _tree.WriteFile("new.jpg", "new");
 
             using (MediaCommandCreator.Create<CommandReplaceTapMediaBackground>(media))
-                CommandManager.Current.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
+                Commands.Execute(new CommandReplaceTapBackgroundMedia(pool, media, newImage));
             Assert.Equal("new", ReadImage(media));
             Assert.True(pool[media].HasBackup);
-            Assert.Equal("Story background replaced", Render(((MacroCommand)CommandManager.Current.UndoCommand).Description));
+            Assert.Equal("Story background replaced", LastDescription());
 
             using (MediaCommandCreator.Create<CommandRestoreTapMediaBackground>(media))
-                CommandManager.Current.Execute(new CommandRevertTapBackgroundMedia(pool, media));
+                Commands.Execute(new CommandRevertTapBackgroundMedia(pool, media));
             Assert.Equal("old", ReadImage(media));
             Assert.False(pool[media].HasBackup);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("new", ReadImage(media));
             Assert.True(pool[media].HasBackup);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("old", ReadImage(media));
             Assert.False(pool[media].HasBackup);
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal("new", ReadImage(media));
         }
 
@@ -181,9 +167,9 @@ namespace FTM.Data.Tests
         [Fact]
         public void AlbumNodeReadsItsAlbumAndFilesFromTheTree()
         {
-            var album = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "trip.tap"), FileType = FileTypeEnum.ImageFile });
-            var story = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.tap"), FileType = FileTypeEnum.AW, ParentID = (int)album.ID });
-            var photo = _tree.Data.Media.Create(new MediaData { Filename = Path.Combine(_dir, "day1.jpg"), FileType = FileTypeEnum.ImageFile });
+            var album = Dm.Media.Create(new MediaData { Filename = Path.Combine(_tree.FilesDirectory, "trip.tap"), FileType = FileTypeEnum.ImageFile });
+            var story = Dm.Media.Create(new MediaData { Filename = Path.Combine(_tree.FilesDirectory, "day1.tap"), FileType = FileTypeEnum.AW, ParentID = (int)album.ID });
+            var photo = Dm.Media.Create(new MediaData { Filename = Path.Combine(_tree.FilesDirectory, "day1.jpg"), FileType = FileTypeEnum.ImageFile });
             Execute("INSERT INTO AwNode (MediaFileID, Payload) VALUES (@p0, @p1)", (int)album.ID, "{\"title\":\"Trip\",\"id\":\"a1\"}");
             Execute("INSERT INTO AwNodeMedia (NodeID, FileName) VALUES (@p0, @p1)", 1, "p1.jpg");
 
@@ -193,7 +179,7 @@ namespace FTM.Data.Tests
             Assert.Equal("a1", node.AWAlbum.Id);
             Assert.Equal(new[] { Path.Combine(_tree.Db.MediaDirectory, "Albums", "p1.jpg") }, node.AlbumMediaFiles);
             Assert.Equal(new[] { story.ID }, node.AlbumTapMediaFiles.Select(m => m.ID));
-            Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(_tree.Data)[story]).Album.Title);
+            Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(Dm)[story]).Album.Title);
             Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
         }
 
@@ -214,13 +200,13 @@ namespace FTM.Data.Tests
             Assert.Equal(photo.ID, ((IFtmCroppedMedia)shown).SourceMedia.ID);
             Assert.Equal(new Size(20, 15), ImageSize(profile));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Null(((IPerson)ann).Photo);
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
 
             _tree.Reopen();
-            var reopened = (IPerson)_tree.Data.People.Get(ann.ID);
+            var reopened = (IPerson)Dm.People.Get(ann.ID);
             Assert.Equal(profile, reopened.Photo.Filename);
             Assert.Equal(HashUtil.GetFileMd5(profile), ((FtmPerson)reopened).PreferredMediaFileCrop.CroppedFileHash);
         }
@@ -241,10 +227,10 @@ namespace FTM.Data.Tests
             Assert.Null(((IPerson)ann).Photo);
             Assert.False(File.Exists(profile));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
             Assert.Equal(new Size(8, 6), ImageSize(profile));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(profile, ((IPerson)ann).Photo.Filename);
             Assert.Equal(new Size(20, 15), ImageSize(profile));
         }
@@ -255,23 +241,23 @@ namespace FTM.Data.Tests
         public void ReplacedMediaIsBackedUpAndRevertedWithUndo()
         {
             var media = CreateTextMedia("a.jpg", "original");
-            var edited = WriteFile("edited.jpg", "edited");
+            var edited = _tree.WriteFile("edited.jpg", "edited");
 
-            CommandManager.Current.Execute(new CommandReplaceMedia(edited, media));
+            Commands.Execute(new CommandReplaceMedia(edited, media));
             Assert.Equal("edited", File.ReadAllText(media.Filename));
             Assert.Equal(Path.Combine(_tree.Db.MediaDirectory, "Darkroom Originals", $"a({media.ID}).jpg"), media.Backuper.GetBackupPath());
             Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
             Assert.NotNull(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
 
-            CommandManager.Current.Execute(new CommandRevertMedia(media));
+            Commands.Execute(new CommandRevertMedia(media));
             Assert.Equal("original", File.ReadAllText(media.Filename));
             Assert.False(media.Backuper.IsBackupExists());
             Assert.Null(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("edited", File.ReadAllText(media.Filename));
             Assert.True(media.Backuper.IsBackupExists());
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("original", File.ReadAllText(media.Filename));
             Assert.False(media.Backuper.IsBackupExists());
         }
@@ -280,11 +266,11 @@ namespace FTM.Data.Tests
         public void BackupThatExistedBeforeSurvivesUndoAndEmptyNameMediaKeepsNoFile()
         {
             var media = CreateTextMedia("a.jpg", "original");
-            CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("first.jpg", "first"), media));
-            CommandManager.Current.Execute(new CommandReplaceMedia(WriteFile("second.jpg", "second"), media));
+            Commands.Execute(new CommandReplaceMedia(_tree.WriteFile("first.jpg", "first"), media));
+            Commands.Execute(new CommandReplaceMedia(_tree.WriteFile("second.jpg", "second"), media));
             Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("first", File.ReadAllText(media.Filename));
             Assert.Equal("original", File.ReadAllText(media.Backuper.GetBackupPath()));
 
@@ -304,51 +290,35 @@ namespace FTM.Data.Tests
         public void NewFileIsRecordedThenUndoneToTheTempFolderAndRedone()
         {
             var name = "new-" + Guid.NewGuid().ToString("N") + ".txt";
-            var path = WriteFile(name, "made");
+            var path = _tree.WriteFile(name, "made");
 
-            CommandManager.Current.Execute(new CommandAddNewFile(new[] { path }));
+            Commands.Execute(new CommandAddNewFile(new[] { path }));
             Assert.Equal("made", File.ReadAllText(path));
-            Assert.True(CommandManager.Current.CanUndo);
+            Assert.True(Commands.CanUndo);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.False(File.Exists(path));
             Assert.Equal("made", File.ReadAllText(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories).Single()));
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal("made", File.ReadAllText(path));
             Assert.Empty(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories));
         }
 
         // ---- helpers ----
 
-        private string WriteFile(string name, string text)
-        {
-            var path = Path.Combine(_dir, name);
-            File.WriteAllText(path, text);
-            return path;
-        }
-
         private IMedia CreateTextMedia(string name, string text) =>
-            _tree.Data.Media.Create(new MediaData { Filename = WriteFile(name, text), FileType = FileTypeEnum.ImageFile });
+            Dm.Media.Create(new MediaData { Filename = _tree.WriteFile(name, text), FileType = FileTypeEnum.ImageFile });
 
         private IMedia CreateTapMedia(params AWTapSpot[] spots)
         {
             var data = new AWTapData();
             data.TapFile.Spots.AddRange(spots);
-            var path = WriteFile("story.tap", JsonConvert.SerializeObject(data));
-            return _tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.AW });
+            var path = _tree.WriteFile("story.tap", JsonConvert.SerializeObject(data));
+            return Dm.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.AW });
         }
 
-        private IMedia CreateImageMedia(string name, int width, int height)
-        {
-            var path = Path.Combine(_dir, name);
-            using (var bitmap = new Bitmap(width, height))
-            {
-                using (var g = Graphics.FromImage(bitmap))
-                    g.Clear(Color.SteelBlue);
-                bitmap.Save(path, ImageFormat.Png);
-            }
-            return _tree.Data.Media.Create(new MediaData { Filename = path, FileType = FileTypeEnum.ImageFile });
-        }
+        private IMedia CreateImageMedia(string name, int width, int height) =>
+            Dm.Media.Create(new MediaData { Filename = _tree.Image(name, width, height), FileType = FileTypeEnum.ImageFile });
 
         /// <summary>Crops the 40 x 30 photo into the person's picture under the photo command T, as the photo dialog does.</summary>
         private static void Crop<T>(FtmPerson person, IMedia photo, int x, int y, int width, int height) where T : class, IPersonCommand
@@ -399,7 +369,5 @@ namespace FTM.Data.Tests
         }
 
         private static string ReadImage(IMedia media) => Encoding.UTF8.GetString(Convert.FromBase64String(ReadTap(media).ImageData));
-
-        private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using FTM.Data.CommandDescription;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.DynamicFilters;
 using FTM.Data.Commands.Person;
@@ -28,14 +27,12 @@ namespace FTM.Data.Tests
     /// Mo, the root Root with his wife and their child Kid.
     /// </summary>
     [Collection("CommandManager")]
-    public class ColorFilterStickyJobTests : IDisposable
+    public class ColorFilterStickyJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
         private readonly IPerson _ff, _fm, _mf, _mm, _fa, _mo, _root, _wife, _kid;
 
         public ColorFilterStickyJobTests()
         {
-            CommandManager.Current = new CommandManager();
             _ff = _tree.Person("FF /A/", Sex.Male); _fm = _tree.Person("FM /B/", Sex.Female);
             _mf = _tree.Person("MF /C/", Sex.Male); _mm = _tree.Person("MM /D/", Sex.Female);
             _fa = _tree.Person("Fa /A/", Sex.Male); _mo = _tree.Person("Mo /C/", Sex.Female);
@@ -43,10 +40,6 @@ namespace FTM.Data.Tests
             Child(_ff, _fm, _fa); Child(_mf, _mm, _mo); Child(_fa, _mo, _root); Child(_root, _wife, _kid);
             CommandManager.Current = new CommandManager();
         }
-
-        public void Dispose() => _tree.Dispose();
-
-        private DataManager Dm => _tree.Data;
 
         private FtmDynamicFilterManager Colors => (FtmDynamicFilterManager)Dm.DynamicFilter;
 
@@ -56,7 +49,7 @@ namespace FTM.Data.Tests
         public void PersonColourIsAddedChangedAndRemovedEachAsAnUndoableColourCommand()
         {
             var done = new List<EventsToFire>();
-            CommandManager.Current.CommandDone += (s, e) => done.Add(e.Data);
+            Commands.CommandDone += (s, e) => done.Add(e.Data);
 
             Colors.SetColorsForPerson(Id(_root), new List<Color?> { Color.Red, Color.Blue });
             Assert.Equal(new[] { Color.Red, Color.Blue }.Select(Argb), Colors.GetColorsForPerson(Id(_root)).Select(c => Argb(c.Value)));
@@ -71,9 +64,9 @@ namespace FTM.Data.Tests
             Assert.Equal("Color removed", LastDescription());
             Assert.False(Colors.IsAnyColorGroup());
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(Argb(Color.Green), Argb(Colors.GetColorForPerson(Id(_root)).Value));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(2, Colors.GetColorsForPerson(Id(_root)).Count());
             Assert.True(done.Last().HasFlag(EventsToFire.RefreshColorCodingData));
         }
@@ -101,11 +94,11 @@ namespace FTM.Data.Tests
             Assert.Empty(PersonColors(_ff));
             Assert.Equal("Ancestors colors cleared", LastDescription());
 
-            CommandManager.Current.Undo();
-            CommandManager.Current.Undo();
+            Commands.Undo();
+            Commands.Undo();
             Assert.Equal(new[] { Argb(Color.Green) }, PersonColors(_ff));
             Assert.Empty(PersonColors(_kid));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Null(Colors.GetColorForAncestors(Id(_root)));
             Assert.Empty(PersonColors(_ff));
         }
@@ -126,7 +119,7 @@ namespace FTM.Data.Tests
             Colors.ColorAllDescendants(_fa, null);
             Assert.Empty(PersonColors(_kid));
             Assert.Equal("Color removed from descendants", LastDescription());
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(new[] { Argb(Color.Yellow) }, PersonColors(_kid));
         }
 
@@ -153,8 +146,8 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { Argb(Color.Gold) }, PersonColors(_mm));
             Assert.Equal("Ancestors colors changed", LastDescription());
 
-            CommandManager.Current.Undo();
-            CommandManager.Current.Undo();
+            Commands.Undo();
+            Commands.Undo();
             Assert.Null(Colors.GetFourColorsForPerson(Id(_root), false));
             Assert.Empty(PersonColors(_mm));
         }
@@ -170,7 +163,7 @@ namespace FTM.Data.Tests
             Assert.Empty(PersonColors(_kid));
             Assert.Equal("All color coding cleared", LastDescription());
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.True(Colors.IsAnyColorGroup());
             Assert.Equal(new[] { Argb(Color.Red), Argb(Color.Yellow) }, PersonColors(_kid));
         }
@@ -189,7 +182,7 @@ namespace FTM.Data.Tests
             Assert.Empty(PersonColors(_mm));
             Assert.Equal(new[] { Argb(Color.Green) }, PersonColors(_mf));
             Assert.Equal("Color changed", LastDescription());
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(new[] { Id(_mm), Id(_kid) }, Colors.GetPersonsForGroup(group));
         }
 
@@ -288,7 +281,7 @@ namespace FTM.Data.Tests
             Assert.Equal(0, Dm.GetPersonsCountInFilterItemList(item));
             Assert.Empty(Dm.GetAllDynamicFilterItemIds(filter));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Dm.RefreshDynamicFilter(filter);
             Assert.Equal(new[] { Id(_mm), Id(_mo) }, Dm.GetDynamicFilterPersons(filter));
         }
@@ -314,10 +307,10 @@ namespace FTM.Data.Tests
             }
             Assert.False(Dm.IsValidFilter(filter));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(new[] { Id(_mf), Id(_mo) }, Dm.GetDynamicFilterPersons(filter));
             Assert.Single(Dm.GetAllDynamicFilterItemIds(filter));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.False(Dm.IsValidFilter(filter));
         }
 
@@ -334,7 +327,7 @@ namespace FTM.Data.Tests
             person.AddStickyNote(Note("hello", "al@x"));
             person.AddStickyNote(Note("again", "bo@x"));
             Assert.Equal(new[] { 1, 2 }, counts);
-            Assert.IsType<StickyNoteMacroCommand>(CommandManager.Current.UndoCommand);
+            Assert.IsType<StickyNoteMacroCommand>(Commands.UndoCommand);
             Assert.Equal((2, 2, 1), (person.GetStickyNoteCount(), notes.GetUnreadStickyNoteCount(), notes.CountStickyNotesByCreatorEmail("al@x")));
             Assert.Equal(new[] { "hello", "again" }, person.GetStickyNotes().Select(n => n.Text));
             Assert.Equal(new[] { (int)Id(_root) }, notes.GetStickyNotePersonIDs(false, false));
@@ -342,7 +335,7 @@ namespace FTM.Data.Tests
 
             person.RemoveStickyNote(person.GetStickyNotes()[0]);
             Assert.Equal((1, 1, 1), (person.GetStickyNoteCount(), notes.GetDeletedNotesCount(), counts.Last()));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal((2, 0), (person.GetStickyNoteCount(), notes.GetDeletedNotesCount()));
 
             person.RemoveAllStickyNotes();
@@ -419,10 +412,6 @@ namespace FTM.Data.Tests
         private static int Argb(Color color) => color.ToArgb();
 
         private IEnumerable<int> PersonColors(IPerson person) => Colors.GetColorsForPerson((int)person.ID).Select(Argb).ToList();
-
-        private static string LastDescription() => Render(((MacroCommand)CommandManager.Current.UndoCommand).Description);
-
-        private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
 
         private StickyNote Note(string text, string email) =>
             new StickyNote(0) { PersonID = Id(_root), PersonName = "Root A", Text = text, AuthorEmail = email, Author = email, Date = new DateTime(2020, 1, 2) };

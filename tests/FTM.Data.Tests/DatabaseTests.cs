@@ -15,14 +15,8 @@ namespace FTM.Data.Tests
 {
     /// <summary>The tree database (FtmDatabaseNext and its managers) under the rules the jobs rest on.</summary>
     [Collection("CommandManager")]
-    public class DatabaseTests : IDisposable
+    public class DatabaseTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-
-        public DatabaseTests() => CommandManager.Current = new CommandManager();
-
-        public void Dispose() => _tree.Dispose();
-
         [Fact]
         public void NewTreeGetsItsSchemaAndReopenedTreeHasTheSavedRows()
         {
@@ -145,16 +139,16 @@ namespace FTM.Data.Tests
                        db.DbPersonManager.Get(personId).FamilyName;
             }
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal($"{kept.ID}:Old, {goneId}:Gone | Lee", State());
             Assert.Equal(new[] { "insert Gone", "update Renamed>Old", "delete New" }, events.Select(Describe));
 
             events.Clear();
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal($"{kept.ID}:Renamed, {added.ID}:New | Lim", State());
             Assert.Equal(new[] { "insert New", "update Old>Renamed", "delete Gone" }, events.Select(Describe));
 
-            var bookmark = CommandManager.Current.GetBookmark();
+            var bookmark = Commands.GetBookmark();
             using (var boundary = new CommandBoundary("cancelled"))
             {
                 Repository(db, "Dropped");

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using FTM.Data.CommandDescription;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Fact;
 using FTM.Data.Commands.FactType;
@@ -10,7 +9,6 @@ using FTM.Data.Commands.Places;
 using FTM.Data.Commands.Places.CommandCreators;
 using FTM.Shared.Commands;
 using TaldaTor.Shared;
-using TaldaTor.Shared.Data;
 using TaldaTor.Shared.FBC;
 using TaldaTor.Shared.Interfaces;
 using Xunit;
@@ -22,34 +20,18 @@ namespace FTM.Data.Tests
     /// command creators, BusinessRules, PlaceExtensions and the Ftm* classes, on a new tree.
     /// </summary>
     [Collection("CommandManager")]
-    public class FactPlaceJobTests : IDisposable
+    public class FactPlaceJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-
-        public FactPlaceJobTests() => CommandManager.Current = new CommandManager();
-
-        public void Dispose() => _tree.Dispose();
-
-        private DataManager Dm => _tree.Data;
-
-        private static CommandManager Commands => CommandManager.Current;
-
-        private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
-
         /// <summary>Job 19 as the program runs it: one undo step per fact.</summary>
-        private IFact AddFact(IFactContainer owner, int typeId, string date, string place, string text = null)
+        private IFact AddFact(IFactContainer owner, FactTypeID type, string date, string place, string text = null)
         {
-            var data = new FactData(new FactTypeData(Dm.FactTypes.Get((FactTypeID)typeId)), text == null ? null : new Text(text),
-                date == null ? null : Date.Parse(date), place == null ? null : new Place { Name = new PlaceName(place) });
+            var data = _tree.FactData(type, date, place, text);
             using (var cmd = FactCommandCreator.Create<CommandCreateFact>(data))
             {
                 if (owner is IPerson person) cmd.Update(person); else cmd.Update((IRelationship)owner);
                 return BusinessRules.Facts.CreateFact(owner, data);
             }
         }
-
-        private IRelationship Marry(IPerson focus, IPerson spouse) =>
-            BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = focus }, spouse, "E", Dm).Union;
 
         private IFactType CustomType(string label) =>
             Dm.FactTypes.Create(FactTypeInfo.Custom | FactTypeInfo.PersonFact | FactTypeInfo.LinkedPerson, label);
@@ -67,8 +49,7 @@ namespace FTM.Data.Tests
         public void CreateFactStoresDateAndPlaceAndUndoRemovesBoth()
         {
             var ann = _tree.Person("Ann /Lee/");
-            var data = new FactData(new FactTypeData(Dm.FactTypes.Get((FactTypeID)CoreFactTypeId.Birth)), null, Date.Parse("1 Jan 1900"),
-                new Place { Name = new PlaceName("Leeds, England") });
+            var data = _tree.FactData(CoreFactTypeId.Birth, "1 Jan 1900", "Leeds, England");
             IFact birth;
             using (var cmd = FactCommandCreator.Create<CommandCreateFact>(data))
             {
@@ -95,7 +76,7 @@ namespace FTM.Data.Tests
         {
             var ann = _tree.Person("Ann /Lee/");
             var bob = _tree.Person("Bob /Lee/", Sex.Male);
-            var union = Marry(ann, bob);
+            var union = _tree.Marry(ann, bob);
             var marriage = AddFact(ann, CoreFactTypeId.Marriage, "1925", null);
             Assert.Equal(union.ID, ((IRelationship)((IOwned)marriage).Owner).ID);
             Assert.Equal(marriage.ID, bob.Facts.GetPreferred((FactTypeID)CoreFactTypeId.Marriage).ID);
@@ -231,8 +212,8 @@ namespace FTM.Data.Tests
         {
             var ann = _tree.Person("Ann /Lee/");
             var visit = CustomType("Visit");
-            var first = AddFact(ann, (int)visit.ID, "1920", "Paris", "museum");
-            var second = AddFact(ann, (int)visit.ID, "1921", "Paris");
+            var first = AddFact(ann, visit.ID, "1920", "Paris", "museum");
+            var second = AddFact(ann, visit.ID, "1921", "Paris");
             using (var cmd = FactCommandCreator.Create<CommandMovePlaceToDescription>(first))
             {
                 cmd.Update("Louvre");
@@ -296,8 +277,8 @@ namespace FTM.Data.Tests
             Assert.Equal("Bob Lee", ((IOwned)burial).Owner.ToString());
             Assert.Empty(ann.Facts.FindAll((FactTypeID)5));
 
-            var first = Marry(ann, bob);
-            var second = Marry(cat, bob);
+            var first = _tree.Marry(ann, bob);
+            var second = _tree.Marry(cat, bob);
             var marriage = AddFact(first, CoreFactTypeId.Marriage, "1925", null);
             using (var cmd = FactCommandCreator.Create<CommandMoveFact>(marriage))
             {
@@ -365,7 +346,7 @@ namespace FTM.Data.Tests
                 hobby.Label = "Pastime";
                 cmd.UpdateCommand((int)hobby.ID, hobby.Label);
             }
-            var chess = AddFact(ann, (int)hobby.ID, null, null, "chess");
+            var chess = AddFact(ann, hobby.ID, null, null, "chess");
             Assert.Equal("Pastime: chess", chess.ToString());
 
             var sport = CustomType("Sport");
@@ -428,7 +409,7 @@ namespace FTM.Data.Tests
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", null);
             AddFact(ann, CoreFactTypeId.Birth, "1899", null);
             var death = AddFact(ann, CoreFactTypeId.Death, "1950", null);
-            var union = Marry(ann, bob);
+            var union = _tree.Marry(ann, bob);
             var marriage = AddFact(union, CoreFactTypeId.Marriage, "1925", null);
             var manager = (IFtmFactPrepareManager)Dm.Facts;
             var people = new Dictionary<int, IPerson> { [(int)ann.ID] = ann, [(int)bob.ID] = bob };
@@ -576,7 +557,7 @@ namespace FTM.Data.Tests
             var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var birth = AddFact(ann, CoreFactTypeId.Birth, "1900", "York");
             AddFact(ann, CoreFactTypeId.Death, "1950", "York");
-            AddFact(Marry(ann, bob), CoreFactTypeId.Marriage, "1925", "Hull");
+            AddFact(_tree.Marry(ann, bob), CoreFactTypeId.Marriage, "1925", "Hull");
             var england = Dm.Places.Create(new PlaceName("England") { Code = 7 });
             var leeds = Dm.Places.Create(new PlaceName("Leeds, England") { Code = -7 });
             var places = (FtmPlaceManager)Dm.Places;

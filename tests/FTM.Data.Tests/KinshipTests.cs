@@ -19,10 +19,8 @@ namespace FTM.Data.Tests
     /// marriage): HalfBrother. Uncle + Aunt: Cousin; Cousin (alone): CousinSon. Ego + Wife.
     /// </summary>
     [Collection("CommandManager")]
-    public class KinshipTests : IDisposable
+    public class KinshipTests : TreeTestBase
     {
-        private readonly TestTree _tree;
-        private readonly DataManager _dm;
         private readonly IKinshipManager _kin;
         private readonly IPerson _grandpa, _grandma, _father, _mother, _stepmother, _ego, _sister, _halfBrother,
                                  _uncle, _aunt, _cousin, _cousinSon, _wife;
@@ -30,10 +28,7 @@ namespace FTM.Data.Tests
 
         public KinshipTests()
         {
-            CommandManager.Current = new CommandManager();
-            _tree = new TestTree();
-            _dm = _tree.Data;
-            _kin = _dm.Kinship;
+            _kin = Dm.Kinship;
             Assert.Null(_kin.CalculateKinship(1, 2));   // loads the (empty) graph first
 
             _grandpa = Person("Grandpa", Sex.Male);
@@ -50,27 +45,25 @@ namespace FTM.Data.Tests
             _cousinSon = Person("CousinSon", Sex.Male);
             _wife = Person("Wife", Sex.Female);
 
-            FamilyInfo family = BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = _father }, "F", _grandpa, _dm);
-            family = BusinessRules.Relationships.AttachParent(family, "M", _grandma, _dm);
+            FamilyInfo family = BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = _father }, "F", _grandpa, Dm);
+            family = BusinessRules.Relationships.AttachParent(family, "M", _grandma, Dm);
             _grandparents = family.Parents;
-            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _grandparents }, _uncle, _dm);
+            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _grandparents }, _uncle, Dm);
 
             _firstMarriage = Marry(_father, _mother, _ego, _sister);
             _secondMarriage = Marry(_father, _stepmother, _halfBrother);
             Marry(_uncle, _aunt, _cousin);
-            BusinessRules.Relationships.AttachChild(new FamilyInfo { FocusPerson = _cousin }, _cousinSon, _dm);
+            BusinessRules.Relationships.AttachChild(new FamilyInfo { FocusPerson = _cousin }, _cousinSon, Dm);
             _egoMarriage = Marry(_ego, _wife);
         }
-
-        public void Dispose() => _tree.Dispose();
 
         private IPerson Person(string given, Sex sex) => _tree.Person(given + " /Lee/", sex);
 
         private IRelationship Marry(IPerson husband, IPerson wife, params IPerson[] children)
         {
-            FamilyInfo family = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = husband }, wife, "E", _dm);
+            FamilyInfo family = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = husband }, wife, "E", Dm);
             foreach (IPerson child in children)
-                family = BusinessRules.Relationships.AttachChild(family, child, _dm);
+                family = BusinessRules.Relationships.AttachChild(family, child, Dm);
             return family.Union;
         }
 
@@ -135,27 +128,27 @@ namespace FTM.Data.Tests
         {
             Assert.Equal("PW", Role(_stepmother));
 
-            RelationshipExtensions.DetachSpouse(_secondMarriage, _stepmother, _dm);   // the union keeps Father and the child
+            RelationshipExtensions.DetachSpouse(_secondMarriage, _stepmother, Dm);   // the union keeps Father and the child
             Assert.Null(Role(_stepmother));
             Assert.Equal("PS", Role(_halfBrother));
 
-            RelationshipExtensions.DetachChild(_secondMarriage, _halfBrother, _dm);   // the union is dissolved
-            Assert.Null(_dm.Relationships.Get(_secondMarriage.ID));
+            RelationshipExtensions.DetachChild(_secondMarriage, _halfBrother, Dm);   // the union is dissolved
+            Assert.Null(Dm.Relationships.Get(_secondMarriage.ID));
             Assert.Null(Role(_halfBrother));
             Assert.Equal("Z", Role(_sister));
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("PS", Role(_halfBrother));
         }
 
         [Fact]
         public void KinshipTransactionAppliesItsEditsOnCommitAndDropsThemOnRollback()
         {
-            var service = (IKinshipManagerTransactionService)_dm;
+            var service = (IKinshipManagerTransactionService)Dm;
 
             service.BeginTransaction();
             IPerson son = Person("Son", Sex.Male);
-            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _egoMarriage }, son, _dm);
+            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _egoMarriage }, son, Dm);
             Assert.Null(Role(son));
             service.CommitTransaction();
             Assert.Equal("S", Role(son));
@@ -163,46 +156,46 @@ namespace FTM.Data.Tests
 
             service.BeginTransaction();
             IPerson daughter = Person("Daughter", Sex.Female);
-            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _egoMarriage }, daughter, _dm);
+            BusinessRules.Relationships.AttachChild(new FamilyInfo { Union = _egoMarriage }, daughter, Dm);
             service.RollbackTransaction();
             Assert.Null(Role(daughter));
 
-            _dm.ResetKinshipManager(_ego);   // reloads from the tree, which kept the link
+            Dm.ResetKinshipManager(_ego);   // reloads from the tree, which kept the link
             Assert.Equal("D", Role(daughter));
         }
 
         [Fact]
         public void AncestorAndDescendantListsFollowTheFamilies()
         {
-            Assert.Equal(new[] { "Father", "Grandma", "Grandpa", "Mother" }, Names(_dm.GetAncestors(_ego)));
-            Assert.Equal(new[] { "Cousin", "CousinSon", "Ego", "Father", "HalfBrother", "Sister", "Uncle" }, Names(_dm.GetDescendants(_grandma)));
-            Assert.Equal(new[] { "Ego", "Grandma", "Grandpa", "HalfBrother", "Sister" }, Names(_dm.GetAncestorsDescendants(_father)));
-            Assert.Equal(new[] { "Cousin", "CousinSon" }, Names(_dm.GetDescendantsForColorCoding(_uncle)));
-            Assert.Empty(_dm.GetDescendants(_wife));
+            Assert.Equal(new[] { "Father", "Grandma", "Grandpa", "Mother" }, Names(Dm.GetAncestors(_ego)));
+            Assert.Equal(new[] { "Cousin", "CousinSon", "Ego", "Father", "HalfBrother", "Sister", "Uncle" }, Names(Dm.GetDescendants(_grandma)));
+            Assert.Equal(new[] { "Ego", "Grandma", "Grandpa", "HalfBrother", "Sister" }, Names(Dm.GetAncestorsDescendants(_father)));
+            Assert.Equal(new[] { "Cousin", "CousinSon" }, Names(Dm.GetDescendantsForColorCoding(_uncle)));
+            Assert.Empty(Dm.GetDescendants(_wife));
         }
 
         [Fact]
         public void GenerationCountAndStatisticsCountTheTree()
         {
-            Assert.Equal(3, _dm.GetGenerationCount(_ego.ID));
-            Assert.Equal(4, _dm.GetGenerationCount(_uncle.ID));   // Grandpa down to CousinSon
-            Assert.Equal(1, _dm.GetGenerationCount(_wife.ID));
-            Assert.Equal(6, _dm.MarriageCount);
-            Assert.Equal(1, _dm.SurnameCount);
+            Assert.Equal(3, Dm.GetGenerationCount(_ego.ID));
+            Assert.Equal(4, Dm.GetGenerationCount(_uncle.ID));   // Grandpa down to CousinSon
+            Assert.Equal(1, Dm.GetGenerationCount(_wife.ID));
+            Assert.Equal(6, Dm.MarriageCount);
+            Assert.Equal(1, Dm.SurnameCount);
         }
 
         [Fact]
         public void ValidateSelectedPersonRefusesALoop()
         {
-            Assert.False(_dm.ValidateSelectedPerson(_grandpa, _ego));      // an ancestor
-            Assert.False(_dm.ValidateSelectedPerson(_cousinSon, _uncle));  // a descendant
-            Assert.False(_dm.ValidateSelectedPerson(_ego, _ego));
-            Assert.True(_dm.ValidateSelectedPerson(_wife, _ego));
-            Assert.True(_dm.ValidateSelectedPerson(_uncle, _ego));         // a collateral relative
+            Assert.False(Dm.ValidateSelectedPerson(_grandpa, _ego));      // an ancestor
+            Assert.False(Dm.ValidateSelectedPerson(_cousinSon, _uncle));  // a descendant
+            Assert.False(Dm.ValidateSelectedPerson(_ego, _ego));
+            Assert.True(Dm.ValidateSelectedPerson(_wife, _ego));
+            Assert.True(Dm.ValidateSelectedPerson(_uncle, _ego));         // a collateral relative
 
-            Assert.False(_dm.ValidateSelectedPerson(_grandpa.ID, _ego.ID));
-            Assert.False(_dm.ValidateSelectedPerson(_cousinSon.ID, _uncle.ID));
-            Assert.True(_dm.ValidateSelectedPerson(_wife.ID, _ego.ID));
+            Assert.False(Dm.ValidateSelectedPerson(_grandpa.ID, _ego.ID));
+            Assert.False(Dm.ValidateSelectedPerson(_cousinSon.ID, _uncle.ID));
+            Assert.True(Dm.ValidateSelectedPerson(_wife.ID, _ego.ID));
         }
 
         [Fact]
@@ -212,7 +205,7 @@ namespace FTM.Data.Tests
             IKinship sister = await _kin.CalculateKinshipAsync(_ego.ID, _sister.ID, CancellationToken.None);
             Assert.Equal("Z", sister.Role);
 
-            RelationshipExtensions.DetachChild(_firstMarriage, _sister, _dm);
+            RelationshipExtensions.DetachChild(_firstMarriage, _sister, Dm);
             Assert.Null(await _kin.CalculateKinshipAsync(_ego.ID, _sister.ID, CancellationToken.None));
         }
     }

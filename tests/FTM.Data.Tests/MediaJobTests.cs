@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -10,8 +8,6 @@ using FTM.Data.Commands.Category;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Media;
 using FTM.Shared;
-using FTM.Shared.Commands;
-using TaldaTor.Shared;
 using TaldaTor.Shared.Data;
 using TaldaTor.Shared.Interfaces;
 using Xunit;
@@ -20,45 +16,8 @@ namespace FTM.Data.Tests
 {
     /// <summary>The media jobs (39 to 42, 44, 45) on a new tree, with small files written to a temp folder.</summary>
     [Collection("CommandManager")]
-    public sealed class MediaJobTests : IDisposable
+    public sealed class MediaJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-        private readonly string _dir;
-
-        public MediaJobTests()
-        {
-            CommandManager.Current = new CommandManager();
-            _dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mediatest-" + Guid.NewGuid().ToString("N"))).FullName;
-        }
-
-        public void Dispose()
-        {
-            _tree.Dispose();
-            try { Directory.Delete(_dir, true); } catch (IOException) { }
-        }
-
-        private static CommandManager Commands => CommandManager.Current;
-
-        private DataManager Dm => _tree.Data;
-
-        private string Image(string name)
-        {
-            string path = Path.Combine(_dir, name);
-            using (var bmp = new Bitmap(4, 4))
-            {
-                bmp.SetPixel(1, 1, Color.Red);
-                bmp.Save(path, ImageFormat.Png);
-            }
-            return path;
-        }
-
-        private string TextFile(string name, string text = "a story")
-        {
-            string path = Path.Combine(_dir, name);
-            File.WriteAllText(path, text);
-            return path;
-        }
-
         /// <summary>Adds the files to the tree as the media page does.</summary>
         private IList<IMedia> AddMedia(IList<string> categories, params string[] files)
         {
@@ -107,7 +66,7 @@ namespace FTM.Data.Tests
         public void AddedFilesBecomeMediaWithTheirCategoriesAndUndoRemovesThem()
         {
             AddCategory("Family");
-            string photo = Image("photo.png"), story = TextFile("story.txt");
+            string photo = _tree.Image("photo.png"), story = _tree.WriteFile("story.txt");
 
             var added = AddMedia(new[] { "Family" }, photo, story);
 
@@ -130,7 +89,7 @@ namespace FTM.Data.Tests
         public void DeletedMediaLoseLinksAndFileAndUndoBringsThemBack()
         {
             AddCategory("Family");
-            string photo = Image("photo.png");
+            string photo = _tree.Image("photo.png");
             var media = AddMedia(new[] { "Family" }, photo);
             var ann = _tree.Person("Ann /Lee/");
             Link(Owner(ann), media[0]);
@@ -157,7 +116,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void DeleteStopsAtCancellationKeepingWhatItDidAndReportsProgress()
         {
-            string first = Image("first.png"), second = Image("second.png");
+            string first = _tree.Image("first.png"), second = _tree.Image("second.png");
             var media = AddMedia(null, first, second);
             var progress = new List<string>();
             var cancel = new CancellationTokenSource();
@@ -184,7 +143,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void LinkedMediaIsListedByItsOwnerAndUndoUnlinksIt()
         {
-            var media = AddMedia(null, Image("a.png"), TextFile("b.txt"));
+            var media = AddMedia(null, _tree.Image("a.png"), _tree.WriteFile("b.txt"));
             var ann = _tree.Person("Ann /Lee/");
 
             Link(Owner(ann), media.ToArray());
@@ -216,7 +175,7 @@ namespace FTM.Data.Tests
             var fact = ((IFactContainer)ann).Facts.GetAll().First();
             var census = Dm.MasterSources.Create(new MasterSourceData { Title = "Census" });
             var citation = ((ICitationContainer)fact).Citations.Create(new CitationData { MasterSourceID = (int)census.ID, CitationText = "p. 4" });
-            var media = AddMedia(null, TextFile("deed.pdf"));
+            var media = AddMedia(null, _tree.WriteFile("deed.pdf"));
             Link(Owner(citation), media[0]);
 
             var shownOnFact = Owner(fact).Media.GetAll(true);
@@ -235,7 +194,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void EditedMediaValuesAreUndoneUnlessTheEditIsNotUndoable()
         {
-            var media = AddMedia(null, Image("a.png"))[0];
+            var media = AddMedia(null, _tree.Image("a.png"))[0];
 
             using (MediaCommandCreator.Create<CommandEditMedia>(new[] { media }, historyEnable: true, undoable: true))
             {
@@ -261,7 +220,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void RenameMovesTheFileAndUndoMovesItBack()
         {
-            string photo = Image("photo.png"), renamed = Path.Combine(_dir, "grandma.png");
+            string photo = _tree.Image("photo.png"), renamed = Path.Combine(_tree.FilesDirectory, "grandma.png");
             var media = AddMedia(null, photo)[0];
 
             using (MediaCommandCreator.Create<CommandRenameMedia>(new[] { media }))
@@ -280,7 +239,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void RelinkPointsMediaAtAnotherFileAndClearsItsHashUntilUndone()
         {
-            string old = TextFile("old.txt"), moved = TextFile("moved.txt", "other");
+            string old = _tree.WriteFile("old.txt"), moved = _tree.WriteFile("moved.txt", "other");
             var media = AddMedia(null, old)[0];
             ((FtmMedia)media).SetFileHash(((FtmMedia)media).CalculateFileHash());
 
@@ -299,7 +258,7 @@ namespace FTM.Data.Tests
         [Fact]
         public async Task FolderHoldsItsMediaAndUndoRemovesIt()
         {
-            var media = AddMedia(null, Image("a.png"))[0];
+            var media = AddMedia(null, _tree.Image("a.png"))[0];
 
             IMedia folder;
             using (var command = MediaCommandCreator.Create("Album"))
@@ -330,7 +289,7 @@ namespace FTM.Data.Tests
             StartKinshipAsTheProgramDoes();
             AddCategory("Family");
             int id = Dm.GetCategoryId(CategoryType.Media, "Family").Value;
-            var media = AddMedia(new[] { "Family" }, Image("a.png"))[0];
+            var media = AddMedia(new[] { "Family" }, _tree.Image("a.png"))[0];
             Assert.Equal(CategoryType.Media, Dm.GetCategoryTypeById(id));
 
             using (CategoryCommandCreator.Create<CommandEditCategory>("Kin", "Family", id))
@@ -363,7 +322,7 @@ namespace FTM.Data.Tests
             StartKinshipAsTheProgramDoes();
             AddCategory("Family");
             Dm.GetCategories(CategoryType.Task).Add("Census");
-            var media = AddMedia(null, Image("a.png"))[0];
+            var media = AddMedia(null, _tree.Image("a.png"))[0];
 
             media.Categories.Add("Unknown");
             media.Categories.Add("Census");
@@ -387,8 +346,8 @@ namespace FTM.Data.Tests
         public void MediaIsFoundByPidFileNameCategoryTagAndNote()
         {
             AddCategory("Family");
-            string photo = Image("photo.png");
-            var media = AddMedia(new[] { "Family" }, photo, TextFile("story.txt"));
+            string photo = _tree.Image("photo.png");
+            var media = AddMedia(new[] { "Family" }, photo, _tree.WriteFile("story.txt"));
             var manager = (IFtmMediaManager)Dm.Media;
             var forMerge = (IFtmMediaManagerForMerge)Dm.Media;
             var note = ((INoteContainer)media[1]).Notes.Create(new NoteData { Text = "Told by Ann" });
@@ -412,8 +371,8 @@ namespace FTM.Data.Tests
         public async Task SortedListsSelectByKindCategoryLinkAndFolderAndFollowChanges()
         {
             AddCategory("Family");
-            var b = AddMedia(new[] { "Family" }, Image("b.png"))[0];
-            var media = AddMedia(null, Image("a.png"), TextFile("s.txt"));
+            var b = AddMedia(new[] { "Family" }, _tree.Image("b.png"))[0];
+            var media = AddMedia(null, _tree.Image("a.png"), _tree.WriteFile("s.txt"));
             IMedia a = media[0], story = media[1];
             Link(Owner(_tree.Person("Ann /Lee/")), b);
             Link(Owner(Dm.MasterSources.Create(new MasterSourceData { Title = "Census" })), story);
@@ -434,7 +393,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { "Album", "b.png" }, Names(await manager.GetSortedPhotosMedia(MediaSortedListOptions.IncludeFoldersFirst)));
             Assert.Equal(new[] { "a.png" }, Names(await manager.GetSortedPhotosMedia(MediaSortedListOptions.IncludeFoldersFirst, folder.ID)));
 
-            AddMedia(null, Image("0.png"));
+            AddMedia(null, _tree.Image("0.png"));
             Assert.Equal(new[] { "0.png", "a.png", "b.png" }, Names(photos));
         }
 
@@ -445,7 +404,7 @@ namespace FTM.Data.Tests
             var fact = ((IFactContainer)ann).Facts.GetAll().First();
             var census = Dm.MasterSources.Create(new MasterSourceData { Title = "Census" });
             var citation = ((ICitationContainer)fact).Citations.Create(new CitationData { MasterSourceID = (int)census.ID, CitationText = "p. 4" });
-            var media = AddMedia(null, Image("p.png"), Image("f.png"), TextFile("d.pdf"));
+            var media = AddMedia(null, _tree.Image("p.png"), _tree.Image("f.png"), _tree.WriteFile("d.pdf"));
             Link(Owner(ann), media[0]);
             Link(Owner(fact), media[1]);
             Link(Owner(citation), media[2]);
@@ -468,7 +427,7 @@ namespace FTM.Data.Tests
         [Fact]
         public async Task ReferencesOfAMediaAreSortedByTheirOwnersTitles()
         {
-            var media = AddMedia(null, Image("a.png"))[0];
+            var media = AddMedia(null, _tree.Image("a.png"))[0];
             Link(Owner(Dm.MasterSources.Create(new MasterSourceData { Title = "Census" })), media);
             Link(Owner(_tree.Person("Ann /Lee/")), media);
 
@@ -481,7 +440,7 @@ namespace FTM.Data.Tests
         [Fact]
         public void StoredHashTellsWhetherAFileIsStillTheSame()
         {
-            string photo = Image("a.png");
+            string photo = _tree.Image("a.png");
             var media = (FtmMedia)AddMedia(null, photo)[0];
             Assert.False(media.IsEqual(photo));
 
@@ -489,7 +448,7 @@ namespace FTM.Data.Tests
 
             Assert.Equal(media.CalculateFileHash(), ((IMedia)media).FileHash);
             Assert.True(media.IsEqual(photo));
-            Assert.False(media.IsEqual(TextFile("other.txt")));
+            Assert.False(media.IsEqual(_tree.WriteFile("other.txt")));
             File.WriteAllText(photo, "changed");
             Assert.False(media.IsEqual(photo));
         }
@@ -498,7 +457,7 @@ namespace FTM.Data.Tests
         public void MediaFiltersSelectByCategoryAndType()
         {
             AddCategory("Family");
-            var media = AddMedia(null, Image("a.png"), TextFile("s.txt"));
+            var media = AddMedia(null, _tree.Image("a.png"), _tree.WriteFile("s.txt"));
             media[1].Categories.Add("Family");
             IDataService ds = Dm;
 

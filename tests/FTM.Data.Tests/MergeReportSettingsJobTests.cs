@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FTM.Data.CommandDescription;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Merge;
 using FTM.Data.Commands.Person;
@@ -20,31 +19,9 @@ namespace FTM.Data.Tests
     /// settings (job 4), run as the program runs them on a new tree.
     /// </summary>
     [Collection("CommandManager")]
-    public class MergeReportSettingsJobTests : IDisposable
+    public class MergeReportSettingsJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-
-        public MergeReportSettingsJobTests() => CommandManager.Current = new CommandManager();
-
-        public void Dispose() => _tree.Dispose();
-
-        private DataManager Dm => _tree.Data;
-
-        private static CommandManager Commands => CommandManager.Current;
-
-        private IFact AddFact(IFactContainer owner, FactTypeID type, string date, string place = null, string text = null) =>
-            BusinessRules.Facts.CreateFact(owner, new FactData(new FactTypeData(Dm.FactTypes.Get(type)), text == null ? null : new Text(text),
-                date == null ? null : Date.Parse(date), place == null ? null : new Place { Name = new PlaceName(place) }));
-
-        private static NoteManager Notes(object container) => ((INoteContainer)container).Notes;
-
-        private static string Render(string node) => ConvertHelper.ConvertFromNodeToString(node);
-
-        private static string LastTitleAndDescription()
-        {
-            var macro = (MacroCommand)CommandManager.Current.UndoCommand;
-            return Render(macro.Name) + " / " + Render(macro.Description);
-        }
+        private static string LastTitleAndDescription() => Render(((MacroCommand)Commands.UndoCommand).Name) + " / " + LastDescription();
 
         // ---- job 13
 
@@ -53,7 +30,7 @@ namespace FTM.Data.Tests
         {
             var ann = _tree.Person("Ann /Lee/");
             var dup = _tree.Person("Ann /Lee/");
-            var birth = AddFact(dup, FactTypeID.Birth, "1900", "Leeds, England");
+            var birth = _tree.Fact(dup, FactTypeID.Birth, "1900", "Leeds, England");
             var note = Notes(dup).Create(new NoteData { Text = "from the census" });
             ((IFindmypastPerson)dup).Id = "FMP-1";
             Dm.AddBookmark(dup.ID);
@@ -95,8 +72,8 @@ namespace FTM.Data.Tests
         {
             var ann = _tree.Person("Ann /Lee/");
             var bob = _tree.Person("Bob /Lee/", Sex.Male);
-            var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
-            var marriage = AddFact(union, FactTypeID.Marriage, "1925");
+            var union = _tree.Marry(ann, bob);
+            var marriage = _tree.Fact(union, FactTypeID.Marriage, "1925");
             var note = Notes(union).Create(new NoteData { Text = "banns read" });
             var link = ((IWebLinkContainer)bob).WebLinks.Create(new WebLinkData { Name = "Grave", URL = "http://example.org/g" });
             var people = (IFtmPersonManagerForMerge)Dm.People;
@@ -120,7 +97,7 @@ namespace FTM.Data.Tests
 
             using (var cmd = MergeCommandCreator.Create<CommandWebMerge>())
             {
-                AddFact(ann, FactTypeID.Birth, "1901");
+                _tree.Fact(ann, FactTypeID.Birth, "1901");
                 cmd.UpdateCommand((int)ann.ID, "Ann Lee", "Ann Lee");
             }
             Assert.Equal("Ann Lee / Merged with online tree record", LastTitleAndDescription());
@@ -135,8 +112,8 @@ namespace FTM.Data.Tests
         {
             var ann = _tree.Person("Ann /Lee/");
             var bob = _tree.Person("Bob /Lee/", Sex.Male);
-            var first = AddFact(ann, FactTypeID.Birth, "1900");
-            var second = AddFact(ann, FactTypeID.Birth, "1900");
+            var first = _tree.Fact(ann, FactTypeID.Birth, "1900");
+            var second = _tree.Fact(ann, FactTypeID.Birth, "1900");
             using (var cmd = (CommandBoundary)MergeCommandCreator.Create<CommandMergeDuplicateFacts>(2, first))
             {
                 ann.Facts.Delete(second);
@@ -147,8 +124,8 @@ namespace FTM.Data.Tests
             Commands.Undo();
             Assert.Equal(2, ann.Facts.FindAll(FactTypeID.Birth).Count());
 
-            var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
-            var marriage = AddFact(union, FactTypeID.Marriage, "1925");
+            var union = _tree.Marry(ann, bob);
+            var marriage = _tree.Fact(union, FactTypeID.Marriage, "1925");
             using (var cmd = (CommandBoundary)MergeCommandCreator.Create<CommandMergeDuplicateFacts>(3, marriage))
                 Assert.Equal((CommandOwner.ChildRelationship, (int?)(int)union.ID), (cmd.Owner, cmd.OwnerId));
 
@@ -174,12 +151,12 @@ namespace FTM.Data.Tests
             var ann = _tree.Person("Ann /Lee/");
             var bob = _tree.Person("Bob /Fox/", Sex.Male);
             var cal = _tree.Person("Cal /Lee/", Sex.Male);
-            AddFact(ann, FactTypeID.Birth, "1950");
-            AddFact(cal, FactTypeID.Birth, (DateTime.Now.Year - 5).ToString());
-            AddFact(ann, FactTypeID.Email, null, text: "not an address");
-            AddFact(ann, FactTypeID.Email, null, text: "ann@work.example");
-            AddFact(bob, FactTypeID.Email, null, text: "bob@example.org");
-            AddFact(bob, FactTypeID.Death, "2000");
+            _tree.Fact(ann, FactTypeID.Birth, "1950");
+            _tree.Fact(cal, FactTypeID.Birth, (DateTime.Now.Year - 5).ToString());
+            _tree.Fact(ann, FactTypeID.Email, null, text: "not an address");
+            _tree.Fact(ann, FactTypeID.Email, null, text: "ann@work.example");
+            _tree.Fact(bob, FactTypeID.Email, null, text: "bob@example.org");
+            _tree.Fact(bob, FactTypeID.Death, "2000");
             var people = (FtmPersonManager)Dm.People;
 
             var emails = people.GetPersonsEmailFacts(Utils.IsValidMail);
@@ -205,7 +182,7 @@ namespace FTM.Data.Tests
             var bob = _tree.Person("Bob /Lee/", Sex.Male);
             var cal = _tree.Person("Cal /Lee/", Sex.Male);
             var ray = _tree.Person("Ray /Lee/", Sex.Male);
-            var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
+            var union = _tree.Marry(ann, bob);
             Dm.Kinship.AttachChild(cal, union);
             BusinessRules.Relationships.AttachParent(new FamilyInfo { FocusPerson = bob }, "F", ray, Dm);
 
@@ -224,14 +201,14 @@ namespace FTM.Data.Tests
             var ann = _tree.Person("Ann /Lee/");
             var bob = _tree.Person("Bob /Fox/", Sex.Male);
             var cal = _tree.Person("Cal", Sex.Male);
-            var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
+            var union = _tree.Marry(ann, bob);
             var usa = Dm.Places.Create(new PlaceName("USA"));
             var springfield = Dm.Places.Create(new PlaceName("Springfield, Illinois, USA") { Code = 5 });
             var grave = Dm.Places.Create(new PlaceName("Oak Hill, Springfield, Illinois, USA") { Code = -5 });
-            AddFact(ann, FactTypeID.Birth, "1900", "Springfield, Illinois, USA");
-            AddFact(ann, FactTypeID.Death, "1980", "Oak Hill, Springfield, Illinois, USA");
-            AddFact(union, FactTypeID.Marriage, "1925", "Illinois, USA");
-            AddFact(bob, FactTypeID.Birth, "1898", "USA");
+            _tree.Fact(ann, FactTypeID.Birth, "1900", "Springfield, Illinois, USA");
+            _tree.Fact(ann, FactTypeID.Death, "1980", "Oak Hill, Springfield, Illinois, USA");
+            _tree.Fact(union, FactTypeID.Marriage, "1925", "Illinois, USA");
+            _tree.Fact(bob, FactTypeID.Birth, "1898", "USA");
             var illinois = Dm.Places.Find(new PlaceName("Illinois, USA"));
 
             var reports = (IFtmPersonManagerForReports)Dm.People;
@@ -270,7 +247,7 @@ namespace FTM.Data.Tests
             fmp.Id = "FMP-9";
             Assert.Equal(2, _tree.Db.DbPersonExternalManagerImpl.GetAll().Count);
 
-            var fsid = AddFact(ann, FactTypeID.FamilySearchID, null, text: "KWQ7-ABC");
+            var fsid = _tree.Fact(ann, FactTypeID.FamilySearchID, null, text: "KWQ7-ABC");
             ((IFamilySearchFact)fsid).Status = "Matched";
             Assert.Equal("KWQ7-ABC", ((IFamilySearchPerson)ann).Id);
             Assert.Null(((IFamilySearchPerson)bob).Id);

@@ -19,24 +19,14 @@ namespace FTM.Data.Tests
     /// command creators, BusinessRules and the Ftm* classes, on a new tree.
     /// </summary>
     [Collection("CommandManager")]
-    public class PeopleJobTests : IDisposable
+    public class PeopleJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-
-        public PeopleJobTests() => CommandManager.Current = new CommandManager();
-
-        public void Dispose() => _tree.Dispose();
-
-        private DataManager Dm => _tree.Data;
-
-        private static CommandManager Commands => CommandManager.Current;
-
         /// <summary>Job 7 as the program runs it: one undo step per person.</summary>
         private IPerson Add(string name, Sex sex)
         {
             using (var cmd = PersonCommandCreator.Create<CommandCreatePerson>(name))
             {
-                var person = Dm.People.Create(new PersonData { Name = new PersonName(name), Sex = sex });
+                var person = _tree.Person(name, sex);
                 cmd.UpdateCommand((int)person.ID);
                 return person;
             }
@@ -49,7 +39,7 @@ namespace FTM.Data.Tests
             var bob = Add("Bob /Lee/", Sex.Male);
             var cal = Add("Cal /Lee/", Sex.Male);
             var dee = Add("Dee /Lee/", Sex.Female);
-            var union = BusinessRules.Relationships.AttachSpouse(new FamilyInfo { FocusPerson = ann }, bob, "E", Dm).Union;
+            var union = _tree.Marry(ann, bob);
             Dm.Kinship.AttachChild(cal, union);
             Dm.Kinship.AttachChild(dee, union);
             return (ann, bob, cal, dee, union);
@@ -391,10 +381,9 @@ namespace FTM.Data.Tests
         {
             var (ann, bob, cal, dee, _) = Family();
             var tom = Add("Tom /Fox/", Sex.Male);
-            var birth = new FactTypeData(Dm.FactTypes.Get(FactTypeID.Birth));
-            ann.Facts.Create(new FactData(birth, null, Date.Parse("1900"), null));
-            bob.Facts.Create(new FactData(birth, null, Date.Parse("12 Mar 1890"), null));
-            tom.Facts.Create(new FactData(new FactTypeData(Dm.FactTypes.Get(FactTypeID.AlsoKnownAs)), new Text("Tommy /Fox/"), null, null));
+            ann.Facts.Create(_tree.FactData(FactTypeID.Birth, "1900"));
+            bob.Facts.Create(_tree.FactData(FactTypeID.Birth, "12 Mar 1890"));
+            tom.Facts.Create(_tree.FactData(FactTypeID.AlsoKnownAs, null, text: "Tommy /Fox/"));
             var people = (FtmPersonManager)Dm.People;
 
             Assert.Equal(5, people.Count);

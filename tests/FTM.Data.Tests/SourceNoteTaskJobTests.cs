@@ -24,16 +24,8 @@ namespace FTM.Data.Tests
     /// publications (jobs 33-38, 49-51, 64), run on a tree as the program runs them.
     /// </summary>
     [Collection("CommandManager")]
-    public class SourceNoteTaskJobTests : IDisposable
+    public class SourceNoteTaskJobTests : TreeTestBase
     {
-        private readonly TestTree _tree = new TestTree();
-
-        public SourceNoteTaskJobTests() => CommandManager.Current = new CommandManager();
-
-        public void Dispose() => _tree.Dispose();
-
-        private DataManager Dm => _tree.Data;
-
         // ---- job 33: create / edit a master source ----
 
         [Fact]
@@ -53,11 +45,11 @@ namespace FTM.Data.Tests
             Assert.Equal("Parish register 1800", Dm.MasterSources.GetAll().Single().Title);
             Assert.Equal("Rev. Smith", Dm.MasterSources.Get(ms.ID).Author);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("Parish register", ms.Title);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(0, Dm.MasterSources.Count);
-            CommandManager.Current.Redo();
+            Commands.Redo();
             Assert.Equal("Parish register", Dm.MasterSources.GetAll().Single().Title);
         }
 
@@ -77,7 +69,7 @@ namespace FTM.Data.Tests
             Assert.Equal(0, Dm.Citations.Count);
             Assert.Empty(Citations(fact).GetAll());
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             var back = Dm.MasterSources.GetAll().Single();
             Assert.Equal("p. 4", Citations(back).GetAll().Single().Location);
             Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
@@ -90,7 +82,7 @@ namespace FTM.Data.Tests
                 Dm.MasterSources.Delete(back);
             }
             Assert.Equal("Census 1851 (copy)", Citations(fact).GetAll().Single().Master.Title);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(2, Dm.MasterSources.Count);
             Assert.Equal("Census 1851", Citations(fact).GetAll().Single().Master.Title);
         }
@@ -117,21 +109,21 @@ namespace FTM.Data.Tests
                 Dm.Citations.Delete(cit);
             Assert.Equal(0, Citations(ms).Count);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("p. 5", Citations(ms).GetAll().Single().Location);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("p. 4", Dm.Citations.GetAll().Single().Location);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(0, Dm.Citations.Count);
 
-            // Made on a fact, a citation is linked to it; deleting it there deletes it from the _tree.
+            // Made on a fact, a citation is linked to it; deleting it there deletes it from the tree.
             var fact = NameFact(_tree.Person("Ann /Lee/"));
             var onFact = Citations(fact).Create(new CitationData { MasterSourceID = (int)ms.ID, Location = "p. 6" });
             Assert.Equal("p. 6", Citations(ms).GetAll().Single().Location);
             using (SourceCommandCreator.Create<CommandDeleteCitation>((int)onFact.ID, onFact.ToString()))
                 Citations(fact).Delete(onFact);
             Assert.Equal(0, Dm.Citations.Count);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("p. 6", Citations(fact).GetAll().Single().Location);
             Assert.Equal(3, ((IDataService)Dm).CalculateEvidenceScore(true, null, true, true));
         }
@@ -151,9 +143,9 @@ namespace FTM.Data.Tests
                 Citations(fact).Attach(cit);
             Assert.Equal(cit.ID, Citations(fact).GetAll().Single().ID);
             Assert.Equal(cit.ID, Citations(ann).GetAll().Single().ID);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Empty(Citations(fact).GetAll());
-            CommandManager.Current.Redo();
+            Commands.Redo();
             using (SourceCommandCreator.Create<CommandDetachCitation>((IFactContainer)ann, fact))
                 Citations(fact).Detach(cit);
             Assert.Empty(Citations(fact).GetAll());
@@ -165,7 +157,7 @@ namespace FTM.Data.Tests
             Assert.NotEqual(cit.ID, copy.ID);
             Assert.Equal("p. 4", Citations(fact).GetAll().Single().Location);
             Assert.Equal("faded ink", Notes(copy).GetAll().Single().Text);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(1, Dm.Citations.Count);
             Assert.Equal(1, Dm.Notes.Count);
         }
@@ -250,9 +242,9 @@ namespace FTM.Data.Tests
             Assert.Null(ms.Repository);
             Assert.Equal(0, Dm.Repositories.Count);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("State Archive", ms.Repository.Name);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("Archive", ms.Repository.Name);
 
             var other = Dm.Repositories.Create(new RepositoryData { Name = "Library" });
@@ -263,7 +255,7 @@ namespace FTM.Data.Tests
                 Dm.Repositories.Delete(old);
             }
             Assert.Equal(new[] { "Library" }, Dm.Repositories.GetAll().Select(r => r.Name));
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("Archive", ms.Repository.Name);
         }
 
@@ -287,13 +279,13 @@ namespace FTM.Data.Tests
                 notes.Delete(note);
             Assert.Equal(0, notes.Count);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("Born at sea, 1850", notes.Find(NoteType.Person).Text);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.False(notes.Find(NoteType.Person).IsPrivate);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("Born at sea", notes.Find(NoteType.Person).Text);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(0, notes.Count);
 
             var fact = NameFact(ann);
@@ -341,11 +333,11 @@ namespace FTM.Data.Tests
                 tasks.Delete(task);
             Assert.Equal(0, Dm.Tasks.Count);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.True(tasks.GetAll().Single().IsComplete);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.False(Dm.Tasks.GetAll().Single().IsComplete);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(0, tasks.Count);
 
             var census = tasks.Create(new TaskData { Text = "Census 1851" });
@@ -390,11 +382,11 @@ namespace FTM.Data.Tests
                 links.Delete(link);
             Assert.Equal(0, links.Count);
 
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("http://example.org/2", links.GetAll().Single().URL);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal("http://example.org/1", links.GetAll().Single().URL);
-            CommandManager.Current.Undo();
+            Commands.Undo();
             Assert.Equal(0, links.Count);
         }
 
@@ -504,8 +496,6 @@ namespace FTM.Data.Tests
         private static IFact NameFact(IPerson person) => ((IFactContainer)person).Facts.GetAll().First(f => f.Type.Name == "NAME");
 
         private static CitationManager Citations(object container) => ((ICitationContainer)container).Citations;
-
-        private static NoteManager Notes(object container) => ((INoteContainer)container).Notes;
 
         /// <summary>The note's holder as the note dialogs name it to the note commands.</summary>
         private sealed class NoteOwnerOf : INoteItemOwner

@@ -1,6 +1,5 @@
 using System.Security;
 using FTM.Data.NextDB;
-using FTM.Shared.Commands;
 using TaldaTor.Shared;
 using TaldaTor.Shared.Interfaces;
 using Xunit;
@@ -9,43 +8,35 @@ namespace FTM.Data.Tests
 {
     /// <summary>Opening, closing and read-only trees (jobs 1 and 2).</summary>
     [Collection("CommandManager")]
-    public class TreeSessionTests
+    public class TreeSessionTests : TreeTestBase
     {
-        public TreeSessionTests() => CommandManager.Current = new CommandManager();
-
         [Fact]
         public void DisposingTheDataManagerClosesTheTreeItWasHanded()
         {
-            using (var tree = new TestTree())
-            {
-                Assert.Equal(tree.Path, tree.Data.FileName);
-                Assert.False(tree.Data.IsReadOnly);
+            Assert.Equal(_tree.Path, Dm.FileName);
+            Assert.False(Dm.IsReadOnly);
 
-                tree.Data.Dispose();
+            Dm.Dispose();
 
-                Assert.True(tree.Data.IsDisposed);
-                Assert.False(tree.Db.IsOpen);
-            }
+            Assert.True(Dm.IsDisposed);
+            Assert.False(_tree.Db.IsOpen);
         }
 
         [Fact]
         public void ReadOnlyTreeRefusesWritesThroughAccessDeniedOrASecurityException()
         {
-            using (var tree = new TestTree())
+            _tree.Person("Ann /Lee/");
+            using (var db = new FtmDatabaseNext(_tree.Path, readOnly: true))
+            using (var data = new DataManager(db, isReadOnly: true))
             {
-                tree.Person("Ann /Lee/");
-                using (var db = new FtmDatabaseNext(tree.Path, readOnly: true))
-                using (var data = new DataManager(db, isReadOnly: true))
-                {
-                    Assert.True(data.IsReadOnly);
-                    Assert.Throws<SecurityException>(() => data.People.Create(new PersonData { Name = PersonName.Decode("Bob /Lee/") }));
+                Assert.True(data.IsReadOnly);
+                Assert.Throws<SecurityException>(() => data.People.Create(new PersonData { Name = PersonName.Decode("Bob /Lee/") }));
 
-                    int denied = 0;
-                    data.AccessDenied += (s, e) => denied++;
-                    Assert.Null(data.People.Create(new PersonData { Name = PersonName.Decode("Bob /Lee/") }));
-                    Assert.Equal(1, denied);
-                    Assert.Equal(1, data.People.Count);
-                }
+                int denied = 0;
+                data.AccessDenied += (s, e) => denied++;
+                Assert.Null(data.People.Create(new PersonData { Name = PersonName.Decode("Bob /Lee/") }));
+                Assert.Equal(1, denied);
+                Assert.Equal(1, data.People.Count);
             }
         }
     }

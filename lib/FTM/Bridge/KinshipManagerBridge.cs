@@ -58,15 +58,8 @@ namespace FTM.Bridge
             }
         }
 
-        /// <summary>Sets the partners of a relationship; its children stay.</summary>
-        public void UpdateRelationship(int relId, int person1, int person2)
-        {
-            lock (_sync)
-            {
-                CheckDisposed();
-                _graph.SetRelationship(relId, person1, person2);
-            }
-        }
+        /// <summary>Sets the partners of a relationship (as AddRelationship does); its children stay.</summary>
+        public void UpdateRelationship(int relId, int person1, int person2) => AddRelationship(relId, person1, person2);
 
         /// <summary>Drops the relationship with its partner and child links.</summary>
         public void RemoveRelationship(int relId)
@@ -262,18 +255,28 @@ namespace FTM.Bridge
                 if (seen[p].Dist > seen[furthest].Dist)
                     furthest = p;
 
-            var chain = new List<int>();
-            for (int n = furthest; n != ego; n = seen[n].From)
-                chain.Add(n);
-            chain.Reverse();
             var nodes = new List<int> { ego };
             var steps = new List<KinshipStep>();
+            AppendLine(seen, ego, furthest, up ? KinshipStepKind.Parent : KinshipStepKind.Child, nodes, steps);
+            return new KinshipBridge(_callbacks, nodes.ToArray(), steps.ToArray());
+        }
+
+        /// <summary>
+        /// Appends the walk's line from <paramref name="start"/> to <paramref name="end"/> (each person
+        /// after start with the step that reached it) and returns the number of steps.
+        /// </summary>
+        private static int AppendLine(Dictionary<int, Reach> seen, int start, int end, KinshipStepKind kind, List<int> nodes, List<KinshipStep> steps)
+        {
+            var chain = new List<int>();
+            for (int n = end; n != start; n = seen[n].From)
+                chain.Add(n);
+            chain.Reverse();
             foreach (int n in chain)
             {
-                steps.Add(new KinshipStep(up ? KinshipStepKind.Parent : KinshipStepKind.Child, n, seen[n].Rel));
+                steps.Add(new KinshipStep(kind, n, seen[n].Rel));
                 nodes.Add(n);
             }
-            return new KinshipBridge(_callbacks, nodes.ToArray(), steps.ToArray());
+            return chain.Count;
         }
 
         private List<KinshipBridge> FindKinships(int ego, int other)
@@ -338,15 +341,7 @@ namespace FTM.Bridge
             {
                 var nodes = new List<int> { ego };
                 var steps = new List<KinshipStep>();
-                var chain = new List<int>();
-                for (int n = a; n != ego; n = upEgo[n].From)
-                    chain.Add(n);
-                chain.Reverse();
-                foreach (int n in chain)
-                {
-                    steps.Add(new KinshipStep(KinshipStepKind.Parent, n, upEgo[n].Rel));
-                    nodes.Add(n);
-                }
+                int top = AppendLine(upEgo, ego, a, KinshipStepKind.Parent, nodes, steps);
                 for (int n = a; n != other; n = upOther[n].From)
                 {
                     steps.Add(new KinshipStep(KinshipStepKind.Child, upOther[n].From, upOther[n].Rel));
@@ -354,7 +349,6 @@ namespace FTM.Bridge
                 }
 
                 KinshipStep[] path = MarkSiblings(nodes, steps);
-                int top = chain.Count;
                 // a couple apex is keyed by its relationship (negative), a single ancestor by the person
                 long key = top < path.Length && path[top].SiblingFamily != 0 ? -(long)path[top].SiblingFamily : a;
                 if (apexes.Add(key))

@@ -19,7 +19,6 @@ namespace FTM.Shared
         }
 
         public int MaxCount { get; }
-        public int Count => _items.Count;
 
         public TValue this[TKey key]
         {
@@ -32,8 +31,6 @@ namespace FTM.Shared
         }
 
         public bool ContainsKey(TKey key) => _items.ContainsKey(key);
-
-        public bool TryGetValue(TKey key, out TValue value) => _items.TryGetValue(key, out value);
 
         /// <summary>Adds a new key, first dropping the oldest entries while the dictionary is full.</summary>
         public void Add(TKey key, TValue value)

@@ -110,7 +110,8 @@ namespace FTM.Shared
             }
         }
 
-        static void EnsureFolderOf(string filePath)
+        /// <summary>Makes the folder of a file path when it does not exist.</summary>
+        internal static void EnsureFolderOf(string filePath)
         {
             var dir = Path.GetDirectoryName(Path.GetFullPath(filePath));
             if (!string.IsNullOrEmpty(dir))

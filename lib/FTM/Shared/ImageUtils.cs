@@ -107,9 +107,7 @@ namespace FTM.Shared
                 new Rectangle(0, 0, image.Width, image.Height));
             if (area.Width <= 0 || area.Height <= 0)
                 return false;
-            var dir = Path.GetDirectoryName(Path.GetFullPath(destFilePath));
-            if (!string.IsNullOrEmpty(dir))
-                Directory.CreateDirectory(dir);
+            FileUtils.EnsureFolderOf(destFilePath);
             using (var crop = new Bitmap(area.Width, area.Height))
             {
                 using (var g = Graphics.FromImage(crop))

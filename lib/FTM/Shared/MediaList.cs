@@ -8,9 +8,6 @@ namespace FTM.Shared
     /// <summary>A list of media items; Sort orders them with Comparer (by default by caption, else file name, ignoring case).</summary>
     public class MediaList : List<IMedia>
     {
-        public MediaList() { }
-        public MediaList(IEnumerable<IMedia> items) : base(items) { }
-
         public IComparer<IMedia> Comparer { get; set; } = Comparer<IMedia>.Create(CompareByTitle);
 
         public new void Sort() => Sort(Comparer);

@@ -2,9 +2,8 @@ using System;
 
 namespace TaldaTor.Shared
 {
-    /// <summary>A disposable shared by several holders: each AddRef needs one more Dispose before it is released.</summary>
+    /// <summary>A disposable shared by several holders (the sorted lists).</summary>
     public interface IRefCountDisposable : IDisposable
     {
-        void AddRef();
     }
 }

@@ -15,14 +15,10 @@ namespace TaldaTor.Shared
         readonly LinkedList<TKey> _order = new LinkedList<TKey>();
         readonly Dictionary<TKey, LinkedListNode<TKey>> _nodes = new Dictionary<TKey, LinkedListNode<TKey>>();
 
-        public MyCache() : this(DefaultCapacity) { }
-
         /// <param name="capacity">The most entries kept; 0 or less keeps every entry.</param>
         public MyCache(int capacity) { Capacity = capacity; }
 
         public int Capacity { get; }
-
-        public int Count { get { lock (_sync) return _items.Count; } }
 
         /// <summary>The cached value, or default(T) when the key is not cached.</summary>
         public T this[TKey key]

@@ -6,8 +6,5 @@ namespace FTM.Data.DF.DataObjectProvider
     [Serializable]
     public class DataIsNotAvailableException : Exception
     {
-        public DataIsNotAvailableException() : base("The data is not available.") { }
-        public DataIsNotAvailableException(string message) : base(message) { }
-        public DataIsNotAvailableException(string message, Exception inner) : base(message, inner) { }
     }
 }

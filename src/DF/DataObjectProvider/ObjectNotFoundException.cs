@@ -6,8 +6,6 @@ namespace FTM.Data.DF.DataObjectProvider
     [Serializable]
     public class ObjectNotFoundException : Exception
     {
-        public ObjectNotFoundException() : base("The object was not found.") { }
         public ObjectNotFoundException(string message) : base(message) { }
-        public ObjectNotFoundException(string message, Exception inner) : base(message, inner) { }
     }
 }

@@ -76,22 +76,12 @@ namespace FTM.Data.NextDB.Managers
             return Where("[MasterSourceID] = @p0", masterSource.ID).Cast<IDbSource>().ToList();
         }
 
-        public IEnumerable<IDbSource> GetUnlinkedSources(SourceListFilterType filterType)
-        {
-            NextDbTable links = Database.DbCitationLinkManagerImpl.Table;
-            return Where("ID NOT IN (SELECT [" + links.Columns[3] + "] FROM [" + links.TableName + "])").Cast<IDbSource>().ToList();
-        }
+        public IEnumerable<IDbSource> GetUnlinkedSources(SourceListFilterType filterType) =>
+            Where("ID NOT IN (SELECT SourceID FROM [SourceLink])").Cast<IDbSource>().ToList();
 
-        public IEnumerable<int> GetCitationIdByWebLinkId(int webLinkId)
-        {
-            NextDbTable webLinks = Database.DbWebLinkManagerImpl.Table;
-            var ids = new List<int>();
-            using (var cmd = Database.CreateCommand("SELECT [" + webLinks.Columns[1] + "] FROM [" + webLinks.TableName + "] WHERE ID = @p0 AND [" + webLinks.Columns[2] + "] = @p1" +
-                                                    " AND [" + webLinks.Columns[1] + "] IN (SELECT ID FROM [" + Table.TableName + "])", webLinkId, Table.LinkTableID))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
-            return ids;
-        }
+        public IEnumerable<int> GetCitationIdByWebLinkId(int webLinkId) =>
+            NextDbLinks.Ids(Database, "SELECT LinkID FROM [WebLink] WHERE ID = @p0 AND LinkTableID = @p1 AND LinkID IN (SELECT ID FROM [Source])",
+                webLinkId, Table.LinkTableID);
 
         public int FindCitation(string pid, string citationText, string location, string url, string masterSourceText,
             string masterSourcePid, int? masterSourceId, FormatInfo masterSourceFormat)

@@ -99,7 +99,11 @@ namespace FTM.Data.NextDB.Managers
             using (var cmd = Database.CreateCommand(sql, args)) return cmd.ExecuteScalar();
         }
 
-        public int Count => Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "]"));
+        public int Count => CountWhere(null);
+
+        /// <summary>The number of rows that the WHERE clause (values as @p0, @p1, ...) selects; every row for null.</summary>
+        protected int CountWhere(string where, params object[] args) =>
+            Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "]" + (string.IsNullOrEmpty(where) ? "" : " WHERE " + where), args));
 
         /// <summary>Writes the record: an insert when it has no id yet, else an update.</summary>
         internal void SaveRecord(NextDbRecord record, bool timeStamp)
@@ -107,7 +111,7 @@ namespace FTM.Data.NextDB.Managers
             Database.CheckWritable();
             int stamp = Table.IndexOf("ChangeDate");
             if (timeStamp && stamp > 0)
-                record.Data[stamp] = (int)(DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+                record.Data[stamp] = NextDbUtil.EncodeDateTime(DateTime.UtcNow);
             object[] newValues = (object[])record.Data.Clone();
             if (record.ID <= 0)
             {

@@ -53,9 +53,9 @@ namespace FTM.Data.NextDB.Managers
         {
             Database.CheckWritable();
             string list = ListTableName(itemId);
-            Execute("DROP TABLE IF EXISTS [" + list + "]");
-            Execute("CREATE TABLE [" + list + "] (ID INTEGER PRIMARY KEY)");
-            Execute("INSERT OR IGNORE INTO [" + list + "] (ID) SELECT PersonID FROM [" + DbDynamicFilterManager.PersonTable + "] WHERE FilterID = @p0", oldFilterId);
+            Database.Execute("DROP TABLE IF EXISTS [" + list + "]");
+            Database.Execute("CREATE TABLE [" + list + "] (ID INTEGER PRIMARY KEY)");
+            Database.Execute("INSERT OR IGNORE INTO [" + list + "] (ID) SELECT PersonID FROM [" + DbDynamicFilterManager.PersonTable + "] WHERE FilterID = @p0", oldFilterId);
         }
 
         /// <summary>Drops the item's person list; Undo of the open command writes the list back.</summary>
@@ -64,12 +64,12 @@ namespace FTM.Data.NextDB.Managers
             Database.CheckWritable();
             string list = ListTableName(itemId);
             List<int> ids = Database.DbDynamicFilterManagerImpl.GetPersonsFromFilterItemList(itemId);
-            Execute("DROP TABLE IF EXISTS [" + list + "]");
+            Database.Execute("DROP TABLE IF EXISTS [" + list + "]");
             CommandManager.Current.CurrentBoundary?.Add(() =>
             {
-                Execute("CREATE TABLE IF NOT EXISTS [" + list + "] (ID INTEGER PRIMARY KEY)");
-                foreach (int id in ids) Execute("INSERT OR IGNORE INTO [" + list + "] (ID) VALUES (@p0)", id);
-            }, () => Execute("DROP TABLE IF EXISTS [" + list + "]"));
+                Database.Execute("CREATE TABLE IF NOT EXISTS [" + list + "] (ID INTEGER PRIMARY KEY)");
+                foreach (int id in ids) Database.Execute("INSERT OR IGNORE INTO [" + list + "] (ID) VALUES (@p0)", id);
+            }, () => Database.Execute("DROP TABLE IF EXISTS [" + list + "]"));
         }
 
         /// <summary>The table of an item's fixed person list (column ID: the person id).</summary>
@@ -96,11 +96,6 @@ namespace FTM.Data.NextDB.Managers
             item.IncludeFilter = includeFilter;
             item.ParentItem = parent;
             item.TableIDMask = invalidatingTables;
-        }
-
-        private void Execute(string sql, params object[] args)
-        {
-            using (var cmd = Database.CreateCommand(sql, args)) cmd.ExecuteNonQuery();
         }
     }
 }

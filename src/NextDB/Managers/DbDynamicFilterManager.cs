@@ -34,8 +34,8 @@ namespace FTM.Data.NextDB.Managers
         {
             if (!db.IsReadOnly)
             {
-                Execute("CREATE TABLE IF NOT EXISTS [" + PersonTable + "] (FilterID INTEGER NOT NULL, PersonID INTEGER NOT NULL, GroupType INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (FilterID, PersonID))");
-                Execute("CREATE INDEX IF NOT EXISTS [" + PersonTable + "_PersonID] ON [" + PersonTable + "] (PersonID)");
+                Database.Execute("CREATE TABLE IF NOT EXISTS [" + PersonTable + "] (FilterID INTEGER NOT NULL, PersonID INTEGER NOT NULL, GroupType INTEGER NOT NULL DEFAULT 0, PRIMARY KEY (FilterID, PersonID))");
+                Database.Execute("CREATE INDEX IF NOT EXISTS [" + PersonTable + "_PersonID] ON [" + PersonTable + "] (PersonID)");
             }
             WatchTables();
         }
@@ -115,17 +115,17 @@ namespace FTM.Data.NextDB.Managers
         public List<int> GetPersonsFromFilterItemList(int itemId)
         {
             string list = DbDynamicFilterItemManager.ListTableName(itemId);
-            return TableExists(list) ? RunQuery("SELECT ID FROM [" + list + "] ORDER BY ID").Select(id => (int)id).ToList() : new List<int>();
+            return TableExists(list) ? NextDbLinks.Ids(Database, "SELECT ID FROM [" + list + "] ORDER BY ID") : new List<int>();
         }
 
         public string CreateTempFilterItemListWithIDs(List<int> personIds)
         {
             string list = "FilterItemTemp_" + Interlocked.Increment(ref _tempListCount);
-            Execute("CREATE TEMP TABLE [" + list + "] (ID INTEGER PRIMARY KEY)");
+            Database.Execute("CREATE TEMP TABLE [" + list + "] (ID INTEGER PRIMARY KEY)");
             InSavepoint(() =>
             {
                 foreach (int id in personIds.Distinct())
-                    Execute("INSERT INTO temp.[" + list + "] (ID) VALUES (@p0)", id);
+                    Database.Execute("INSERT INTO temp.[" + list + "] (ID) VALUES (@p0)", id);
             });
             return "SELECT ID FROM temp.[" + list + "]";
         }
@@ -135,11 +135,7 @@ namespace FTM.Data.NextDB.Managers
 
         public void RemoveAllFiltersItems(int rootFilterId, bool removeRoot)
         {
-            foreach (IDbDynamicFilterItem item in Items.GetAllItemsForFilter(rootFilterId))
-            {
-                if (item.IncludeID == 1) Items.RemoveFilterList(item.ID);
-                Items.RemoveObject(item);
-            }
+            RemoveItems(rootFilterId);
             NextDbDynamicFilter filter = Get(rootFilterId);
             if (filter == null) return;
             ReplacePersons(filter, Enumerable.Empty<Member>());
@@ -322,15 +318,9 @@ namespace FTM.Data.NextDB.Managers
             public GroupType Type;
         }
 
-        private List<Member> ReadPersons(int filterId)
-        {
-            var result = new List<Member>();
-            using (var cmd = Database.CreateCommand("SELECT PersonID, GroupType FROM [" + PersonTable + "] WHERE FilterID = @p0 ORDER BY rowid", filterId))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read())
-                    result.Add(new Member(Convert.ToInt64(reader.GetValue(0)), (GroupType)Convert.ToInt32(reader.GetValue(1))));
-            return result;
-        }
+        private List<Member> ReadPersons(int filterId) =>
+            Pairs("SELECT PersonID, GroupType FROM [" + PersonTable + "] WHERE FilterID = @p0 ORDER BY rowid", filterId)
+                .Select(p => new Member(p.Key, (GroupType)p.Value)).ToList();
 
         private int PersonCount(int filterId) =>
             Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + PersonTable + "] WHERE FilterID = @p0", filterId));
@@ -350,33 +340,44 @@ namespace FTM.Data.NextDB.Managers
         {
             InSavepoint(() =>
             {
-                Execute("DELETE FROM [" + PersonTable + "] WHERE FilterID = @p0", filter.ID);
+                Database.Execute("DELETE FROM [" + PersonTable + "] WHERE FilterID = @p0", filter.ID);
                 foreach (Member member in members)
-                    Execute("INSERT INTO [" + PersonTable + "] (FilterID, PersonID, GroupType) VALUES (@p0, @p1, @p2)", filter.ID, member.PersonId, (int)member.Type);
+                    Database.Execute("INSERT INTO [" + PersonTable + "] (FilterID, PersonID, GroupType) VALUES (@p0, @p1, @p2)", filter.ID, member.PersonId, (int)member.Type);
             });
             if (raiseUpdated) DynamicFilterUpdated?.Invoke(this, filter);
         }
 
         private void RemoveFilter(NextDbDynamicFilter filter)
         {
-            foreach (IDbDynamicFilterItem item in Items.GetAllItemsForFilter(filter.ID))
-            {
-                if (item.IncludeID == 1) Items.RemoveFilterList(item.ID);
-                Items.RemoveObject(item);
-            }
+            RemoveItems(filter.ID);
             ReplacePersons(filter, Enumerable.Empty<Member>(), false);
             RemoveObject(filter);
         }
 
-        /// <summary>The filters that hold the person, with the person's place in each.</summary>
-        private IEnumerable<Membership> Memberships(long personId)
+        /// <summary>Removes the filter's items, with the person lists they own.</summary>
+        private void RemoveItems(int filterId)
         {
-            var rows = new List<Tuple<int, GroupType>>();
-            using (var cmd = Database.CreateCommand("SELECT FilterID, GroupType FROM [" + PersonTable + "] WHERE PersonID = @p0 ORDER BY FilterID", personId))
+            foreach (IDbDynamicFilterItem item in Items.GetAllItemsForFilter(filterId))
+            {
+                if (item.IncludeID == 1) Items.RemoveFilterList(item.ID);
+                Items.RemoveObject(item);
+            }
+        }
+
+        /// <summary>The filters that hold the person, with the person's place in each.</summary>
+        private IEnumerable<Membership> Memberships(long personId) =>
+            Pairs("SELECT FilterID, GroupType FROM [" + PersonTable + "] WHERE PersonID = @p0 ORDER BY FilterID", personId)
+                .Select(p => new Membership { Filter = Get((int)p.Key), Type = (GroupType)p.Value }).Where(m => m.Filter != null);
+
+        /// <summary>The first two columns of a query's rows (values as @p0, ...), null read as 0.</summary>
+        private List<KeyValuePair<long, long>> Pairs(string sql, params object[] args)
+        {
+            var pairs = new List<KeyValuePair<long, long>>();
+            using (var cmd = Database.CreateCommand(sql, args))
             using (var reader = cmd.ExecuteReader())
                 while (reader.Read())
-                    rows.Add(Tuple.Create(Convert.ToInt32(reader.GetValue(0)), (GroupType)Convert.ToInt32(reader.GetValue(1))));
-            return rows.Select(r => new Membership { Filter = Get(r.Item1), Type = r.Item2 }).Where(m => m.Filter != null);
+                    pairs.Add(new KeyValuePair<long, long>(reader.IsDBNull(0) ? 0 : reader.GetInt64(0), reader.IsDBNull(1) ? 0 : reader.GetInt64(1)));
+            return pairs;
         }
 
         /// <summary>The person's colours in a group: the colour of its line in a four-colour group, else all the group's colours.</summary>
@@ -475,23 +476,12 @@ namespace FTM.Data.NextDB.Managers
             foreach (var item in items)
             {
                 if (string.IsNullOrWhiteSpace(item.Item1)) continue;
-                var ids = RunQuery(item.Item1);
+                var ids = NextDbLinks.Ids(Database, item.Item1).Select(id => (long)id);
                 if (item.Item2 <= 0) result.ExceptWith(ids);
                 else if (item.Item3 == OperationAnd) result.IntersectWith(ids);
                 else result.UnionWith(ids);
             }
             return result.OrderBy(id => id).ToList();
-        }
-
-        /// <summary>The non-null values of the first column of a query, as person ids.</summary>
-        private List<long> RunQuery(string sql)
-        {
-            var ids = new List<long>();
-            using (var cmd = Database.CreateCommand(sql))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read())
-                    if (!reader.IsDBNull(0)) ids.Add(Convert.ToInt64(reader.GetValue(0)));
-            return ids;
         }
 
         private void UpdatePending()
@@ -543,23 +533,18 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>Runs the writes as one unit; a savepoint also nests in a transaction the caller opened.</summary>
         private void InSavepoint(Action writes)
         {
-            Execute("SAVEPOINT DynamicFilterPersons");
+            Database.Execute("SAVEPOINT DynamicFilterPersons");
             try
             {
                 writes();
             }
             catch
             {
-                Execute("ROLLBACK TO DynamicFilterPersons");
-                Execute("RELEASE DynamicFilterPersons");
+                Database.Execute("ROLLBACK TO DynamicFilterPersons");
+                Database.Execute("RELEASE DynamicFilterPersons");
                 throw;
             }
-            Execute("RELEASE DynamicFilterPersons");
-        }
-
-        private void Execute(string sql, params object[] args)
-        {
-            using (var cmd = Database.CreateCommand(sql, args)) cmd.ExecuteNonQuery();
+            Database.Execute("RELEASE DynamicFilterPersons");
         }
 
         #endregion

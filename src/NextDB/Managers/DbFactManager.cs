@@ -53,14 +53,10 @@ namespace FTM.Data.NextDB.Managers
         public bool HasAnyDeathFact(IDbPerson person) =>
             person != null && CountOf(NextDbPersonMetaData.Table.LinkTableID, person.ID, CoreFactTypeId.Death) > 0;
 
-        public bool HasDeathRelatedFact(IDbPerson person)
-        {
-            if (person == null || person.ID <= 0) return false;
-            var types = DeathRelatedTypeIds();
-            if (types.Count == 0) return false;
-            return Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [Fact] WHERE LinkID = @p0 AND LinkTableID = @p1 AND FactTypeID IN (" +
-                                          string.Join(",", types) + ")", person.ID, NextDbPersonMetaData.Table.LinkTableID)) > 0;
-        }
+        public bool HasDeathRelatedFact(IDbPerson person) =>
+            person != null && person.ID > 0 &&
+            Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [Fact] WHERE LinkID = @p0 AND LinkTableID = @p1 AND FactTypeID IN (SELECT ID FROM [FactType] WHERE UPPER(Tag) IN (" +
+                                   string.Join(",", DeathRelatedTags.Select(t => "'" + t + "'")) + "))", person.ID, NextDbPersonMetaData.Table.LinkTableID)) > 0;
 
         public bool IsDeathRelatedFact(int factTypeId)
         {
@@ -113,8 +109,8 @@ namespace FTM.Data.NextDB.Managers
         internal NextDbFact PreferredOf(int ownerTableId, int ownerId, int factTypeId) =>
             ownerId <= 0 ? null : Where("LinkID = @p0 AND LinkTableID = @p1 AND FactTypeID = @p2 AND Preferred = 1", ownerId, ownerTableId, factTypeId).FirstOrDefault();
 
-        internal int CountOf(int ownerTableId, int ownerId) =>
-            ownerId <= 0 ? 0 : Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [Fact] WHERE LinkID = @p0 AND LinkTableID = @p1", ownerId, ownerTableId));
+        /// <summary>The facts that name the place, in id order.</summary>
+        internal List<NextDbFact> FactsAt(int placeId) => Where("PlaceID = @p0", placeId);
 
         internal int CountOf(int ownerTableId, int ownerId, int factTypeId) =>
             ownerId <= 0 ? 0 : Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [Fact] WHERE LinkID = @p0 AND LinkTableID = @p1 AND FactTypeID = @p2", ownerId, ownerTableId, factTypeId));
@@ -122,12 +118,6 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>Every fact of the owner table (persons: 1) of one of the types, in id order.</summary>
         internal List<NextDbFact> FactsOfTypes(int ownerTableId, params int[] factTypeIds) =>
             Where("LinkTableID = @p0 AND FactTypeID IN (" + string.Join(",", factTypeIds) + ")", ownerTableId);
-
-        internal List<int> DeathRelatedTypeIds()
-        {
-            var tags = DeathRelatedTags.Select(t => "'" + t + "'");
-            return NextDbLinks.Ids(Database, "SELECT ID FROM [FactType] WHERE UPPER(Tag) IN (" + string.Join(",", tags) + ")");
-        }
 
         private void KeepOnePreferred(object sender, DataEventArgs e)
         {

@@ -8,8 +8,8 @@ using TaldaTor.Shared.Interfaces;
 namespace FTM.Data.NextDB.Managers
 {
     /// <summary>
-    /// The FactType table. The built-in types are written into a writable tree the first time the
-    /// table is read while it is empty; the types a user adds get ids from 1000 up.
+    /// The FactType table. The built-in types are written into a writable tree when it is opened
+    /// with the table empty; the types a user adds get ids from 1000 up.
     /// </summary>
     public class DbFactTypeManager : DbDataManager<NextDbFactType>, IDbFactTypeManager
     {
@@ -36,8 +36,6 @@ namespace FTM.Data.NextDB.Managers
             new object[] { CoreFactTypeId.Sex, "Sex", "Sex", "Sex", "SEX", (int)Person, "{description}" },
         };
 
-        private bool _checked;
-
         public DbFactTypeManager(FtmDatabaseNext database)
             : base(database, NextDbFactTypeMetaData.Table)
         {
@@ -51,32 +49,14 @@ namespace FTM.Data.NextDB.Managers
             remove => Saved -= value;
         }
 
-        public int ObjectsCount
-        {
-            get
-            {
-                EnsureBuiltIn();
-                return Count;
-            }
-        }
-
-        public new NextDbFactType Get(int id)
-        {
-            EnsureBuiltIn();
-            return base.Get(id);
-        }
+        public int ObjectsCount => Count;
 
         IDbFactType IDbFactTypeManager.Get(int id) => Get(id);
 
-        IList<IDbFactType> IDbFactTypeManager.GetAll()
-        {
-            EnsureBuiltIn();
-            return GetAll().Cast<IDbFactType>().ToList();
-        }
+        IList<IDbFactType> IDbFactTypeManager.GetAll() => GetAll().Cast<IDbFactType>().ToList();
 
         public IDbFactType CreateFactTypeWithName(string name)
         {
-            EnsureBuiltIn();
             int max = Convert.ToInt32(Scalar("SELECT IFNULL(MAX(ID), 0) FROM [FactType]"));
             var type = Create();
             type.Data[0] = Math.Max(max + 1, FirstCustomId);
@@ -88,7 +68,6 @@ namespace FTM.Data.NextDB.Managers
 
         public IList<IDbFactType> FindAllWithFactTypeInfo(FactTypeInfo info)
         {
-            EnsureBuiltIn();
             int bits = (int)info;
             return Where("(FactClass & @p0) = @p0", bits).Cast<IDbFactType>().ToList();
         }
@@ -96,8 +75,6 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>Writes the built-in types into an empty table of a writable tree, without undo steps or events.</summary>
         internal void EnsureBuiltIn()
         {
-            if (_checked) return;
-            _checked = true;
             if (Database.IsReadOnly || Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [FactType]")) > 0) return;
             foreach (var row in BuiltIn)
             {

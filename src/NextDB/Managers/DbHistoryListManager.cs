@@ -27,24 +27,20 @@ namespace FTM.Data.NextDB.Managers
         public void AddHistoryItem(int id, string title, string description, HistoryEntryType type, DateTime time)
         {
             Database.CheckWritable();
-            using (var cmd = Database.CreateCommand(
-                "INSERT INTO [" + Table.TableName + "] (ActionTitle, ActionDescription, ChangedObjectID, ChangedObjectType, HistoryDate) VALUES (@p0, @p1, @p2, @p3, @p4)",
-                title, description, id, (int)type, time))
-                cmd.ExecuteNonQuery();
+            Database.Execute("INSERT INTO [" + Table.TableName + "] (ActionTitle, ActionDescription, ChangedObjectID, ChangedObjectType, HistoryDate) VALUES (@p0, @p1, @p2, @p3, @p4)",
+                title, description, id, (int)type, time);
         }
 
         public int RemoveHistoryItem(int id, HistoryEntryType type)
         {
             Database.CheckWritable();
-            using (var cmd = Database.CreateCommand("DELETE FROM [" + Table.TableName + "] WHERE ChangedObjectID = @p0 AND ChangedObjectType = @p1", id, (int)type))
-                return cmd.ExecuteNonQuery();
+            return Database.Execute("DELETE FROM [" + Table.TableName + "] WHERE ChangedObjectID = @p0 AND ChangedObjectType = @p1", id, (int)type);
         }
 
         public bool RemoveTopHistoryItem()
         {
             Database.CheckWritable();
-            using (var cmd = Database.CreateCommand("DELETE FROM [" + Table.TableName + "] WHERE ID = (SELECT ID FROM [" + Table.TableName + "] ORDER BY HistoryDate DESC, ID DESC LIMIT 1)"))
-                return cmd.ExecuteNonQuery() > 0;
+            return Database.Execute("DELETE FROM [" + Table.TableName + "] WHERE ID = (SELECT ID FROM [" + Table.TableName + "] ORDER BY HistoryDate DESC, ID DESC LIMIT 1)") > 0;
         }
     }
 }

@@ -104,23 +104,17 @@ namespace FTM.Data.NextDB.Managers
 
         public IList<int> GetObjectIDsWhichContainsMedia(int mediaId)
         {
-            var ids = ReadIds("SELECT DISTINCT m.[" + MediaLinks.Columns[1] + "] FROM [" + MediaLinks.TableName + "] m" +
-                              " WHERE m.[" + MediaLinks.Columns[3] + "] = @p0 AND m.[" + MediaLinks.Columns[2] + "] = @p1" +
-                              " AND m.[" + MediaLinks.Columns[1] + "] IN (SELECT ID FROM [" + Table.TableName + "])" +
-                              " ORDER BY m.[" + MediaLinks.Columns[1] + "]",
+            var ids = NextDbLinks.Ids(Database, "SELECT DISTINCT LinkID FROM [MediaLink] WHERE MediaFileID = @p0 AND LinkTableID = @p1" +
+                                                " AND LinkID IN (SELECT ID FROM [MasterSource]) ORDER BY LinkID",
                 mediaId, Table.LinkTableID);
             return ids.Count == 0 ? null : ids;
         }
 
         public IList<int> GetAssociatedSourceObjectIDsWhichContainsMedia(int mediaId)
         {
-            NextDbTable citations = Database.DbCitationManagerImpl.Table;
-            var ids = ReadIds("SELECT DISTINCT m.[" + MediaLinks.Columns[1] + "] FROM [" + MediaLinks.TableName + "] m" +
-                              " WHERE m.[" + MediaLinks.Columns[3] + "] = @p0 AND m.[" + MediaLinks.Columns[2] + "] = @p1" +
-                              " AND m.[" + MediaLinks.Columns[1] + "] IN (SELECT c.ID FROM [" + citations.TableName + "] c" +
-                              " WHERE c.[MasterSourceID] IN (SELECT ID FROM [" + Table.TableName + "]))" +
-                              " ORDER BY m.[" + MediaLinks.Columns[1] + "]",
-                mediaId, citations.LinkTableID);
+            var ids = NextDbLinks.Ids(Database, "SELECT DISTINCT LinkID FROM [MediaLink] WHERE MediaFileID = @p0 AND LinkTableID = @p1" +
+                                                " AND LinkID IN (SELECT ID FROM [Source] WHERE MasterSourceID IN (SELECT ID FROM [MasterSource])) ORDER BY LinkID",
+                mediaId, Database.DbCitationManagerImpl.Table.LinkTableID);
             return ids.Count == 0 ? null : ids;
         }
 
@@ -136,26 +130,16 @@ namespace FTM.Data.NextDB.Managers
         {
             FollowChanges();
             if (_counts.TryGetValue(masterSourceId, out SourceCounts counts)) return counts;
-            NextDbTable citations = Database.DbCitationManagerImpl.Table;
             counts = new SourceCounts
             {
-                Sources = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + citations.TableName + "] WHERE [MasterSourceID] = @p0", masterSourceId)),
-                DirectMedia = NextDbLinks.Count(MediaLinkManager, masterSourceId, Table.LinkTableID),
-                CitationMedia = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + MediaLinks.TableName + "] WHERE [" + MediaLinks.Columns[2] + "] = @p1" +
-                                                       " AND [" + MediaLinks.Columns[1] + "] IN (SELECT ID FROM [" + citations.TableName + "] WHERE [MasterSourceID] = @p0)",
-                    masterSourceId, citations.LinkTableID)),
+                Sources = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [Source] WHERE MasterSourceID = @p0", masterSourceId)),
+                DirectMedia = NextDbLinks.Count(Database.DbMediaLinkManagerImpl, masterSourceId, Table.LinkTableID),
+                CitationMedia = Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [MediaLink] WHERE LinkTableID = @p1" +
+                                                       " AND LinkID IN (SELECT ID FROM [Source] WHERE MasterSourceID = @p0)",
+                    masterSourceId, Database.DbCitationManagerImpl.Table.LinkTableID)),
             };
             if (masterSourceId > 0) _counts[masterSourceId] = counts;
             return counts;
-        }
-
-        /// <summary>Corrects the kept counts of a master source (they are read again after the next change of citations or media links).</summary>
-        internal void UpdateCounts(int masterSourceId, int sourceCountDelta, int mediaCountDelta)
-        {
-            if (!_counts.TryGetValue(masterSourceId, out SourceCounts counts)) return;
-            counts.Sources = Math.Max(0, counts.Sources + sourceCountDelta);
-            counts.CitationMedia = Math.Max(0, counts.CitationMedia + mediaCountDelta);
-            _counts[masterSourceId] = counts;
         }
 
         /// <summary>Forgets the kept counts whenever a citation or a media link changes.</summary>
@@ -165,19 +149,6 @@ namespace FTM.Data.NextDB.Managers
             _countsFollowChanges = true;
             Database.DbCitationManagerImpl.Saved += (s, e) => _counts.Clear();
             Database.DbMediaLinkManagerImpl.Saved += (s, e) => _counts.Clear();
-        }
-
-        private DbDataManager MediaLinkManager => Database.DbMediaLinkManagerImpl;
-
-        private NextDbTable MediaLinks => MediaLinkManager.Table;
-
-        private List<int> ReadIds(string sql, params object[] args)
-        {
-            var ids = new List<int>();
-            using (var cmd = Database.CreateCommand(sql, args))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
-            return ids;
         }
 
         /// <summary>The counts of one master source.</summary>

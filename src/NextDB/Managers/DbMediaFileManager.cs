@@ -35,7 +35,7 @@ namespace FTM.Data.NextDB.Managers
 
         private string TagLinks => NextDbTagLinkMetaData.Table.TableName;
 
-        public int MediaCount => Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE IsFolder = 0"));
+        public int MediaCount => CountWhere("IsFolder = 0");
 
         public bool HasItems => MediaCount > 0;
 
@@ -112,9 +112,7 @@ namespace FTM.Data.NextDB.Managers
             if (!(media is NextDbMediaFile file) || file.ID <= 0) return;
             foreach (var link in Database.DbMediaLinkManagerImpl.GetLinksOfMedia(file.ID).ToList())
                 Database.DbMediaLinkManagerImpl.RemoveObject(link);
-            Database.DbTagLinkManagerImpl.RemoveLinksOf(file);
-            foreach (var note in Database.DbNoteManagerImpl.GetNotes(file).ToList())
-                Database.DbNoteManagerImpl.RemoveObject(note);
+            FactOwner.RemoveAllLinked(file);
             var original = Database.DbMediaFileOriginalManagerImpl.GetByMediaFileId(file.ID);
             if (original != null) Database.DbMediaFileOriginalManagerImpl.RemoveObject(original);
             base.RemoveObject(file);

@@ -1,3 +1,4 @@
+using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
 
@@ -13,11 +14,7 @@ namespace FTM.Data.NextDB.Managers
 
         protected override NextDbRecord NewRecordObject() => new NextDbMediaFileOriginal(this);
 
-        public IDbMediaFileOriginal GetByMediaFileId(int mediaFileId)
-        {
-            var rows = Where("MediaFileID = @p0", mediaFileId);
-            return rows.Count > 0 ? rows[0] : null;
-        }
+        public IDbMediaFileOriginal GetByMediaFileId(int mediaFileId) => Where("MediaFileID = @p0", mediaFileId).FirstOrDefault();
 
         public IDbMediaFileOriginal Insert(int mediaFileId, string fileHash)
         {

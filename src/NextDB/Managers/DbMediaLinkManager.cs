@@ -139,8 +139,8 @@ namespace FTM.Data.NextDB.Managers
             }
             foreach (var family in families)
             {
-                people.Add(NextDbLinks.Owner(Database, family.Person1ID, NextDbPersonMetaData.Table.LinkTableID) as IDbPerson);
-                people.Add(NextDbLinks.Owner(Database, family.Person2ID, NextDbPersonMetaData.Table.LinkTableID) as IDbPerson);
+                people.Add(Database.DbPersonManagerImpl.Get(family.Person1ID));
+                people.Add(Database.DbPersonManagerImpl.Get(family.Person2ID));
             }
             return people.Where(p => p != null).Distinct().ToList();
         }
@@ -160,9 +160,9 @@ namespace FTM.Data.NextDB.Managers
         {
             if (ct.IsCancellationRequested) return Task.FromCanceled<IDbUpdatableMediaLinkSortedList>(ct);
             var media = Database.DbMediaFileManagerImpl;
-            var watched = new List<DbDataManager> { this, media };
+            var watched = new List<DbDataManager> { media };
             if (deep) watched.AddRange(new DbDataManager[] { Database.DbFactManagerImpl, Database.DbRelationshipManagerImpl, Database.DbCitationLinkManagerImpl });
-            IDbUpdatableMediaLinkSortedList list = new DbMediaLinkSortedList(query, l => media.Get(l.MediaFileID), new MediaFileComparer(sortOrder, false), watched.ToArray());
+            IDbUpdatableMediaLinkSortedList list = new DbMediaLinkSortedList(query, l => media.Get(l.MediaFileID), new MediaFileComparer(sortOrder, false), this, watched.ToArray());
             return Task.FromResult(list);
         }
 

@@ -46,9 +46,8 @@ namespace FTM.Data.NextDB.Managers
         public int GetNotesCount(IDbDataObject owner, bool includeEmpty)
         {
             if (owner == null || owner.ID <= 0) return 0;
-            string sql = "SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE LinkTableID = @p0 AND LinkID = @p1" +
-                         (includeEmpty ? "" : " AND NoteText IS NOT NULL AND NoteText <> ''");
-            return Convert.ToInt32(Scalar(sql, NextDbOwnedRecord.TableIdOf(owner), owner.ID));
+            return CountWhere("LinkTableID = @p0 AND LinkID = @p1" + (includeEmpty ? "" : " AND NoteText IS NOT NULL AND NoteText <> ''"),
+                NextDbOwnedRecord.TableIdOf(owner), owner.ID);
         }
     }
 }

@@ -408,7 +408,7 @@ namespace FTM.Data.NextDB.Managers
         private IEnumerable<int> FourColorsGroup(int rootPersonId, bool fatherSide, bool grandfather, bool withDescendants)
         {
             var family = new Family(this);
-            // The line holds the root and the parent too, as the colour group built from the root does (DbDynamicFilterManager.FourColorLines).
+            // The line holds the root and the parent too: the four-colour group built from the root is these four lines.
             var group = new HashSet<int> { rootPersonId };
             var parent = family.PreferredParents(rootPersonId);
             int first = fatherSide ? parent.Item1 : parent.Item2;

@@ -81,23 +81,11 @@ namespace FTM.Data.NextDB.Managers
             return Task.FromResult<IUpdatableSortedList<IDbPlace>>(list);
         }
 
-        public IEnumerable<int> GetPlacesAssociatedWithPerson(int personId)
-        {
-            string sql = PersonPlacesSql("DISTINCT f.[{0}]");
-            var ids = new List<int>();
-            if (sql == null) return ids;
-            using (var cmd = Database.CreateCommand(string.Format(sql + " ORDER BY f.[{0}]", FactPlaceColumn), PersonPlacesArgs(personId)))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
-            return ids;
-        }
+        public IEnumerable<int> GetPlacesAssociatedWithPerson(int personId) =>
+            NextDbLinks.Ids(Database, PersonPlacesSql("DISTINCT f.PlaceID") + " ORDER BY f.PlaceID", PersonPlacesArgs(personId));
 
-        public bool PersonHasAssociatedPlaces(int personId)
-        {
-            string sql = PersonPlacesSql("1");
-            if (sql == null) return false;
-            return Scalar("SELECT EXISTS (" + string.Format(sql, FactPlaceColumn) + ")", PersonPlacesArgs(personId)) is object o && Convert.ToInt32(o) != 0;
-        }
+        public bool PersonHasAssociatedPlaces(int personId) =>
+            Convert.ToInt32(Scalar("SELECT EXISTS (" + PersonPlacesSql("1") + ")", PersonPlacesArgs(personId))) != 0;
 
         /// <summary>
         /// The places that the facts of the persons (their own and their relationships') name, each
@@ -130,27 +118,11 @@ namespace FTM.Data.NextDB.Managers
         }
 
         /// <summary>The facts that name the place, in id order.</summary>
-        internal IList<IDbFact> GetReferencingFacts(int placeId)
-        {
-            var facts = new List<IDbFact>();
-            if (placeId <= 0 || FactPlaceColumn == null) return facts;
-            var ids = new List<int>();
-            using (var cmd = Database.CreateCommand("SELECT ID FROM [" + FactTable.TableName + "] WHERE [" + FactPlaceColumn + "] = @p0 ORDER BY ID", placeId))
-            using (var reader = cmd.ExecuteReader())
-                while (reader.Read()) ids.Add(Convert.ToInt32(reader.GetValue(0)));
-            foreach (int id in ids)
-            {
-                IDbFact fact = Database.DbFactManager.Get(id);
-                if (fact != null) facts.Add(fact);
-            }
-            return facts;
-        }
+        internal IList<IDbFact> GetReferencingFacts(int placeId) =>
+            placeId <= 0 ? new List<IDbFact>() : Database.DbFactManagerImpl.FactsAt(placeId).Cast<IDbFact>().ToList();
 
-        internal long CountReferencingFacts(int placeId)
-        {
-            if (placeId <= 0 || FactPlaceColumn == null) return 0;
-            return Convert.ToInt64(Scalar("SELECT COUNT(*) FROM [" + FactTable.TableName + "] WHERE [" + FactPlaceColumn + "] = @p0", placeId));
-        }
+        internal long CountReferencingFacts(int placeId) =>
+            placeId <= 0 ? 0 : Convert.ToInt64(Scalar("SELECT COUNT(*) FROM [Fact] WHERE PlaceID = @p0", placeId));
 
         /// <summary>The place stored under the encoded name, else the first with the same name text; 0 for none.</summary>
         internal int FindIdByName(string encodedName)
@@ -165,25 +137,11 @@ namespace FTM.Data.NextDB.Managers
             return Get(id)?.Name.DecodePlaceName().Name == text ? id : 0;
         }
 
-        private NextDbTable FactTable => Database.DbFactManagerImpl.Table;
-
-        private string FactPlaceColumn => FactTable.IndexOf("PlaceID") > 0 ? FactTable.Columns[FactTable.IndexOf("PlaceID")] : null;
-
-        /// <summary>
-        /// The facts with a place that belong to the person (@p0) or to the person's relationships:
-        /// fact [1] is the owner id and [2] the owner's table; relationship [1] and [2] are the
-        /// partners. {0} is the fact's place column.
-        /// </summary>
-        private string PersonPlacesSql(string select)
-        {
-            if (FactPlaceColumn == null) return null;
-            NextDbTable facts = FactTable;
-            NextDbTable rels = Database.DbRelationshipManagerImpl.Table;
-            return "SELECT " + select + " FROM [" + facts.TableName + "] f WHERE f.[{0}] > 0" +
-                   " AND f.[{0}] IN (SELECT ID FROM [" + Table.TableName + "])" +
-                   " AND ((f.[" + facts.Columns[2] + "] = @p1 AND f.[" + facts.Columns[1] + "] = @p0)" +
-                   " OR (f.[" + facts.Columns[2] + "] = @p2 AND f.[" + facts.Columns[1] + "] IN (SELECT ID FROM [" + rels.TableName + "] WHERE [" + rels.Columns[1] + "] = @p0 OR [" + rels.Columns[2] + "] = @p0)))";
-        }
+        /// <summary>The facts with a place that belong to the person (@p0) or to the person's relationships.</summary>
+        private static string PersonPlacesSql(string select) =>
+            "SELECT " + select + " FROM [Fact] f WHERE f.PlaceID > 0 AND f.PlaceID IN (SELECT ID FROM [Place])" +
+            " AND ((f.LinkTableID = @p1 AND f.LinkID = @p0)" +
+            " OR (f.LinkTableID = @p2 AND f.LinkID IN (SELECT ID FROM [Relationship] WHERE Person1ID = @p0 OR Person2ID = @p0)))";
 
         private object[] PersonPlacesArgs(int personId) =>
             new object[] { personId, Database.DbPersonManagerImpl.Table.LinkTableID, Database.DbRelationshipManagerImpl.Table.LinkTableID };

@@ -1,8 +1,6 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using FTM.Data.DB;
@@ -60,24 +58,9 @@ namespace FTM.Data.NextDB.Managers
             get
             {
                 string text = Get();
-                if (string.IsNullOrEmpty(text)) return null;
-                using (var stream = new MemoryStream(Convert.FromBase64String(text)))
-                using (var image = Image.FromStream(stream))
-                    return new Bitmap(image);
+                return string.IsNullOrEmpty(text) ? null : NextDbUtil.FromPng(Convert.FromBase64String(text));
             }
-            set
-            {
-                if (value == null)
-                {
-                    Set(null);
-                    return;
-                }
-                using (var stream = new MemoryStream())
-                {
-                    value.Save(stream, ImageFormat.Png);
-                    Set(Convert.ToBase64String(stream.ToArray()));
-                }
-            }
+            set => Set(value == null ? null : Convert.ToBase64String(NextDbUtil.ToPng(value)));
         }
 
         public int CurrentPerson { get => GetInt(); set => SetInt(value); }

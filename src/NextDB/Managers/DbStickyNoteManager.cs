@@ -83,7 +83,7 @@ namespace FTM.Data.NextDB.Managers
         public DateTime? GetLastSNCreationDate(string creatorEmail)
         {
             object ticks = Scalar("SELECT MAX(CreateDate) FROM [" + Table.TableName + "] WHERE CreatorEmail = @p0", creatorEmail);
-            return ticks == null || ticks is DBNull ? (DateTime?)null : new DateTime(Convert.ToInt64(ticks), DateTimeKind.Utc);
+            return (DateTime?)Table.FromDb(Table.IndexOf("CreateDate"), ticks);
         }
 
         public IList<long> GetStickyNotePersonIDs(bool includeArchived, bool includeUnassigned)
@@ -116,8 +116,5 @@ namespace FTM.Data.NextDB.Managers
         }
 
         private IList<IDbStickyNote> Notes(string where, params object[] args) => Where(where, args).Cast<IDbStickyNote>().ToList();
-
-        private int CountWhere(string where, params object[] args) =>
-            Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE " + where, args));
     }
 }

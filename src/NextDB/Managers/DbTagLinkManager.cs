@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.DB;
@@ -42,7 +41,7 @@ namespace FTM.Data.NextDB.Managers
         public bool HasAssociatedObject(IDbTag tag)
         {
             if (tag == null) return false;
-            return Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE TagID = @p0", tag.ID)) > 0;
+            return CountWhere("TagID = @p0", tag.ID) > 0;
         }
 
         public IList<T> GetAssociatedObjects<T>(IDbTag tag, int tableId) where T : class, IDbDataObject
@@ -59,20 +58,13 @@ namespace FTM.Data.NextDB.Managers
         public bool IsIdPresentAmongAssociatedObjects(IDbTag tag, int tableId, int id)
         {
             if (tag == null) return false;
-            string sql = "SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE TagID = @p0 AND LinkTableID = @p1 AND LinkID = @p2";
-            return Convert.ToInt32(Scalar(sql, tag.ID, tableId, id)) > 0;
+            return CountWhere("TagID = @p0 AND LinkTableID = @p1 AND LinkID = @p2", tag.ID, tableId, id) > 0;
         }
 
         /// <summary>Deletes the links of the tag.</summary>
         internal void RemoveLinksOfTag(int tagId)
         {
             foreach (var link in Where("TagID = @p0", tagId)) RemoveObject(link);
-        }
-
-        /// <summary>Deletes the tags' links of the row.</summary>
-        internal void RemoveLinksOf(IDbDataObject row)
-        {
-            foreach (var link in Where("LinkTableID = @p0 AND LinkID = @p1", NextDbOwnedRecord.TableIdOf(row), row.ID)) RemoveObject(link);
         }
     }
 }

@@ -20,21 +20,12 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>The system tags every tree has (name, table): the person bookmark.</summary>
         private static readonly object[][] BuiltIn = { new object[] { "SYS_BOOKMARK", NextDbPersonMetaData.Table.LinkTableID } };
 
-        private bool _checked;
-
-        /// <summary>Writes the missing system tags into a writable tree, without undo steps or events.</summary>
-        private void EnsureBuiltIn()
+        /// <summary>Writes the missing system tags when a writable tree is opened, without undo steps or events.</summary>
+        internal void EnsureBuiltIn()
         {
-            if (_checked) return;
-            _checked = true;
-            if (Database.IsReadOnly) return;
             foreach (var row in BuiltIn)
-            {
-                if (Convert.ToInt32(Scalar("SELECT COUNT(*) FROM [" + Table.TableName + "] WHERE Name = @p0 AND TableID = @p1", row)) > 0) continue;
-                using (var cmd = Database.CreateCommand(
-                           "INSERT INTO [" + Table.TableName + "] (Name, TableID, ParentID, IsSystem, Emphasize) VALUES (@p0, @p1, 0, 1, 0)", row))
-                    cmd.ExecuteNonQuery();
-            }
+                if (CountWhere("Name = @p0 AND TableID = @p1", row) == 0)
+                    Database.Execute("INSERT INTO [" + Table.TableName + "] (Name, TableID, ParentID, IsSystem, Emphasize) VALUES (@p0, @p1, 0, 1, 0)", row);
         }
 
         public event EventHandler<DataEventArgs> TagSaved
@@ -60,17 +51,11 @@ namespace FTM.Data.NextDB.Managers
 
         public IDbTag GetTag(string name, int tableId)
         {
-            if (name == null) return null;
-            EnsureBuiltIn();
-            var tags = SelectOrdered("TableID = @p0 AND Name = @p1 COLLATE NOCASE", "ID", tableId, name);
-            return tags.Count > 0 ? (IDbTag)tags[0] : null;
+            return name == null ? null : Where("TableID = @p0 AND Name = @p1 COLLATE NOCASE", tableId, name).FirstOrDefault();
         }
 
-        public IList<IDbTag> GetAllTags(int tableId)
-        {
-            EnsureBuiltIn();
-            return SelectOrdered("TableID = @p0", "Name COLLATE NOCASE, ID", tableId).Cast<IDbTag>().ToList();
-        }
+        public IList<IDbTag> GetAllTags(int tableId) =>
+            SelectOrdered("TableID = @p0", "Name COLLATE NOCASE, ID", tableId).Cast<IDbTag>().ToList();
 
         public IList<IDbTag> GetTags(IDbDataObject row)
         {

@@ -13,7 +13,6 @@ namespace FTM.Data.NextDB.Managers
     /// </summary>
     public class DbTaskManager : DbDataManager<NextDbTask>, IDbTaskManager
     {
-        private static readonly DateTime Epoch = new DateTime(1970, 1, 1);
         internal static readonly DateTime NoDueDate = new DateTime(2000, 1, 1);
 
         public DbTaskManager(FtmDatabaseNext database)
@@ -30,12 +29,6 @@ namespace FTM.Data.NextDB.Managers
         }
 
         public int ObjectsCount => Count;
-
-        /// <summary>A date as stored: seconds since 1970 (the Kind is not looked at).</summary>
-        internal static int EncodeDateTime(DateTime value)
-        {
-            return (int)((value.Ticks - Epoch.Ticks) / TimeSpan.TicksPerSecond);
-        }
 
         public IDbTask CreateTask(string text, int categoryId)
         {

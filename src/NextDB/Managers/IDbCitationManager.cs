@@ -31,7 +31,7 @@ namespace FTM.Data.NextDB.Managers
         /// <summary>The citations of the master source, in id order; empty for null.</summary>
         IList<IDbSource> GetAssociatedSources(IDbMasterSource masterSource);
 
-        /// <summary>The citations that nothing cites, narrowed by the filter.</summary>
+        /// <summary>The citations that nothing cites (SourceListFilterType has no values to narrow them by).</summary>
         IEnumerable<IDbSource> GetUnlinkedSources(SourceListFilterType filterType);
 
         /// <summary>The ids of the citations that own the web link.</summary>

@@ -42,7 +42,7 @@ namespace FTM.Data.NextDB.Managers
 
         IList<IDbMediaFile> GetAll();
 
-        /// <summary>Deletes the media with its links, tag links, notes and backup mark.</summary>
+        /// <summary>Deletes the media with its links, the rows that belong to it (tag links, notes, ...) and its backup mark.</summary>
         void RemoveObject(IDbDataObject media);
 
         /// <summary>The media attached to the owner, in their order.</summary>

@@ -10,7 +10,7 @@ namespace FTM.Data.NextDB.Managers
     /// Subscribes to an event, named by a string, without the event's source keeping the
     /// listener alive: the source holds a small forwarder that reaches the handler's object
     /// through a weak reference, and the forwarder detaches itself once that object is gone.
-    /// The handler should be a method of a long-lived object (a lambda's closure would be
+    /// The handler must be an instance method of a long-lived object (a lambda's closure would be
     /// collected at once); RemoveHandler with the same source, name and handler detaches it.
     /// </summary>
     public static class WeakEventManagerHelper
@@ -22,7 +22,8 @@ namespace FTM.Data.NextDB.Managers
             if (source == null) throw new ArgumentNullException(nameof(source));
             if (handler == null) throw new ArgumentNullException(nameof(handler));
 
-            EventInfo eventInfo = FindEvent(typeof(TSource), source.GetType(), eventName);
+            EventInfo eventInfo = typeof(TSource).GetEvent(eventName)
+                                  ?? throw new ArgumentException("'" + typeof(TSource).Name + "' has no event '" + eventName + "'.", nameof(eventName));
             var subscription = new Subscription<TEventArgs>(source, eventInfo, handler);
             eventInfo.AddEventHandler(source, subscription.Forwarder);
             List<Subscription> list = _subscriptions.GetOrCreateValue(source);
@@ -44,20 +45,6 @@ namespace FTM.Data.NextDB.Managers
             found.Detach();
         }
 
-        /// <summary>The event of that name on the declared type, the interfaces it extends, or the object's own type.</summary>
-        private static EventInfo FindEvent(Type declared, Type actual, string eventName)
-        {
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            EventInfo eventInfo = declared.GetEvent(eventName, flags);
-            if (eventInfo == null && declared.IsInterface)
-                eventInfo = declared.GetInterfaces().Select(i => i.GetEvent(eventName, flags)).FirstOrDefault(e => e != null);
-            if (eventInfo == null)
-                eventInfo = actual.GetEvent(eventName, flags);
-            if (eventInfo == null)
-                throw new ArgumentException("'" + actual.Name + "' has no event '" + eventName + "'.", nameof(eventName));
-            return eventInfo;
-        }
-
         private abstract class Subscription
         {
             public abstract bool Matches(string eventName, object target, MethodInfo method);
@@ -71,17 +58,13 @@ namespace FTM.Data.NextDB.Managers
             private readonly EventInfo _event;
             private readonly WeakReference _target;
             private readonly MethodInfo _method;
-            private readonly EventHandler<TEventArgs> _staticHandler;
 
             public Subscription(object source, EventInfo eventInfo, EventHandler<TEventArgs> handler)
             {
                 _source = source;
                 _event = eventInfo;
                 _method = handler.Method;
-                if (handler.Target == null)
-                    _staticHandler = handler;
-                else
-                    _target = new WeakReference(handler.Target);
+                _target = new WeakReference(handler.Target);
                 Forwarder = Delegate.CreateDelegate(eventInfo.EventHandlerType, this,
                     typeof(Subscription<TEventArgs>).GetMethod(nameof(OnEvent), BindingFlags.Instance | BindingFlags.NonPublic));
             }
@@ -91,20 +74,13 @@ namespace FTM.Data.NextDB.Managers
 
             public override bool Matches(string eventName, object target, MethodInfo method)
             {
-                return _event.Name == eventName && _method == method &&
-                       (_staticHandler != null ? target == null : ReferenceEquals(_target.Target, target));
+                return _event.Name == eventName && _method == method && ReferenceEquals(_target.Target, target);
             }
 
             public override void Detach() => _event.RemoveEventHandler(_source, Forwarder);
 
             private void OnEvent(object sender, TEventArgs e)
             {
-                if (_staticHandler != null)
-                {
-                    _staticHandler(sender, e);
-                    return;
-                }
-
                 object target = _target.Target;
                 if (target == null)
                 {

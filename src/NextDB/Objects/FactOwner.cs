@@ -2,79 +2,86 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.DB;
+using FTM.Data.NextDB.Managers;
 
 namespace FTM.Data.NextDB.Objects
 {
     /// <summary>
-    /// The fact operations that persons and relationships share, and the removal of a row's link
-    /// rows. A fact belongs to its owner through LinkID and LinkTableID; the fact manager keeps one
-    /// preferred fact per owner and type.
+    /// A row that owns facts (a person or a relationship). A fact belongs to its owner through
+    /// LinkID and LinkTableID; the fact manager keeps one preferred fact per owner and type.
     /// </summary>
-    internal static class FactOwner
+    public abstract class NextDbFactContainer : NextDbRecord, IDbFactContainer
     {
-        internal static IList<IDbFact> Facts(NextDbRecord owner) =>
-            Db(owner).DbFactManagerImpl.FactsOf(owner.Table.LinkTableID, owner.ID).Cast<IDbFact>().ToList();
-
-        internal static IList<IDbFact> PreferredFacts(NextDbRecord owner) =>
-            Db(owner).DbFactManagerImpl.FactsOf(owner.Table.LinkTableID, owner.ID).Where(f => f.IsPreferred).Cast<IDbFact>().ToList();
-
-        internal static int FactCount(NextDbRecord owner) => Db(owner).DbFactManagerImpl.CountOf(owner.Table.LinkTableID, owner.ID);
-
-        internal static IDbFact CreateFact(NextDbRecord owner, int id, int factTypeId)
+        protected NextDbFactContainer(DbDataManager manager)
+            : base(manager)
         {
-            if (owner.ID <= 0) owner.Save();
-            var facts = Db(owner).DbFactManagerImpl;
-            var fact = facts.NewFact();
+        }
+
+        private DbFactManager FactManager => Manager.Database.DbFactManagerImpl;
+
+        public IList<IDbFact> Facts => FactManager.FactsOf(Table.LinkTableID, ID).Cast<IDbFact>().ToList();
+
+        public IList<IDbFact> PreferredFacts => FactManager.FactsOf(Table.LinkTableID, ID).Where(f => f.IsPreferred).Cast<IDbFact>().ToList();
+
+        public int FactCount => NextDbLinks.Count(FactManager, ID, Table.LinkTableID);
+
+        public IDbFact CreateFact(int id, int factTypeId)
+        {
+            if (ID <= 0) Save();
+            var fact = FactManager.NewFact();
             if (id > 0) fact.Data[0] = id;
-            fact.LinkId = owner.ID;
-            fact.TableId = owner.Table.LinkTableID;
+            fact.SetOwner(this);
             fact.FactTypeId = factTypeId;
-            fact.IsPreferred = facts.PreferredOf(owner.Table.LinkTableID, owner.ID, factTypeId) == null;
+            fact.IsPreferred = FactManager.PreferredOf(Table.LinkTableID, ID, factTypeId) == null;
             return fact;
         }
 
-        internal static IDbFact CreateFactPreferred(NextDbRecord owner, int id, int factTypeId, bool save)
+        public IDbFact CreateFactPreferred(int id, int factTypeId, bool save)
         {
-            var fact = CreateFact(owner, id, factTypeId);
+            var fact = CreateFact(id, factTypeId);
             fact.IsPreferred = true;
             if (save) fact.Save();
             return fact;
         }
 
-        internal static IDbFact GetFactPreferred(NextDbRecord owner, int factTypeId) =>
-            Db(owner).DbFactManagerImpl.PreferredOf(owner.Table.LinkTableID, owner.ID, factTypeId);
+        public IDbFact GetFactPreferred(int factTypeId) => FactManager.PreferredOf(Table.LinkTableID, ID, factTypeId);
 
-        internal static void SetFactPreferred(NextDbRecord owner, IDbFact fact)
+        public void SetFactPreferred(IDbFact fact)
         {
             if (fact == null) throw new ArgumentNullException(nameof(fact));
-            if (fact.LinkId != owner.ID || fact.TableId != owner.Table.LinkTableID)
-                throw new ArgumentException("The fact does not belong to " + owner + ".", nameof(fact));
+            if (fact.LinkId != ID || fact.TableId != Table.LinkTableID)
+                throw new ArgumentException("The fact does not belong to " + this + ".", nameof(fact));
             if (fact.IsPreferred && fact.ID > 0) return;
             fact.IsPreferred = true;
             fact.Save();
         }
 
-        internal static void ClearFactPreferred(NextDbRecord owner, int factTypeId)
+        public void ClearFactPreferred(int factTypeId)
         {
-            foreach (var fact in Db(owner).DbFactManagerImpl.FactsOf(owner.Table.LinkTableID, owner.ID, factTypeId).Where(f => f.IsPreferred))
+            foreach (var fact in FactManager.FactsOf(Table.LinkTableID, ID, factTypeId).Where(f => f.IsPreferred))
             {
                 fact.IsPreferred = false;
                 fact.Save();
             }
         }
 
-        internal static void AddFact(NextDbRecord owner, IDbFact fact)
+        public void AddFact(IDbFact fact)
         {
             if (!(fact is NextDbFact f)) throw new ArgumentException("Not a fact row of this tree.", nameof(fact));
-            if (owner.ID <= 0) owner.Save();
-            bool moved = f.LinkId != owner.ID || f.TableId != owner.Table.LinkTableID;
-            f.LinkId = owner.ID;
-            f.TableId = owner.Table.LinkTableID;
+            if (ID <= 0) Save();
+            bool moved = f.LinkId != ID || f.TableId != Table.LinkTableID;
+            f.SetOwner(this);
             if (moved)
-                f.IsPreferred = Db(owner).DbFactManagerImpl.PreferredOf(owner.Table.LinkTableID, owner.ID, f.FactTypeId) == null;
+                f.IsPreferred = FactManager.PreferredOf(Table.LinkTableID, ID, f.FactTypeId) == null;
             f.Save();
         }
 
+        public void Remove(IDbDataObject item) => FactOwner.RemoveLinked(this, item);
+    }
+
+    /// <summary>The removal of the rows that belong to a row (its facts, link rows, citations, media).</summary>
+    internal static class FactOwner
+    {
         /// <summary>
         /// Detaches one of the owner's facts (its row stays, without owner); unlinks a citation
         /// from the owner; deletes the link rows that attach a media file; deletes any other row
@@ -89,8 +96,7 @@ namespace FTM.Data.NextDB.Objects
                 case null:
                     throw new ArgumentNullException(nameof(item));
                 case NextDbFact fact when fact.LinkId == owner.ID && fact.TableId == ownerTable:
-                    fact.LinkId = 0;
-                    fact.TableId = 0;
+                    fact.SetOwner(null);
                     fact.IsPreferred = false;
                     fact.Save();
                     return;
@@ -122,11 +128,8 @@ namespace FTM.Data.NextDB.Objects
             }
         }
 
-        private static bool IsOwnedBy(NextDbRecord row, NextDbRecord owner)
-        {
-            object linkId = NextDbLinks.GetColumn(row, "LinkID"), tableId = NextDbLinks.GetColumn(row, "LinkTableID");
-            return linkId is int l && tableId is int t && l == owner.ID && t == owner.Table.LinkTableID;
-        }
+        private static bool IsOwnedBy(NextDbRecord row, NextDbRecord owner) =>
+            row is IDbLinkObject link && link.LinkId == owner.ID && link.TableId == owner.Table.LinkTableID;
 
         private static FtmDatabaseNext Db(NextDbRecord owner) => owner.Manager.Database;
     }

@@ -6,7 +6,7 @@ using FTM.Data.NextDB.Managers;
 namespace FTM.Data.NextDB.Objects
 {
     /// <summary>A fact row (table Fact).</summary>
-    public class NextDbFact : NextDbRecord, IDbFact
+    public class NextDbFact : NextDbOwnedRecord, IDbFact
     {
         internal NextDbFact(DbFactManager manager)
             : base(manager)
@@ -14,12 +14,6 @@ namespace FTM.Data.NextDB.Objects
         }
 
         private FtmDatabaseNext Db => Manager.Database;
-
-        public int LinkId { get => GetInt(1); internal set => Set(1, value); }
-
-        public int TableId { get => GetInt(2); internal set => Set(2, value); }
-
-        public IDbDataObject LinkedDataObject => NextDbLinks.Owner(Db, LinkId, TableId);
 
         public int FactTypeId { get => GetInt(3); set => Set(3, value); }
 
@@ -72,8 +66,8 @@ namespace FTM.Data.NextDB.Objects
 
         private void AddLink(int sourceId)
         {
-            var link = NextDbLinks.NewLinkedRow(Db.DbCitationLinkManagerImpl, ID, Table.LinkTableID);
-            NextDbLinks.SetColumn(link, "SourceID", sourceId);
+            var link = (NextDbSourceLink)NextDbLinks.NewLinkedRow(Db.DbCitationLinkManagerImpl, ID, Table.LinkTableID);
+            link.SourceID = sourceId;
             link.Save();
         }
     }

@@ -86,13 +86,6 @@ namespace FTM.Data.NextDB.Objects
             record.Data[i] = value;
         }
 
-        /// <summary>Reads a column of a record by its name (null when the table has no such column).</summary>
-        internal static object GetColumn(NextDbRecord record, string column)
-        {
-            int i = record.Table.IndexOf(column);
-            return i < 0 ? null : record.Data[i];
-        }
-
         /// <summary>Makes a new row of the manager's table belong to the owner (not saved).</summary>
         internal static NextDbRecord NewLinkedRow(DbDataManager manager, int ownerId, int ownerTableId)
         {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using FTM.Data.DB;
@@ -92,24 +91,14 @@ namespace FTM.Data.NextDB.Objects
                 if (bytes == null) return null;
                 if (!ReferenceEquals(bytes, _thumbnailBytes))
                 {
-                    using (var stream = new MemoryStream(bytes))
-                    using (var image = Image.FromStream(stream))
-                        _thumbnail = new Bitmap(image);
+                    _thumbnail = NextDbUtil.FromPng(bytes);
                     _thumbnailBytes = bytes;
                 }
                 return _thumbnail;
             }
             set
             {
-                byte[] bytes = null;
-                if (value != null)
-                {
-                    using (var stream = new MemoryStream())
-                    {
-                        value.Save(stream, ImageFormat.Png);
-                        bytes = stream.ToArray();
-                    }
-                }
+                byte[] bytes = value == null ? null : NextDbUtil.ToPng(value);
                 Set(10, bytes);
                 _thumbnailBytes = bytes;
                 _thumbnail = value;

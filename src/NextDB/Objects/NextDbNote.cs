@@ -13,7 +13,7 @@ namespace FTM.Data.NextDB.Objects
 
         public int LinkID => LinkId;
 
-        public string NoteText => GetString(3);
+        public string NoteText => Text;
 
         public string Text
         {

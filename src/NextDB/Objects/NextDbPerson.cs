@@ -11,7 +11,7 @@ using P = FTM.Data.NextDB.Objects.NextDbPersonMetaData;
 namespace FTM.Data.NextDB.Objects
 {
     /// <summary>A person row (table Person).</summary>
-    public class NextDbPerson : NextDbRecord, IDbPerson
+    public class NextDbPerson : NextDbFactContainer, IDbPerson
     {
         internal NextDbPerson(DbPersonManager manager)
             : base(manager)
@@ -71,7 +71,7 @@ namespace FTM.Data.NextDB.Objects
         public int DeathYear => GetInt(P.DeathYear);
 
         /// <summary>The living state set by hand: 0 not set, 1 living, 2 deceased.</summary>
-        public int LivingState { get => GetInt(P.IsLiving); set => Set(P.IsLiving, value); }
+        private int LivingState => GetInt(P.IsLiving);
 
         public bool HasEmail => GetBool(P.HasEmail);
 
@@ -106,10 +106,15 @@ namespace FTM.Data.NextDB.Objects
         public IDbMediaFile PreferredMediaFile =>
             PreferredMediaFileId > 0 ? Db.DbMediaFileManagerImpl.GetDataObject(PreferredMediaFileId) as IDbMediaFile : null;
 
+        /// <summary>The crop of the profile photo, stored as the JSON of the CropRect.</summary>
         public ICropShape PreferredMediaFileCrop
         {
-            get => CropJson.Read(GetString(P.PreferredMediaFileCrop));
-            set => Set(P.PreferredMediaFileCrop, CropJson.Write(value));
+            get
+            {
+                string json = GetString(P.PreferredMediaFileCrop);
+                return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject<CropRect>(json);
+            }
+            set => Set(P.PreferredMediaFileCrop, value == null ? null : JsonConvert.SerializeObject(value));
         }
 
         public IList<IDbRelationship> Relationships => Db.DbRelationshipManagerImpl.OfPerson(ID).Cast<IDbRelationship>().ToList();
@@ -136,26 +141,6 @@ namespace FTM.Data.NextDB.Objects
                 return ids.Select(id => links.GetDataObject(id) as IDbSourceLink).Where(l => l != null).ToList();
             }
         }
-
-        public IList<IDbFact> Facts => FactOwner.Facts(this);
-
-        public IList<IDbFact> PreferredFacts => FactOwner.PreferredFacts(this);
-
-        public int FactCount => FactOwner.FactCount(this);
-
-        public IDbFact CreateFact(int id, int factTypeId) => FactOwner.CreateFact(this, id, factTypeId);
-
-        public IDbFact CreateFactPreferred(int id, int factTypeId, bool save) => FactOwner.CreateFactPreferred(this, id, factTypeId, save);
-
-        public IDbFact GetFactPreferred(int factTypeId) => FactOwner.GetFactPreferred(this, factTypeId);
-
-        public void SetFactPreferred(IDbFact fact) => FactOwner.SetFactPreferred(this, fact);
-
-        public void ClearFactPreferred(int factTypeId) => FactOwner.ClearFactPreferred(this, factTypeId);
-
-        public void AddFact(IDbFact fact) => FactOwner.AddFact(this, fact);
-
-        public void Remove(IDbDataObject item) => FactOwner.RemoveLinked(this, item);
 
         public IDbTask CreateTask(TaskData data)
         {
@@ -189,47 +174,5 @@ namespace FTM.Data.NextDB.Objects
         public bool FilterMatch(PersonFilterParameters filterParameters) => ID > 0;
 
         private IDbFact MarriageFact => PreferredRelationship?.GetFactPreferred(CoreFactTypeId.Marriage);
-
-        /// <summary>The crop of the profile photo as stored: JSON of the crop rectangle and its hashes.</summary>
-        private static class CropJson
-        {
-            private class Crop
-            {
-                public double X, Y, Width, Height;
-                public int ImageWidthPixels, ImageHeightPixels;
-                public string OriginalFileHash, CroppedFileHash;
-            }
-
-            internal static string Write(ICropShape shape)
-            {
-                if (shape == null) return null;
-                var crop = new Crop
-                {
-                    ImageWidthPixels = shape.ImageWidthPixels,
-                    ImageHeightPixels = shape.ImageHeightPixels,
-                    OriginalFileHash = shape.OriginalFileHash,
-                    CroppedFileHash = shape.CroppedFileHash
-                };
-                if (shape is CropRect rect)
-                {
-                    crop.X = rect.X;
-                    crop.Y = rect.Y;
-                    crop.Width = rect.Width;
-                    crop.Height = rect.Height;
-                }
-                return JsonConvert.SerializeObject(crop);
-            }
-
-            internal static ICropShape Read(string json)
-            {
-                if (string.IsNullOrEmpty(json)) return null;
-                var crop = JsonConvert.DeserializeObject<Crop>(json);
-                if (crop == null) return null;
-                return new CropRect(crop.X, crop.Y, crop.Width, crop.Height, crop.ImageWidthPixels, crop.ImageHeightPixels, crop.OriginalFileHash)
-                {
-                    CroppedFileHash = crop.CroppedFileHash
-                };
-            }
-        }
     }
 }

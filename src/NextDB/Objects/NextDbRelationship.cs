@@ -6,7 +6,7 @@ using FTM.Data.NextDB.Managers;
 namespace FTM.Data.NextDB.Objects
 {
     /// <summary>A relationship row (table Relationship).</summary>
-    public class NextDbRelationship : NextDbRecord, IDbRelationship
+    public class NextDbRelationship : NextDbFactContainer, IDbRelationship
     {
         internal NextDbRelationship(DbRelationshipManager manager)
             : base(manager)
@@ -31,26 +31,6 @@ namespace FTM.Data.NextDB.Objects
             Db.DbChildRelationshipManagerImpl.OfRelationship(ID).Cast<IDbChildRelationship>().ToList();
 
         public IList<IDbMediaFile> MediaFiles => NextDbLinks.MediaFiles(Db, ID, Table.LinkTableID);
-
-        public IList<IDbFact> Facts => FactOwner.Facts(this);
-
-        public IList<IDbFact> PreferredFacts => FactOwner.PreferredFacts(this);
-
-        public int FactCount => FactOwner.FactCount(this);
-
-        public IDbFact CreateFact(int id, int factTypeId) => FactOwner.CreateFact(this, id, factTypeId);
-
-        public IDbFact CreateFactPreferred(int id, int factTypeId, bool save) => FactOwner.CreateFactPreferred(this, id, factTypeId, save);
-
-        public IDbFact GetFactPreferred(int factTypeId) => FactOwner.GetFactPreferred(this, factTypeId);
-
-        public void SetFactPreferred(IDbFact fact) => FactOwner.SetFactPreferred(this, fact);
-
-        public void ClearFactPreferred(int factTypeId) => FactOwner.ClearFactPreferred(this, factTypeId);
-
-        public void AddFact(IDbFact fact) => FactOwner.AddFact(this, fact);
-
-        public void Remove(IDbDataObject item) => FactOwner.RemoveLinked(this, item);
 
         public IDbChildRelationship AddChild(IDbPerson child) => Db.DbChildRelationshipManagerImpl.Link(this, child);
 

@@ -40,9 +40,9 @@ namespace FTM.Data.NextDB.Objects
 
         public int MediaDirectlyLinkedCount => MediaLinkedCount;
 
+        /// <summary>Nothing to correct: the master source manager reads its counts again after every change of citations or media links.</summary>
         public void UpdateCounts(int sourceCountDelta, int mediaCountDelta)
         {
-            Manager.Database.DbMasterSourceManagerImpl.UpdateCounts(MasterSourceID, sourceCountDelta, mediaCountDelta);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FTM.Data.NextDB.Objects
         public DateTime DueDate
         {
             get => NextDbUtil.DecodeDateTime(GetInt(6));
-            set => Set(6, DbTaskManager.EncodeDateTime(value));
+            set => Set(6, NextDbUtil.EncodeDateTime(value));
         }
 
         public bool Complete
@@ -55,7 +55,7 @@ namespace FTM.Data.NextDB.Objects
         public DateTime CreateDate
         {
             get => NextDbUtil.DecodeDateTime(GetInt(9));
-            internal set => Set(9, DbTaskManager.EncodeDateTime(value));
+            internal set => Set(9, NextDbUtil.EncodeDateTime(value));
         }
     }
 }

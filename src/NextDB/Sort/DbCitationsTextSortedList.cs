@@ -38,21 +38,9 @@ namespace FTM.Data.NextDB.Sort
 
         public int FindFirstIndex(string searchedText) => FindNextIndex(searchedText, -1);
 
-        public int FindNextIndex(string searchedText, int index)
-        {
-            if (string.IsNullOrEmpty(searchedText)) return -1;
-            for (int i = Math.Max(index + 1, 0); i < Items.Count; i++)
-                if (Matches(i, searchedText)) return i;
-            return -1;
-        }
+        public int FindNextIndex(string searchedText, int index) => Find(searchedText, index, 1);
 
-        public int FindPrevIndex(string searchedText, int index)
-        {
-            if (string.IsNullOrEmpty(searchedText)) return -1;
-            for (int i = Math.Min(index, Items.Count) - 1; i >= 0; i--)
-                if (Matches(i, searchedText)) return i;
-            return -1;
-        }
+        public int FindPrevIndex(string searchedText, int index) => Find(searchedText, index, -1);
 
         public void Dispose()
         {
@@ -62,6 +50,11 @@ namespace FTM.Data.NextDB.Sort
 
         private List<KeyValuePair<int, string>> Items => _items ?? throw new ObjectDisposedException(nameof(DbCitationsTextSortedList));
 
-        private bool Matches(int i, string text) => _items[i].Value.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0;
+        private int Find(string searchedText, int index, int step)
+        {
+            if (string.IsNullOrEmpty(searchedText)) return -1;
+            var items = Items;
+            return SortedListSearch.Find(items.Count, index, step, i => items[i].Value.IndexOf(searchedText, StringComparison.CurrentCultureIgnoreCase) >= 0);
+        }
     }
 }

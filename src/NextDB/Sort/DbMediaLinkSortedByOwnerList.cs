@@ -77,7 +77,7 @@ namespace FTM.Data.NextDB.Sort
                     return _personNameFormat == "R" ? person.FullNameReversed : person.FullName;
                 case IDbRelationship family:
                     var names = new[] { family.Person1ID, family.Person2ID }
-                        .Select(id => NextDbLinks.Owner(Database, id, NextDbPersonMetaData.Table.LinkTableID) as IDbPerson)
+                        .Select(id => Database.DbPersonManagerImpl.Get(id))
                         .Where(p => p != null)
                         .Select(p => TitleOf(p));
                     return string.Join(" & ", names);

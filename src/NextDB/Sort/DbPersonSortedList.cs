@@ -93,13 +93,8 @@ namespace FTM.Data.NextDB.Sort
         private int Find(int from, int step, bool reversed, Func<string, bool> match)
         {
             var keys = VisibleKeys();
-            if (step < 0 && from > keys.Count) from = keys.Count;
-            for (int i = from + step; i >= 0 && i < keys.Count; i += step)
-            {
-                var row = RowOfKey(keys[i]);
-                if (row != null && match(reversed ? row.FullNameReversed : row.FullName)) return i;
-            }
-            return -1;
+            return SortedListSearch.Find(keys.Count, from, step, i =>
+                RowOfKey(keys[i]) is PersonRow row && match(reversed ? row.FullNameReversed : row.FullName));
         }
 
         private List<PersonRow> VisibleRows() => VisibleKeys().Select(RowOfKey).Where(r => r != null).ToList();

@@ -235,4 +235,16 @@ namespace FTM.Data.NextDB.Sort
         internal static bool Passes(FilterMode mode, HashSet<int> filter, int id) =>
             mode == FilterMode.Include ? filter.Contains(id) : mode != FilterMode.Exclude || !filter.Contains(id);
     }
+
+    /// <summary>The text searches that the sorted lists share.</summary>
+    internal static class SortedListSearch
+    {
+        /// <summary>The first position after (step 1) or before (step -1) index, among count positions, that matches; or -1.</summary>
+        internal static int Find(int count, int index, int step, Func<int, bool> match)
+        {
+            for (int i = step > 0 ? Math.Max(index, -1) + 1 : Math.Min(index, count) - 1; i >= 0 && i < count; i += step)
+                if (match(i)) return i;
+            return -1;
+        }
+    }
 }

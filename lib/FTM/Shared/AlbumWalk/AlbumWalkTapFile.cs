@@ -196,10 +196,7 @@ namespace FTM.Shared.AlbumWalk
         public void RemoveBackup()
         {
             lock (_lock)
-            {
-                if (HasBackup)
-                    File.Delete(BackupFilePath);
-            }
+                FileUtils.Delete(BackupFilePath);
         }
 
         /// <summary>Writes through a temp file, so a failed write leaves the old file whole.</summary>

@@ -62,7 +62,6 @@ namespace FTM.Shared.Commands
         public bool IsTransactable { get; }
         public bool IsUndoable { get; }
         public bool IsCancelled => _cancelled;
-        public bool IsDisposed => _disposed;
 
         /// <summary>The steps recorded so far, in order.</summary>
         public MacroCommand Macro => _macro;

@@ -98,13 +98,6 @@ namespace FTM.Shared.Commands
         /// <summary>Marks the current place in the undo history.</summary>
         public Bookmark GetBookmark() => new Bookmark(this, UndoCommand, _undo.Count);
 
-        /// <summary>Drops both stacks.</summary>
-        public void Clear()
-        {
-            _undo.Clear();
-            _redo.Clear();
-        }
-
         internal void Open(CommandBoundary boundary) => _open.Add(boundary);
 
         internal void Close(CommandBoundary boundary)
