@@ -314,6 +314,29 @@ namespace FTM.Data.Tests
             Assert.False(Dm.IsValidFilter(filter));
         }
 
+        [Fact]
+        public void OneFilterIsCreatedAndDeletedUnderItsOwnCommandsAndUndone()
+        {
+            var item = new FilterItem("Hales");
+            int filter;
+            using (var command = (CommandBoundary)DynamicFilterCommandCreator.Create<CommandCreateDynamicFilter>(item))
+            {
+                Assert.Equal(("Hales", "Created filter Hales"), (Render(command.Title), Render(command.Description)));
+                filter = Dm.AddRegularDynamicFilter(Color.Red, "Hales");
+            }
+            Assert.True(Dm.IsValidFilter(filter));
+            using (var command = (CommandBoundary)DynamicFilterCommandCreator.Create<CommandDeleteDynamicFilter>(item))
+            {
+                Assert.Equal(("Hales", "Removed filter Hales"), (Render(command.Title), Render(command.Description)));
+                Dm.RemoveAllFiltersItems(filter, true);
+            }
+            Assert.False(Dm.IsValidFilter(filter));
+            Commands.Undo();
+            Assert.True(Dm.IsValidFilter(filter));
+            Commands.Undo();
+            Assert.False(Dm.IsValidFilter(filter));
+        }
+
         // ---- job 52: sticky notes ----
 
         [Fact]

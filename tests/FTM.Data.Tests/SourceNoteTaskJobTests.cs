@@ -162,6 +162,35 @@ namespace FTM.Data.Tests
             Assert.Equal(1, Dm.Notes.Count);
         }
 
+        [Fact]
+        public void SeveralCitationsAreAttachedAndCopiedUnderTheirOwnCommandsAndUndone()
+        {
+            var ann = _tree.Person("Ann /Lee/");
+            var fact = NameFact(ann);
+            var ms = Dm.MasterSources.Create(new MasterSourceData { Title = "Census 1851" });
+            var first = Citations(ms).Create(new CitationData { Location = "p. 4" });
+            var second = Citations(ms).Create(new CitationData { Location = "p. 5" });
+
+            using (var command = (CommandBoundary)SourceCommandCreator.Create<CommandAttachMultipleCitations>((IFactContainer)ann, fact))
+            {
+                Assert.Equal(("Ann Lee", "Citations linked to Name"), (Render(command.Title), Render(command.Description)));
+                Citations(fact).Attach(first);
+                Citations(fact).Attach(second);
+            }
+            Assert.Equal(2, Citations(fact).GetAll().Count());
+            using (var command = (CommandBoundary)SourceCommandCreator.Create<CommandCopyMultipleCitations>((int)ann.ID, "Ann Lee"))
+            {
+                Assert.Equal(("Ann Lee", "Citations copied"), (Render(command.Title), Render(command.Description)));
+                BusinessRules.CopyCitation((ICitationContainer)fact, first);
+                BusinessRules.CopyCitation((ICitationContainer)fact, second);
+            }
+            Assert.Equal(4, Dm.Citations.Count);
+            Commands.Undo();
+            Assert.Equal(2, Dm.Citations.Count);
+            Commands.Undo();
+            Assert.Empty(Citations(fact).GetAll());
+        }
+
         // ---- job 37: citation and source queries ----
 
         [Fact]

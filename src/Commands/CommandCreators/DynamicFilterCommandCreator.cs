@@ -27,14 +27,14 @@ namespace FTM.Data.Commands.CommandCreators
             // delete branches.
             if (typeof(T) == typeof(CommandCreateDynamicFilter))
             {
-                var command = new CommandCreateDynamicFilter(new ColorCodingMacroCommand(), CommandOwner.Dynamic);
+                var command = new CommandCreateDynamicFilter(new ColorCodingMacroCommand(), CommandOwner.Dynamic, null);
                 command.SetTitleAndDescription(CommandCreatorHelper.ToOwnerNode(GetFilterName(filterItem)),
                                                CommandCreatorHelper.ToTemplateNode(nameof(Templates.CLCF),filterItem.FilterTitle));
                 return command;
             }
             if (typeof(T) == typeof(CommandDeleteDynamicFilter))
             {
-                var command = new CommandDeleteDynamicFilter(new ColorCodingMacroCommand(), CommandOwner.Dynamic);
+                var command = new CommandDeleteDynamicFilter(new ColorCodingMacroCommand(), CommandOwner.Dynamic, null);
                 command.SetTitleAndDescription(CommandCreatorHelper.ToOwnerNode(GetFilterName(filterItem)),
                                                CommandCreatorHelper.ToTemplateNode(nameof(Templates.CLRF), filterItem.FilterTitle));
                 return command;

@@ -101,6 +101,12 @@ namespace FTM.Data.Commands.CommandCreators
                 CommandCreatorHelper.SetTitleAndDescription(command, name, CommandCreatorHelper.ToTemplateNode("SCMC"));
                 return command;
             }
+            if (typeof(T) == typeof(CommandCopyMultipleCitations))
+            {
+                CommandCopyCitation command = new CommandCopyCitation(CommandOwner.Person, id, CommandOperationType.Create);
+                CommandCreatorHelper.SetTitleAndDescription(command, name, CommandCreatorHelper.ToTemplateNode("SCMCM"));
+                return command;
+            }
             if (typeof(T) == typeof(CommandReplaceCitation))
             {
                 CommandReplaceCitation command = new CommandReplaceCitation(CommandOwner.Citation, id, CommandOperationType.Edit);
@@ -134,6 +140,14 @@ namespace FTM.Data.Commands.CommandCreators
                 // description instead of throwing.
                 CommandCreatorHelper.SetTitleAndDescription(command, name,
                     CommandCreatorHelper.ToTemplateNode("SLCF",
+                        CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, fact?.Type?.Label ?? string.Empty)));
+                return command;
+            }
+            if (typeof(T) == typeof(CommandAttachMultipleCitations))
+            {
+                CommandAttachCitation command = new CommandAttachCitation(owner, id, CommandOperationType.Edit, null);
+                CommandCreatorHelper.SetTitleAndDescription(command, name,
+                    CommandCreatorHelper.ToTemplateNode("SLCFM",
                         CommandCreatorHelper.ToFunctionNode(Function.LocalizedFactType, fact?.Type?.Label ?? string.Empty)));
                 return command;
             }
