@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FTM.Data.CommandDescription;
+using FTM.Data.Commands.CommandCreators;
+using FTM.Data.Commands.Person;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Managers;
@@ -158,6 +160,29 @@ namespace FTM.Data.Tests
             }
             Assert.Equal($"{kept.ID}:Renamed, {added.ID}:New | Lim", State());
             Assert.True(bookmark.IsCurrent);
+        }
+
+        [Fact]
+        public void HistoryFilesEveryEntryOfAPersonCommandUnderThatPerson()
+        {
+            var data = _tree.Data;
+            IPerson Add(string name)
+            {
+                using (var command = PersonCommandCreator.Create<CommandCreatePerson>(name))
+                {
+                    var person = _tree.Person(name);
+                    command.UpdateCommand((int)person.ID);
+                    return person;
+                }
+            }
+            var ann = Add("Ann /Lee/");
+            var tom = Add("Tom /Hale/");
+
+            var entries = data.GetAllHistory().Where(h => h.Type == HistoryEntryType.Person).ToList();
+            Assert.Equal(6, entries.Count);
+            Assert.All(entries, h => Assert.Equal(h.ID == ann.ID ? "Ann Lee" : h.ID == tom.ID ? "Tom Hale" : "?", ConvertHelper.ConvertFromNodeToString(h.ActionTitle)));
+            Assert.Equal(3, data.RemoveHistoryEntry(entries.First(h => h.ID == ann.ID)));
+            Assert.Equal(new[] { (int)tom.ID, (int)tom.ID, (int)tom.ID }, data.GetAllHistory().Select(h => h.ID));
         }
 
         [Fact]

@@ -237,7 +237,16 @@ namespace FTM.Data.NextDB.Managers
                 case CommandOwner.Source: case CommandOwner.Citation: type = HistoryEntryType.Source; break;
                 default: type = HistoryEntryType.Tree; break;
             }
-            Database.DbHistoryListManager.AddHistoryItem(boundary.OwnerId ?? record.ID, desc.Title, desc.Description, type, DateTime.UtcNow);
+            Database.DbHistoryListManager.AddHistoryItem(boundary.OwnerId ?? OwnerObjectId(record), desc.Title, desc.Description, type, DateTime.UtcNow);
+            if (boundary.OwnerId == null) Database.DbHistoryListManagerImpl.FileUnderOwnerIdOnClose(boundary);
+        }
+
+        /// <summary>The id of the object a row belongs to: an owned row's (fact's, link's, note's) top owner, else the row's own.</summary>
+        private static int OwnerObjectId(NextDbRecord record)
+        {
+            int id = record.ID;
+            for (var row = record as NextDbOwnedRecord; row != null; row = row.LinkedDataObject as NextDbOwnedRecord) id = row.LinkId;
+            return id;
         }
     }
 

@@ -4,6 +4,7 @@ using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Objects;
 using FTM.Shared;
+using FTM.Shared.Commands;
 
 namespace FTM.Data.NextDB.Managers
 {
@@ -14,6 +15,8 @@ namespace FTM.Data.NextDB.Managers
     /// </summary>
     public class DbHistoryListManager : DbDataManager<NextDbHistoryList>, IDbHistoryListManager
     {
+        private readonly Dictionary<CommandBoundary, List<int>> _unfiled = new Dictionary<CommandBoundary, List<int>>();
+
         public DbHistoryListManager(FtmDatabaseNext db)
             : base(db, NextDbHistoryListMetaData.Table)
         {
@@ -29,6 +32,26 @@ namespace FTM.Data.NextDB.Managers
             Database.CheckWritable();
             Database.Execute("INSERT INTO [" + Table.TableName + "] (ActionTitle, ActionDescription, ChangedObjectID, ChangedObjectType, HistoryDate) VALUES (@p0, @p1, @p2, @p3, @p4)",
                 title, description, id, (int)type, time);
+        }
+
+        /// <summary>
+        /// Files the entry just written again under the id that the open command is given before it
+        /// closes (UpdateCommand sets it once the rows are saved).
+        /// </summary>
+        internal void FileUnderOwnerIdOnClose(CommandBoundary boundary)
+        {
+            if (!_unfiled.TryGetValue(boundary, out var entries))
+            {
+                _unfiled[boundary] = entries = new List<int>();
+                boundary.Closing += (s, e) =>
+                {
+                    _unfiled.Remove(boundary);
+                    if (boundary.OwnerId != null)
+                        foreach (int entry in entries)
+                            Database.Execute("UPDATE [" + Table.TableName + "] SET ChangedObjectID = @p0 WHERE ID = @p1", boundary.OwnerId, entry);
+                };
+            }
+            entries.Add(Convert.ToInt32(Scalar("SELECT last_insert_rowid()")));
         }
 
         public int RemoveHistoryItem(int id, HistoryEntryType type)

@@ -63,6 +63,9 @@ namespace FTM.Shared.Commands
         public bool IsUndoable { get; }
         public bool IsCancelled => _cancelled;
 
+        /// <summary>Raised once when the boundary closes, before the manager is told.</summary>
+        public event EventHandler Closing;
+
         /// <summary>The steps recorded so far, in order.</summary>
         public MacroCommand Macro => _macro;
 
@@ -114,6 +117,7 @@ namespace FTM.Shared.Commands
             _disposed = true;
             _macro.Name = Title;
             _macro.Description = Description;
+            Closing?.Invoke(this, EventArgs.Empty);
             Manager.Close(this);
             OnDisposed();
         }
