@@ -69,7 +69,8 @@ namespace FTM.Data.NextDB
 
         public bool Syncing { get; set; }
 
-        public bool IsPrivitized { get; set; }
+        /// <summary>The FilePrivitized setting that the tree holds (written through ProjectSettingsProvider).</summary>
+        public bool IsPrivitized => DbSettingsManagerImpl.TryGetValue("FilePrivitized", out string value) && bool.TryParse(value, out bool privitized) && privitized;
 
         public bool IsOpen => _connection.State == ConnectionState.Open;
 

@@ -39,5 +39,22 @@ namespace FTM.Data.Tests
                 Assert.Equal(1, data.People.Count);
             }
         }
+
+        [Fact]
+        public void PrivatizedTreeIsReadOnlyWhenOpenedAgain()
+        {
+            ProjectSettingsProvider.DataProvider = _tree.Db;
+            try
+            {
+                Dm.Settings.FilePrivitized = true;
+                _tree.Reopen();
+                Assert.True(_tree.Data.IsReadOnly);
+                Assert.Throws<SecurityException>(() => _tree.Data.People.Create(new PersonData { Name = PersonName.Decode("Bob /Lee/") }));
+            }
+            finally
+            {
+                ProjectSettingsProvider.DataProvider = null;
+            }
+        }
     }
 }
