@@ -15,8 +15,6 @@ namespace FTM.Data.NextDB.Managers
     /// </summary>
     public class DbHistoryListManager : DbDataManager<NextDbHistoryList>, IDbHistoryListManager
     {
-        private readonly Dictionary<CommandBoundary, List<int>> _unfiled = new Dictionary<CommandBoundary, List<int>>();
-
         public DbHistoryListManager(FtmDatabaseNext db)
             : base(db, NextDbHistoryListMetaData.Table)
         {
@@ -40,18 +38,12 @@ namespace FTM.Data.NextDB.Managers
         /// </summary>
         internal void FileUnderOwnerIdOnClose(CommandBoundary boundary)
         {
-            if (!_unfiled.TryGetValue(boundary, out var entries))
+            int entry = Convert.ToInt32(Scalar("SELECT last_insert_rowid()"));
+            boundary.Closing += (s, e) =>
             {
-                _unfiled[boundary] = entries = new List<int>();
-                boundary.Closing += (s, e) =>
-                {
-                    _unfiled.Remove(boundary);
-                    if (boundary.OwnerId != null)
-                        foreach (int entry in entries)
-                            Database.Execute("UPDATE [" + Table.TableName + "] SET ChangedObjectID = @p0 WHERE ID = @p1", boundary.OwnerId, entry);
-                };
-            }
-            entries.Add(Convert.ToInt32(Scalar("SELECT last_insert_rowid()")));
+                if (boundary.OwnerId != null)
+                    Database.Execute("UPDATE [" + Table.TableName + "] SET ChangedObjectID = @p0 WHERE ID = @p1", boundary.OwnerId, entry);
+            };
         }
 
         public int RemoveHistoryItem(int id, HistoryEntryType type)
