@@ -42,13 +42,16 @@ public class AlbumWalkSpotChangeAggregator : IAlbumWalkSpotChangeAggregator
 
         // Repeated edits to one spot keep the first old value, so undo returns to the state before
         // the whole burst.
-        if (_centerChanges.TryGetValue(spotId, out var oldEntry))
+        lock (_changesLock)
         {
-            _centerChanges[spotId] = (oldEntry.oldCenter, newCenter, DateTime.Now);
-        }
-        else
-        {
-            _centerChanges[spotId] = (oldCenter, newCenter, DateTime.Now);
+            if (_centerChanges.TryGetValue(spotId, out var oldEntry))
+            {
+                _centerChanges[spotId] = (oldEntry.oldCenter, newCenter, DateTime.Now);
+            }
+            else
+            {
+                _centerChanges[spotId] = (oldCenter, newCenter, DateTime.Now);
+            }
         }
         RestartSaveStoryTimer();
     }
@@ -57,13 +60,16 @@ public class AlbumWalkSpotChangeAggregator : IAlbumWalkSpotChangeAggregator
     {
         if (Math.Abs(oldRadius - newRadius) < double.Epsilon) return;
 
-        if (_radiusChanges.TryGetValue(spotId, out var oldEntry))
+        lock (_changesLock)
         {
-            _radiusChanges[spotId] = (oldEntry.oldRadius, newRadius, DateTime.Now);
-        }
-        else
-        {
-            _radiusChanges[spotId] = (oldRadius, newRadius, DateTime.Now);
+            if (_radiusChanges.TryGetValue(spotId, out var oldEntry))
+            {
+                _radiusChanges[spotId] = (oldEntry.oldRadius, newRadius, DateTime.Now);
+            }
+            else
+            {
+                _radiusChanges[spotId] = (oldRadius, newRadius, DateTime.Now);
+            }
         }
         RestartSaveStoryTimer();
     }
@@ -90,61 +96,64 @@ public class AlbumWalkSpotChangeAggregator : IAlbumWalkSpotChangeAggregator
     /// </summary>
     private void _awStorySaveDelay_Elapsed(object sender, ElapsedEventArgs e)
     {
-        if (!_centerChanges.Any() && !_radiusChanges.Any()) return;
-
-        var sortedCenters = _centerChanges
-            .Select(x => (id: x.Key, oldCenter: x.Value.oldCenter, newCenter: x.Value.newCenter, timestamp: x.Value.timestamp))
-            .OrderBy(x => x.timestamp);
-        var sortedRadii = _radiusChanges
-            .Select(x => (id: x.Key, oldRadius: x.Value.oldRadius, newRadius: x.Value.newRadius, timestamp: x.Value.timestamp))
-            .OrderBy(x => x.timestamp);
-        // Merges the two time-ordered lists so undo entries follow the order of the latest edits;
-        // ties go to the radius.
-        using (var centerIt = sortedCenters.GetEnumerator())
-        using (var radiusIt = sortedRadii.GetEnumerator())
+        lock (_changesLock)
         {
-            var hasNextCenter = centerIt.MoveNext();
-            var hasNextRadius = radiusIt.MoveNext();
-            while (hasNextCenter || hasNextRadius)
+            if (!_centerChanges.Any() && !_radiusChanges.Any()) return;
+
+            var sortedCenters = _centerChanges
+                .Select(x => (id: x.Key, oldCenter: x.Value.oldCenter, newCenter: x.Value.newCenter, timestamp: x.Value.timestamp))
+                .OrderBy(x => x.timestamp);
+            var sortedRadii = _radiusChanges
+                .Select(x => (id: x.Key, oldRadius: x.Value.oldRadius, newRadius: x.Value.newRadius, timestamp: x.Value.timestamp))
+                .OrderBy(x => x.timestamp);
+            // Merges the two time-ordered lists so undo entries follow the order of the latest edits;
+            // ties go to the radius.
+            using (var centerIt = sortedCenters.GetEnumerator())
+            using (var radiusIt = sortedRadii.GetEnumerator())
             {
-                if (!hasNextRadius)
+                var hasNextCenter = centerIt.MoveNext();
+                var hasNextRadius = radiusIt.MoveNext();
+                while (hasNextCenter || hasNextRadius)
                 {
-                    AlbumWalkUndoHelper.RegisterCenterChange(_tapFilePool, _tapMedia,
-                        centerIt.Current.id, centerIt.Current.oldCenter, centerIt.Current.newCenter);
-                    hasNextCenter = centerIt.MoveNext();
-                }
-                else if (!hasNextCenter)
-                {
-                    AlbumWalkUndoHelper.RegisterRadiusChange(_tapFilePool, _tapMedia, 
-                        radiusIt.Current.id, radiusIt.Current.oldRadius, radiusIt.Current.newRadius);
-                    hasNextRadius = radiusIt.MoveNext();
-                }
-                else
-                {
-                    if (centerIt.Current.timestamp < radiusIt.Current.timestamp)
+                    if (!hasNextRadius)
                     {
-                        AlbumWalkUndoHelper.RegisterCenterChange(_tapFilePool, _tapMedia, 
+                        AlbumWalkUndoHelper.RegisterCenterChange(_tapFilePool, _tapMedia,
                             centerIt.Current.id, centerIt.Current.oldCenter, centerIt.Current.newCenter);
                         hasNextCenter = centerIt.MoveNext();
                     }
-                    else
+                    else if (!hasNextCenter)
                     {
                         AlbumWalkUndoHelper.RegisterRadiusChange(_tapFilePool, _tapMedia, 
                             radiusIt.Current.id, radiusIt.Current.oldRadius, radiusIt.Current.newRadius);
                         hasNextRadius = radiusIt.MoveNext();
                     }
+                    else
+                    {
+                        if (centerIt.Current.timestamp < radiusIt.Current.timestamp)
+                        {
+                            AlbumWalkUndoHelper.RegisterCenterChange(_tapFilePool, _tapMedia, 
+                                centerIt.Current.id, centerIt.Current.oldCenter, centerIt.Current.newCenter);
+                            hasNextCenter = centerIt.MoveNext();
+                        }
+                        else
+                        {
+                            AlbumWalkUndoHelper.RegisterRadiusChange(_tapFilePool, _tapMedia, 
+                                radiusIt.Current.id, radiusIt.Current.oldRadius, radiusIt.Current.newRadius);
+                            hasNextRadius = radiusIt.MoveNext();
+                        }
+                    }
                 }
             }
+            var tapFile = AlbumWalkUndoHelper.FindTapFile(_tapFilePool, _tapMedia);
+            tapFile?.SaveStory();
+            // File time and hash are refreshed after saving so the new file is not taken for an
+            // outside change.
+            _tapMedia.FileModifiedTime = File.GetLastWriteTimeUtc(_tapMedia.Filename);
+            if(_tapMedia is IMediaServiceContainer hashService) hashService.GetHashService()?.UpdateFileHash();
+            // Cleared only after the save; edits made during it wait for the lock and are kept for the next save.
+            _centerChanges.Clear();
+            _radiusChanges.Clear();
         }
-        var tapFile = AlbumWalkUndoHelper.FindTapFile(_tapFilePool, _tapMedia);
-        tapFile?.SaveStory();
-        // File time and hash are refreshed after saving so the new file is not taken for an
-        // outside change.
-        _tapMedia.FileModifiedTime = File.GetLastWriteTimeUtc(_tapMedia.Filename);
-        if(_tapMedia is IMediaServiceContainer hashService) hashService.GetHashService()?.UpdateFileHash();
-        // Cleared only after the save, so edits made during it are dropped as well.
-        _centerChanges.Clear();
-        _radiusChanges.Clear();
     }
     #endregion
 
@@ -154,5 +163,6 @@ public class AlbumWalkSpotChangeAggregator : IAlbumWalkSpotChangeAggregator
     private readonly IDictionary<string, (string oldCenter, string newCenter, DateTime timestamp)> _centerChanges;
     private readonly IDictionary<string, (double oldRadius, double newRadius, DateTime timestamp)> _radiusChanges;
     private const int AwStorySaveTimerDelay = 1000;
+    private readonly object _changesLock = new();
     #endregion
 }
