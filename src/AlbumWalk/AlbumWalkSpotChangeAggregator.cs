@@ -27,6 +27,7 @@ namespace FTM.Data.AlbumWalk
         /// </summary>
         private readonly IDictionary<string, (string oldCenter, string newCenter, DateTime timestamp)> _centerChanges;
         private readonly IDictionary<string, (double oldRadius, double newRadius, DateTime timestamp)> _radiusChanges;
+        private readonly object _changesLock = new object();
         private readonly IMedia _tapMedia;
         private readonly IAlbumWalkTapFilePool _tapFilePool;
 
@@ -62,15 +63,18 @@ namespace FTM.Data.AlbumWalk
                 return;
             }
             // Check if this spot has been added already.
-            if (_centerChanges.TryGetValue(spotId, out var change))
+            lock (_changesLock)
             {
-                // The original old center is kept so the entry spans the whole drag: A→B then B→C
-                // is stored as A→C. The timestamp moves to this latest change.
-                _centerChanges[spotId] = (change.oldCenter, newCenter, DateTime.Now);
-            }
-            else
-            {
-                _centerChanges[spotId] = (oldCenter, newCenter, DateTime.Now);
+                if (_centerChanges.TryGetValue(spotId, out var change))
+                {
+                    // The original old center is kept so the entry spans the whole drag: A→B then B→C
+                    // is stored as A→C. The timestamp moves to this latest change.
+                    _centerChanges[spotId] = (change.oldCenter, newCenter, DateTime.Now);
+                }
+                else
+                {
+                    _centerChanges[spotId] = (oldCenter, newCenter, DateTime.Now);
+                }
             }
 
             RestartSaveStoryTimer();
@@ -86,14 +90,17 @@ namespace FTM.Data.AlbumWalk
                 return;
             }
             // Check if this spot has been added already.
-            if (_radiusChanges.TryGetValue(spotId, out var change))
+            lock (_changesLock)
             {
-                // Resizes merge the same way: 10→12 then 12→15 is stored as 10→15.
-                _radiusChanges[spotId] = (change.oldRadius, newRadius, DateTime.Now);
-            }
-            else
-            {
-                _radiusChanges[spotId] = (oldRadius, newRadius, DateTime.Now);
+                if (_radiusChanges.TryGetValue(spotId, out var change))
+                {
+                    // Resizes merge the same way: 10→12 then 12→15 is stored as 10→15.
+                    _radiusChanges[spotId] = (change.oldRadius, newRadius, DateTime.Now);
+                }
+                else
+                {
+                    _radiusChanges[spotId] = (oldRadius, newRadius, DateTime.Now);
+                }
             }
 
             RestartSaveStoryTimer();
@@ -125,16 +132,25 @@ namespace FTM.Data.AlbumWalk
 
         private void _awStorySaveDelay_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // Nothing is pending, so no save and no file touch happen.
-            if (!_centerChanges.Any() && !_radiusChanges.Any())
+            List<(string spotId, string oldCenter, string newCenter, DateTime timestamp)> centers;
+            List<(string spotId, double oldRadius, double newRadius, DateTime timestamp)> radii;
+            lock (_changesLock)
             {
-                return;
-            }
+                // Nothing is pending, so no save and no file touch happen.
+                if (!_centerChanges.Any() && !_radiusChanges.Any())
+                {
+                    return;
+                }
 
-            // Each list is ordered by the time of its last change, so undo steps follow the order
-            // in which edits last happened.
-            var centers = _centerChanges.Select(x => (spotId: x.Key, oldCenter: x.Value.oldCenter, newCenter: x.Value.newCenter, timestamp: x.Value.timestamp)).OrderBy(x => x.timestamp);
-            var radii = _radiusChanges.Select(x => (spotId: x.Key, oldRadius: x.Value.oldRadius, newRadius: x.Value.newRadius, timestamp: x.Value.timestamp)).OrderBy(x => x.timestamp);
+                // Each list is ordered by the time of its last change, so undo steps follow the order
+                // in which edits last happened.
+                centers = _centerChanges.Select(x => (spotId: x.Key, oldCenter: x.Value.oldCenter, newCenter: x.Value.newCenter, timestamp: x.Value.timestamp)).OrderBy(x => x.timestamp).ToList();
+                radii = _radiusChanges.Select(x => (spotId: x.Key, oldRadius: x.Value.oldRadius, newRadius: x.Value.newRadius, timestamp: x.Value.timestamp)).OrderBy(x => x.timestamp).ToList();
+
+                // Pending changes are taken as one batch; edits after this point start the next batch.
+                _centerChanges.Clear();
+                _radiusChanges.Clear();
+            }
 
             using (IEnumerator<(string spotId, string oldCenter, string newCenter, DateTime timestamp)> centerEnumerator = centers.GetEnumerator())
             using (IEnumerator<(string spotId, double oldRadius, double newRadius, DateTime timestamp)> radiusEnumerator = radii.GetEnumerator())
@@ -179,10 +195,6 @@ namespace FTM.Data.AlbumWalk
             tapFile?.SaveStory();
             _tapMedia.FileModifiedTime = System.IO.File.GetLastWriteTimeUtc(_tapMedia.Filename);
             (_tapMedia as IMediaServiceContainer)?.GetHashService()?.UpdateFileHash();
-
-            // Pending changes are dropped only after the save.
-            _centerChanges.Clear();
-            _radiusChanges.Clear();
         }
     }
 }
