@@ -173,10 +173,13 @@ namespace FTM.Data
 
                                                // Column 11: the name exists already, and the old
                                                // place, used only by this fact, is deleted after
-                                               // the switch.
+                                               // the switch unless the name resolves to it.
                                                fact.Place = newPlace; 
                                                
-                                               places.Delete(curPlace); 
+                                               if (curPlace.ID != newPlace.ID)
+                                               {
+                                                 places.Delete(curPlace);
+                                               }
                                                
                                                return fact; },
                 (fact, placeName, places) => { IPlace newPlace = places.Find (placeName);

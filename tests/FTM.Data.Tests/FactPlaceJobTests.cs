@@ -182,6 +182,8 @@ namespace FTM.Data.Tests
 
             EditPlace(burial, "York", false);                // no place, new name: created
             Assert.Equal("York#2", PlaceOf(burial));
+            EditPlace(burial, "York", false);                // only user, its own name again: the place stays
+            Assert.Equal("Leeds#1,York#2", Places());
             EditPlace(burial, "Leeds", false);               // only user, name exists: relinked, York deleted
             Assert.Equal("Leeds#1", PlaceOf(burial));
             Assert.Equal("Leeds#1", Places());
