@@ -105,7 +105,7 @@ namespace FTM.Data.CommandDescription
                             if ((fact.FactType.FactClass & FactTypeClass.AsName) == FactTypeClass.AsName)
                             {
                                 var person = NextDB.DbPersonManager.Get(fact.LinkId);
-                                var personNameFromFact = ParsePersonName(data.New["Text"] as string);
+                                var personNameFromFact = ParsePersonName(data.New.ContainsKey("Text") ? data.New["Text"] as string : fact.Text);
                                 titleNode = CreateOwnerNode(person, personNameFromFact);
                             }
 
@@ -184,9 +184,9 @@ namespace FTM.Data.CommandDescription
             NewOldData data, VariantNode descNode)
         {
             var factType = fact.FactType.Name;
-            if (data.IsAdded("Text"))
+            if (data.IsAdded("Text") || !data.IsChanged("Text"))
             {
-                var newValue = ParsePersonName(data.New["Text"] as string);
+                var newValue = ParsePersonName(data.New.ContainsKey("Text") ? data.New["Text"] as string : fact.Text);
                 descNode.Add(new TNode("FNCT", new UNode(newValue)));
             }
             else
@@ -205,9 +205,9 @@ namespace FTM.Data.CommandDescription
             NewOldData data, VariantNode descNode)
         {
             var factType = fact.FactType.Name;
-            if (data.IsAdded("Text"))
+            if (data.IsAdded("Text") || !data.IsChanged("Text"))
             {
-                var newValue = data.New["Text"];
+                var newValue = data.New.ContainsKey("Text") ? data.New["Text"] : fact.Text;
                 descNode.Add(new TNode("FSCT", new FNode(Function.Sex, new UNode(newValue))));
             }
             else
