@@ -160,10 +160,10 @@ namespace FTM.Data.CommandDescription
             // report indexes 3 and 4. Fields dropped from the end are not reported.
             for (int i = 0; i < newData.Length; i++)
             {
-                bool  isNew = i >= oldData.Length || !oldData[i].Equals(newData[i]);
+                bool  isNew = i >= oldData.Length || !object.Equals(oldData[i], newData[i]);
                 if (isNew)
                 {
-                    AddTemplateDataChange(i, newData[i].ToString(), source.SourceType, descNode);
+                    AddTemplateDataChange(i, newData[i]?.ToString(), source.SourceType, descNode);
                 }
             }
         }
