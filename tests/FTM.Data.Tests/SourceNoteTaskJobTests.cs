@@ -189,6 +189,8 @@ namespace FTM.Data.Tests
             Assert.Equal(2, Dm.Citations.Count);
             Commands.Undo();
             Assert.Empty(Citations(fact).GetAll());
+            using (var command = (CommandBoundary)SourceCommandCreator.Create<CommandLinkMultipleCitations>(2))
+                Assert.IsType<CommandLinkMultipleCitations>(command);
         }
 
         // ---- job 37: citation and source queries ----

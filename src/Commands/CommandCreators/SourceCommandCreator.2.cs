@@ -60,7 +60,7 @@ namespace FTM.Data.Commands.CommandCreators
             }
             if (typeof(T) == typeof(CommandLinkMultipleCitations))
             {
-                CommandDeleteMultipleCitation command = new CommandDeleteMultipleCitation(CommandOwner.Source);
+                CommandLinkMultipleCitations command = new CommandLinkMultipleCitations(CommandOwner.Source);
                 CommandCreatorHelper.SetTitleAndDescription(command,
                     CommandCreatorHelper.ToTemplateNode("SCT"),
                     CommandCreatorHelper.ToTemplateNode("SCLM", affectedCount));
