@@ -64,7 +64,7 @@ namespace FTM.Data.Commands.CommandCreators
 
             if (typeof(T) == typeof(CommandLinkMultipleCitations))
             {
-                var command = new CommandDeleteMultipleCitation();
+                var command = new CommandLinkMultipleCitations();
                 command.SetTitleAndDescription(CommandCreatorHelper.ToTemplateNode("SCT"),
                                                CommandCreatorHelper.ToTemplateNode("SCLM", affectedCount));
 
