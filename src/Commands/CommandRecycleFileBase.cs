@@ -1,5 +1,6 @@
 using FTM.Shared;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
@@ -66,26 +67,35 @@ namespace FTM.Data.Commands
             /// </summary>
             private readonly string tempFolderPath = FileUtils.GetNextTempDir(true);
 
+            private readonly ConcurrentDictionary<string, string> recycledPaths =
+                new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
             public void Recycle(string srcFilePath)
             {
-                // Files are kept by file name alone. File.Move throws if the target already
-                // exists, so names in one list are expected to be distinct.
+                // Each file gets a unique name in the temp folder, so files with the same name
+                // from different folders do not clash. The original path maps to that name.
                 string name = Path.GetFileName(srcFilePath);
-                string destFilePath = Path.Combine(tempFolderPath, name);
+                string destFilePath = Path.Combine(tempFolderPath, Guid.NewGuid().ToString("N") + "_" + name);
 
                 File.Move(srcFilePath, destFilePath);
+                recycledPaths[srcFilePath] = destFilePath;
             }
 
             /// <summary>
             /// The argument is the original location. The file is moved back from the temp folder
-            /// using the same file name.
+            /// using the name it was given there.
             /// </summary>
             public bool Restore(string destFilePath)
             {
-                string name = Path.GetFileName(destFilePath);
-                string srcFilePath = Path.Combine(tempFolderPath, name);
+                string srcFilePath;
+                if (!recycledPaths.TryGetValue(destFilePath, out srcFilePath))
+                {
+                    string name = Path.GetFileName(destFilePath);
+                    srcFilePath = Path.Combine(tempFolderPath, name);
+                }
 
                 File.Move(srcFilePath, destFilePath);
+                recycledPaths.TryRemove(destFilePath, out srcFilePath);
 
                 return true;
             }

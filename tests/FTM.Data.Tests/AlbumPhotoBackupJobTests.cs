@@ -298,10 +298,10 @@ namespace FTM.Data.Tests
 
             Commands.Undo();
             Assert.False(File.Exists(path));
-            Assert.Equal("made", File.ReadAllText(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories).Single()));
+            Assert.Equal("made", File.ReadAllText(Directory.GetFiles(FileUtils.TempRoot, "*_" + name, SearchOption.AllDirectories).Single()));
             Commands.Redo();
             Assert.Equal("made", File.ReadAllText(path));
-            Assert.Empty(Directory.GetFiles(FileUtils.TempRoot, name, SearchOption.AllDirectories));
+            Assert.Empty(Directory.GetFiles(FileUtils.TempRoot, "*_" + name, SearchOption.AllDirectories));
         }
 
         // ---- helpers ----

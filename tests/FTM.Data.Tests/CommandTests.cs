@@ -56,7 +56,8 @@ namespace FTM.Data.Tests
         public void FileCommandIsUndoneAndRedone()
         {
             var dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "cmdtest-" + Guid.NewGuid().ToString("N"))).FullName;
-            var files = new[] { Path.Combine(dir, "a.jpg"), Path.Combine(dir, "b.txt") };
+            var sub = Directory.CreateDirectory(Path.Combine(dir, "sub")).FullName;
+            var files = new[] { Path.Combine(dir, "a.jpg"), Path.Combine(dir, "b.txt"), Path.Combine(sub, "a.jpg") };
             foreach (var f in files)
             {
                 File.WriteAllText(f, f);
