@@ -59,6 +59,11 @@ namespace FTM.Data.Commands.Media
                 // if the temp file was deleted.
                 _media.Backuper.CreateBackup(!_firstRun);
                 FileUtils.Copy(_backupMediaFilePath, _media.Filename);
+                _media.FileModifiedTime = System.IO.File.GetLastWriteTimeUtc(_media.Filename);
+                if (_media is IMediaServiceContainer mediaServiceContainer)
+                {
+                    mediaServiceContainer.GetHashService()?.UpdateFileHash();
+                }
 
                 try
                 {
