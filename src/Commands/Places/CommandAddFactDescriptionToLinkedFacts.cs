@@ -10,5 +10,5 @@ namespace FTM.Data.Commands.Places;
 public class CommandAddFactDescriptionToLinkedFacts : CommandBoundary
 {
     internal CommandAddFactDescriptionToLinkedFacts(PlaceID placeId)
-        : base(null, CommandManager.Current, CommandOwner.Place, placeId, CommandOperationType.Delete, true) { }
+        : base(null, CommandManager.Current, CommandOwner.Place, placeId, CommandOperationType.Edit, true) { }
 }
