@@ -242,7 +242,7 @@ namespace FTM.Data
 
                     if (_managersProvider.NextDB.DbMasterSourceManager.GetAssociatedSourceObjectIDsWhichContainsMedia((int)m.ID) != null)
                     {
-                        return false;
+                        return true;
                     }
 
                     return false;

@@ -422,6 +422,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { media[1].ID, media[2].ID }, Dm.Media.FindAll(ds.FilterMedia_ByPerson(PersonID.None, false)).Select(m => m.ID));
             Assert.True(ds.FilterMedia_ByPerson(ann.ID, true)(media[1]));
             Assert.False(ds.FilterMedia_ByPerson(ann.ID, false)(media[1]));
+            Assert.True(ds.FilterMedia_ByMasterSource(SourceID.Any, false)(media[2]));
         }
 
         [Fact]
