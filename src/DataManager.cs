@@ -777,7 +777,7 @@ namespace FTM.Data
             else if (e.OldValues != null && e.NewValues != null)
             {
                 // Both value sets present means an edit, and the partners are replaced in place.
-                KinshipBuilder.UpdateRelationship((RelationshipID)e.Data.ID, (PersonID)(int)(((object[])e.NewValues)[1] ?? 0), (PersonID)(int)(((object[])e.NewValues)[2] ?? 0));
+                KinshipBuilder.UpdateRelationship((RelationshipID)e.Data.ID, (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[1] ?? 0), (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[2] ?? 0));
             }
         }
 
