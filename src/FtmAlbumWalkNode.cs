@@ -18,9 +18,9 @@ namespace FTM.Data {
 
         public AlbumWalkNodeType Type {
             get {
-                if (this.Media.FileType == FileTypeEnum.ImageFile)
+                if (Shared.ImageUtils.IsTap(this.Media.Filename))
                     return AlbumWalkNodeType.AWTap;
-                else if (Shared.ImageUtils.IsTap(this.Media.Filename))
+                else if (this.Media.FileType == FileTypeEnum.ImageFile)
                     return AlbumWalkNodeType.Image;
                 else
                     return AlbumWalkNodeType.Text;

@@ -180,6 +180,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { Path.Combine(_tree.Db.MediaDirectory, "Albums", "p1.jpg") }, node.AlbumMediaFiles);
             Assert.Equal(new[] { story.ID }, node.AlbumTapMediaFiles.Select(m => m.ID));
             Assert.Equal("Trip", ((AlbumWalkTapFile)new AlbumWalkTapFilePool(Dm)[story]).Album.Title);
+            Assert.Equal(AlbumWalkNodeType.AWTap, ((IFtmAwNodeContainer)story).FtmAwNode.Type);
             Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
         }
 
