@@ -35,9 +35,9 @@ namespace FTM.Data
 
     public IMedia Parent { get { return SourceMedia?.Parent; } }
 
-    public IList<IMedia> ChildMedia { get { return SourceMedia.ChildMedia; } }
+    public IList<IMedia> ChildMedia { get { return SourceMedia?.ChildMedia; } }
 
-    public FileTypeEnum FileType { get { return SourceMedia.FileType; } }
+    public FileTypeEnum FileType { get { return SourceMedia?.FileType ?? default(FileTypeEnum); } }
 
     public DateTime FileModifiedTime { get; set; }
 
@@ -271,14 +271,16 @@ namespace FTM.Data
       {
         try
         {
-          var bitmap = new Bitmap(SourceMedia.Filename);
-          // A null crop shape makes both comparisons unequal, so it also counts as changed.
-          if (bitmap.Width != CropShape?.ImageWidthPixels || bitmap.Height != CropShape?.ImageHeightPixels)
+          using (var bitmap = new Bitmap(SourceMedia.Filename))
           {
-            return true;
-          }
+            // A null crop shape makes both comparisons unequal, so it also counts as changed.
+            if (bitmap.Width != CropShape?.ImageWidthPixels || bitmap.Height != CropShape?.ImageHeightPixels)
+            {
+              return true;
+            }
 
-          return false;
+            return false;
+          }
         }
         catch
         {
