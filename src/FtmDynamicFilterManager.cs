@@ -280,6 +280,8 @@ namespace FTM.Data
                 foreach (long rootId in _dbDynamicFilterManager.RootPersonsInFourColorGroup((int)person.ID, false))
                 {
                     var root = _peopleManager.Get((int)rootId);
+                    if (root == null)
+                        continue;
                     _dbDynamicFilterManager.UpdateFourColorGroup(rootId,
                             GetFatherFatherGroup(root),
                             GetFatherMotherGroup(root),
