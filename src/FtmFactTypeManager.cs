@@ -33,7 +33,10 @@ namespace FTM.Data
     {
       if (disposing)
       {
-        _dbFactTypeManager.FactTypeSaved -= DB_FactTypeSaved;
+        if (_dbFactTypeManager != null)
+        {
+          _dbFactTypeManager.FactTypeSaved -= DB_FactTypeSaved;
+        }
       }
       base.Dispose(disposing);
     }
