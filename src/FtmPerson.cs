@@ -2517,7 +2517,7 @@ namespace FTM.Data
                 // The list holds the person's own source links first, followed by the citations of
                 // each relationship in database order.
                 var code = new List<IDbSourceLink>(_container.Record.AssociatedSourceLinks).ConvertAll(
-                    dbSourceLink => Inflate((SourceID) dbSourceLink.SourceID, dbSourceLink)).AsReadOnly();
+                    dbSourceLink => Inflate((SourceID) dbSourceLink.ID, dbSourceLink)).AsReadOnly();
                 var all = new List<ICitation>(code);
 
                 foreach(var rel in (_container as IPerson).GetRelationships(false))
