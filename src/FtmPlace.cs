@@ -93,7 +93,12 @@ namespace FTM.Data
             }
             set
             {
-                // This saves on every set, even when the value has not changed.
+                // When the file is read-only, the new display name is ignored without any error.
+                if (_managersProvider.CheckReadOnly())
+                {
+                    return;
+                }
+                // Otherwise this saves on every set, even when the value has not changed.
                 Record.DisplayName = value;
                 Record.Save();
             }
@@ -185,7 +190,7 @@ namespace FTM.Data
 
         public override int GetHashCode()
         {
-            return Record.ID ^ _encodedName.GetHashCode();
+            return Record.ID.GetHashCode();
         }
 
         internal static PlaceName GetPlaceNameByRowName(string rowName)
