@@ -485,8 +485,12 @@ namespace FTM.Data
                     if (doRemove)
                     {
                         DisconnectFromParent(v);
-                        if (code > 0)
-                            _verticesByCode.Remove(code);
+                        if (code > 0 && _verticesByCode.TryGetValue(code, out var codeList))
+                        {
+                            codeList.Remove(v);
+                            if (codeList.Count == 0)
+                                _verticesByCode.Remove(code);
+                        }
                         // RemoveVertex drops the edges to and from the vertex along with it.
                         _graph.RemoveVertex(v);
                     }
