@@ -146,6 +146,8 @@ namespace FTM.Data
 			await Task.Yield();
 			lock (_idsToRead)
 			{
+				try
+				{
 				using (var cmd = new CommandBoundary("Read Sticky Note"))
 				{
 					var list = new List<IDbStickyNote>(_idsToRead.Count);
@@ -181,6 +183,14 @@ namespace FTM.Data
 					catch
 					{
 					}
+					_idsToRead.Clear();
+				}
+				}
+				catch
+				{
+				}
+				finally
+				{
 					_idsToRead.Clear();
 				}
 			}
@@ -242,8 +252,8 @@ namespace FTM.Data
 				
 				// Fire event for deletion
 				var handler = StickyNotesUpdated;
-				// PersonID.Value throws if the note has no person, as after RemoveAllStickyNotes.
-				if (handler != null)
+				// A note with no person, as after RemoveAllStickyNotes, raises no events.
+				if (handler != null && entity.PersonID.HasValue)
 				{
 					var args = new StickyNotesUpdatedEventArgs
 					{
@@ -256,7 +266,7 @@ namespace FTM.Data
 				// Fire count changed event
 				var countHandler = PersonStickyNoteCountChanged;
 				// The count is read after the save, so it reflects the deletion.
-				if (countHandler != null)
+				if (countHandler != null && entity.PersonID.HasValue)
 				{
 					var args = new PersonStickyNoteCountChangedEventArgs
 					{
