@@ -190,45 +190,50 @@ namespace FTM.Data
 
             lock (_idsToRead)
             {
-                using (var batch = new CommandBoundary("Read Sticky Note"))
+                try
                 {
-                    var read = new List<IDbStickyNote>(_idsToRead.Count);
-
-                    foreach (var noteId in _idsToRead)
+                    using (var batch = new CommandBoundary("Read Sticky Note"))
                     {
-                        var sn = _dbManager.GetDataObject(noteId) as IDbStickyNote;
-                        // Only notes still NotProcessed are reported. Missing or already processed
-                        // IDs are dropped from the batch.
-                        if (sn != null && sn.ProcessingStatus == ProcessingStatus.NotProcessed)
-                        {
-                            // Removing the cache entry makes the next Get reload the note from the
-                            // database.
-                            Cache.Remove(GetCacheKey(noteId));
-                            read.Add(sn);
-                        }
-                    }
+                        var read = new List<IDbStickyNote>(_idsToRead.Count);
 
-                    try
-                    {
-                        // One event per person, so each event carries a single PersonID.
-                        foreach (var group in read.GroupBy(i => i.PersonID))
+                        foreach (var noteId in _idsToRead)
                         {
-                            var ev = new StickyNotesUpdatedEventArgs()
+                            var sn = _dbManager.GetDataObject(noteId) as IDbStickyNote;
+                            // Only notes still NotProcessed are reported. Missing or already processed
+                            // IDs are dropped from the batch.
+                            if (sn != null && sn.ProcessingStatus == ProcessingStatus.NotProcessed)
                             {
-                                PersonID = (int)group.Key.Value,
-                                Updated = group.Select(i => InnerInflate(i.ID, i)).ToList(),
-                                Added = new List<IStickyNote>(),
-                                DeletedIds = new List<int>()
-                            };
+                                // Removing the cache entry makes the next Get reload the note from the
+                                // database.
+                                Cache.Remove(GetCacheKey(noteId));
+                                read.Add(sn);
+                            }
+                        }
 
-                            StickyNotesUpdated?.Invoke(this, ev);
+                        try
+                        {
+                            // One event per person, so each event carries a single PersonID.
+                            foreach (var group in read.GroupBy(i => i.PersonID))
+                            {
+                                var ev = new StickyNotesUpdatedEventArgs()
+                                {
+                                    PersonID = (int)group.Key.Value,
+                                    Updated = group.Select(i => InnerInflate(i.ID, i)).ToList(),
+                                    Added = new List<IStickyNote>(),
+                                    DeletedIds = new List<int>()
+                                };
+
+                                StickyNotesUpdated?.Invoke(this, ev);
+                            }
+                        }
+                        catch
+                        {
                         }
                     }
-                    catch
-                    {
-                    }
-
-                    // Clearing inside the lock makes the next read call start a new batch.
+                }
+                finally
+                {
+                    // Clearing inside the lock makes the next read call start a new batch, also after a failed read.
                     _idsToRead.Clear();
                 }
             }
@@ -353,8 +358,8 @@ namespace FTM.Data
                 entity.ProcessingStatus = ProcessingStatus.Removed;
                 entity.SaveWithoutTimeStamp();
 
-                // Events are raised only when a row was found, and both read PersonID.Value.
-                if (StickyNotesUpdated != null)
+                // Events are raised only when a row was found and it has a PersonID, and both read PersonID.Value.
+                if (StickyNotesUpdated != null && entity.PersonID.HasValue)
                 {
                     var ev = new StickyNotesUpdatedEventArgs
                     {
@@ -368,7 +373,7 @@ namespace FTM.Data
                     StickyNotesUpdated(this, ev);
                 }
 
-                if (PersonStickyNoteCountChanged != null)
+                if (PersonStickyNoteCountChanged != null && entity.PersonID.HasValue)
                 {
                     var ev = new PersonStickyNoteCountChangedEventArgs
                     {
