@@ -215,7 +215,7 @@ namespace FTM.Data
 
             // The cache is dropped before the store changes, so the next Categories read reloads
             // the stored links. The sender is re-sorted to keep its case-insensitive order.
-            ResetCategoryCache();
+            _categoryCache = null;
             (sender as ManagedCollection<string>).Sort((x, y) => String.Compare(x, y, true));
             IDbTag newTag = _managersProvider.NextDB.DbTagManager.GetTag(e.Data, NextDbUtil.Task);
 
@@ -233,7 +233,7 @@ namespace FTM.Data
                 return;
             }
 
-            ResetCategoryCache();
+            _categoryCache = null;
             (sender as ManagedCollection<string>).Sort((x, y) => String.Compare(x, y, true));
 
             IDbTag removedTag = _managersProvider.NextDB.DbTagManager.GetTag(e.Data, NextDbUtil.Task);
@@ -251,7 +251,7 @@ namespace FTM.Data
                 return;
             }
 
-            ResetCategoryCache();
+            _categoryCache = null;
             (sender as ManagedCollection<string>).Sort((x, y) => String.Compare(x, y, true));
 
             IDbTag oldTag = _managersProvider.NextDB.DbTagManager.GetTag(e.Data.Old, NextDbUtil.Task);
@@ -279,7 +279,7 @@ namespace FTM.Data
                 return;
             }
 
-            ResetCategoryCache();
+            _categoryCache = null;
 
             // Every tag link stored for this record is detached, not only the names that were in
             // the collection.

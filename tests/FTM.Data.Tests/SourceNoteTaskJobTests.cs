@@ -377,6 +377,15 @@ namespace FTM.Data.Tests
             census.Categories.Add("Census");
             int tagId = Dm.GetCategoryId(CategoryType.Task, "Census").Value;
             Assert.Equal(new[] { census.ID }, ((IFtmTaskManagerForMerge)Dm.Tasks).GetTasksByTagId(tagId).Select(t => t.ID));
+
+            // One list read once keeps writing every change to the store.
+            Dm.GetCategories(CategoryType.Task).Add("Will");
+            Dm.GetCategories(CategoryType.Task).Add("Land");
+            var categories = census.Categories;
+            categories.Add("Will");
+            categories.Remove("Census");
+            categories.Add("Land");
+            Assert.Equal(new[] { "Land", "Will" }, census.Categories);
         }
 
         [Fact]
