@@ -153,9 +153,8 @@ namespace FTM.Data
 
         private static IPerson GetRemainingSpouse(IRelationship r, IPerson exclude)
         {
-            // Uses reference comparison, so the result is Secondary only when exclude is that
-            // exact Primary object.
-            return (r.Primary != exclude) ? r.Primary : r.Secondary;
+            // Uses Equals, so the result is Secondary whenever exclude equals Primary.
+            return !exclude.Equals(r.Primary) ? r.Primary : r.Secondary;
         }
 
         private static bool HasAttachments(IRelationship r)
