@@ -450,9 +450,9 @@ namespace FTM.Data
         /// </summary>
         public Guid ProjectID
         {
-            // Until a ProjectID is stored, each read returns a new Guid that is not saved, so two
-            // reads can differ.
-            get { return _settings.ProjectID ?? Guid.NewGuid(); }
+            // The first read with no stored ProjectID stores a new Guid, so later reads return
+            // the same value.
+            get { return _settings.ProjectID ?? (_settings.ProjectID = Guid.NewGuid()).Value; }
             set { _settings.ProjectID = value; }
         }
 
