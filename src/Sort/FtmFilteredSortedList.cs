@@ -255,12 +255,14 @@ namespace FTM.Data.Sort
 
             res = null;
 
-            // Returns null only when a filter is set and the index falls outside it.
+            // Returns null only when a filter is set and the index falls outside it, or its ID is
+            // not in the wrapped list.
             if (_filteredIds != null)
             {
                 if (index >= 0 && index < _filteredIds.Count)
                 {
-                    res = _sortedList.IndexOf(_filteredIds[index]);
+                    int position = _sortedList.IndexOf(_filteredIds[index]);
+                    res = position >= 0 ? position : (int?)null;
                 }
             }
             else
