@@ -136,19 +136,22 @@ public class FtmMediaSortedFromList : Shared.RefCountDisposable, IFtmMediaSorted
             // The origin list is sorted on the background task. Readers wait for it through
             // _updateTasks.
             _originMediaList.Sort();
-            if (_filterredIds != null)
+            var filterredIds = _filterredIds;
+            if (filterredIds != null)
             {
                 // Include keeps only the listed ids, and Exclude keeps the rest. Each Contains
                 // call scans the id list, so the cost is media count times id count.
                 _filterredMediaList = FilterMode == SortedList.FilterMode.Include
-                    ? _originMediaList.Where(m => _filterredIds.Contains((int)m.ID)).ToList()
-                    : _originMediaList.Where(m => !_filterredIds.Contains((int)m.ID)).ToList();
+                    ? _originMediaList.Where(m => filterredIds.Contains((int)m.ID)).ToList()
+                    : _originMediaList.Where(m => !filterredIds.Contains((int)m.ID)).ToList();
             }
             else
             {
                 _filterredMediaList = _originMediaList;
             }
         });
+        // Registered so readers wait for this task before they read.
+        _updateTasks[task.Id] = task;
         task.ContinueWith(ut =>
         {
             if (Task.CurrentId.HasValue)
@@ -156,8 +159,6 @@ public class FtmMediaSortedFromList : Shared.RefCountDisposable, IFtmMediaSorted
                 _updateTasks.TryRemove(ut.Id, out var _);
             }
         });
-        // Registered so readers wait for this task before they read.
-        _updateTasks[task.Id] = task;
         return task;
     }
 
