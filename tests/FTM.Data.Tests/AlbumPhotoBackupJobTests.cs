@@ -22,7 +22,7 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// Album-walk (tap) stories, person photos, media backups and new files (jobs 46, 47, 48, 15, 43, 63),
+    /// Album-walk (tap) stories, person photos, media backups and new files,
     /// run on a tree as the program runs them.
     /// </summary>
     [Collection("CommandManager")]
@@ -39,7 +39,7 @@ namespace FTM.Data.Tests
             base.Dispose();
         }
 
-        // ---- job 46: tap-story spots ----
+        // ---- tap-story spots ----
 
         [Fact]
         public void SpotMoveIsSavedToTheTapFileAndUndoneAndAnUnchangedValueOrUnknownSpotRecordsNoStep()
@@ -131,7 +131,7 @@ namespace FTM.Data.Tests
             Assert.NotSame(tapFile, pool[media]);
         }
 
-        // ---- job 47: tap background ----
+        // ---- tap background ----
 
         [Fact]
         public void TapBackgroundIsReplacedAndRevertedWithUndo()
@@ -162,7 +162,7 @@ namespace FTM.Data.Tests
             Assert.Equal("new", ReadImage(media));
         }
 
-        // ---- job 48: album-walk node ----
+        // ---- album-walk node ----
 
         [Fact]
         public void AlbumNodeReadsItsAlbumAndFilesFromTheTree()
@@ -184,7 +184,7 @@ namespace FTM.Data.Tests
             Assert.Null(((IFtmAwNodeContainer)photo).FtmAwNode);
         }
 
-        // ---- job 15: person photo ----
+        // ---- person photo ----
 
         [Fact]
         public void PhotoIsCroppedIntoThePersonProfilesFolderKeptInTheTreeAndUndone()
@@ -236,7 +236,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new Size(20, 15), ImageSize(profile));
         }
 
-        // ---- job 43: media backup ----
+        // ---- media backup ----
 
         [Fact]
         public void ReplacedMediaIsBackedUpAndRevertedWithUndo()
@@ -285,7 +285,7 @@ namespace FTM.Data.Tests
             Assert.Null(_tree.Db.DbMediaFileOriginalManager.GetByMediaFileId((int)media.ID));
         }
 
-        // ---- job 63: new file ----
+        // ---- new file ----
 
         [Fact]
         public void NewFileIsRecordedThenUndoneToTheTempFolderAndRedone()

@@ -21,8 +21,8 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// Colour coding, custom groups and dynamic filters (jobs 53-55) through DataManager.DynamicFilter and
-    /// the DataManager filter calls, and sticky notes (job 52) through DataManager.StickyNoteManager and FtmPerson.
+    /// Colour coding, custom groups and dynamic filters through DataManager.DynamicFilter and
+    /// the DataManager filter calls, and sticky notes through DataManager.StickyNoteManager and FtmPerson.
     /// Each test works on a three-generation family: the four grandparents FF, FM, MF, MM, the parents Fa and
     /// Mo, the root Root with his wife and their child Kid.
     /// </summary>
@@ -43,7 +43,7 @@ namespace FTM.Data.Tests
 
         private FtmDynamicFilterManager Colors => (FtmDynamicFilterManager)Dm.DynamicFilter;
 
-        // ---- job 53: colour coding ----
+        // ---- colour coding ----
 
         [Fact]
         public void PersonColourIsAddedChangedAndRemovedEachAsAnUndoableColourCommand()
@@ -186,7 +186,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { Id(_mm), Id(_kid) }, Colors.GetPersonsForGroup(group));
         }
 
-        // ---- job 54: custom groups ----
+        // ---- custom groups ----
 
         [Fact]
         public async Task CustomGroupIsSavedUpdatedListedReadPerPersonAndDeleted()
@@ -232,7 +232,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { Id(_ff), Id(_kid) }, Colors.GetPersonsForGroup(custom));
         }
 
-        // ---- job 55: dynamic filters ----
+        // ---- dynamic filters ----
 
         [Fact]
         public void DynamicFilterRunsItsItemsInOrderAsTheyAreAddedUpdatedAndRemoved()
@@ -337,7 +337,7 @@ namespace FTM.Data.Tests
             Assert.False(Dm.IsValidFilter(filter));
         }
 
-        // ---- job 52: sticky notes ----
+        // ---- sticky notes ----
 
         [Fact]
         public void StickyNotesAreAddedCountedAndRemovedOnAPerson()

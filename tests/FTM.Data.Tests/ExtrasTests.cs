@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FTM.Data.Tests
 {
-    /// <summary>Matching on FamilySearch ids and LDS ordinances, as person merges use it (job 13).</summary>
+    /// <summary>Matching on FamilySearch ids and LDS ordinances, as person merges use it.</summary>
     public class ExtrasTests
     {
         private static Person FsPerson(string gid, string fsId)

@@ -16,13 +16,13 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// Facts, fact types and places (jobs 19-32) as the program runs them: through DataManager, the
+    /// Facts, fact types and places as the program runs them: through DataManager, the
     /// command creators, BusinessRules, PlaceExtensions and the Ftm* classes, on a new tree.
     /// </summary>
     [Collection("CommandManager")]
     public class FactPlaceJobTests : TreeTestBase
     {
-        /// <summary>Job 19 as the program runs it: one undo step per fact.</summary>
+        /// <summary>Adds a fact as the program does it: one undo step per fact.</summary>
         private IFact AddFact(IFactContainer owner, FactTypeID type, string date, string place, string text = null)
         {
             var data = _tree.FactData(type, date, place, text);
@@ -43,7 +43,7 @@ namespace FTM.Data.Tests
 
         private static string Texts(IEnumerable<IFact> facts) => string.Join(",", facts.Select(f => f.ToString()).OrderBy(s => s));
 
-        // ---- facts (jobs 19-27)
+        // ---- facts
 
         [Fact]
         public void CreateFactStoresDateAndPlaceAndUndoRemovesBoth()
@@ -434,7 +434,7 @@ namespace FTM.Data.Tests
             Assert.Equal("Ann Lee,Death: 1950,Sex: Female", Texts(report.Select(t => t.Item2)));
         }
 
-        // ---- places (jobs 28-32)
+        // ---- places
 
         [Fact]
         public void EditPlaceNameRenamesOrMergesIntoTheExistingPlace()

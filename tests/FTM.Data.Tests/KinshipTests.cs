@@ -12,7 +12,7 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// The kinship engine as the program reaches it through DataManager (jobs 6, 8, 56-58), on a
+    /// The kinship engine as the program reaches it through DataManager, on a
     /// tree built through BusinessRules after the engine is loaded, so every link reaches it through
     /// the save events:
     /// Grandpa + Grandma: Father, Uncle. Father + Mother: Ego, Sister; Father + Stepmother (second

@@ -60,7 +60,7 @@ namespace FTM.Data.Tests
             Assert.NotNull(Dm.Relationships);
         }
 
-        // ---- job 39: add media files ----
+        // ---- add media files ----
 
         [Fact]
         public void AddedFilesBecomeMediaWithTheirCategoriesAndUndoRemovesThem()
@@ -83,7 +83,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { "Family" }, Dm.Media.Get(added[1].ID).Categories);
         }
 
-        // ---- job 40: delete media ----
+        // ---- delete media ----
 
         [Fact]
         public void DeletedMediaLoseLinksAndFileAndUndoBringsThemBack()
@@ -138,7 +138,7 @@ namespace FTM.Data.Tests
             Assert.True(File.Exists(first));
         }
 
-        // ---- job 41: link and unlink media ----
+        // ---- link and unlink media ----
 
         [Fact]
         public void LinkedMediaIsListedByItsOwnerAndUndoUnlinksIt()
@@ -189,7 +189,7 @@ namespace FTM.Data.Tests
             Assert.Equal(1, Owner(citation).Media.Count);
         }
 
-        // ---- job 42: edit, rename, relink; folders ----
+        // ---- edit, rename, relink; folders ----
 
         [Fact]
         public void EditedMediaValuesAreUndoneUnlessTheEditIsNotUndoable()
@@ -281,7 +281,7 @@ namespace FTM.Data.Tests
             Assert.Null(media.Parent);
         }
 
-        // ---- job 44: categories ----
+        // ---- categories ----
 
         [Fact]
         public void CategoriesAreAddedRenamedAndRemovedWithUndo()
@@ -340,7 +340,7 @@ namespace FTM.Data.Tests
             Assert.Throws<NotSupportedException>(() => Dm.IsCategoryUsed(CategoryType.Task, "Census"));
         }
 
-        // ---- job 45: queries and sorted lists ----
+        // ---- queries and sorted lists ----
 
         [Fact]
         public void MediaIsFoundByPidFileNameCategoryTagAndNote()

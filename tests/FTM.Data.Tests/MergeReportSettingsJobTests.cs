@@ -15,15 +15,15 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// Merges (jobs 13, 14), report and e-mail lists (job 18), external ids (job 65) and the tree's
-    /// settings (job 4), run as the program runs them on a new tree.
+    /// Merges, report and e-mail lists, external ids and the tree's
+    /// settings, run as the program runs them on a new tree.
     /// </summary>
     [Collection("CommandManager")]
     public class MergeReportSettingsJobTests : TreeTestBase
     {
         private static string LastTitleAndDescription() => Render(((MacroCommand)Commands.UndoCommand).Name) + " / " + LastDescription();
 
-        // ---- job 13
+        // ---- person merge
 
         [Fact]
         public void PersonMergeMovesTheDuplicatesFactsAndNoteUnderOneEntryAndUndoSplitsThemAgain()
@@ -105,7 +105,7 @@ namespace FTM.Data.Tests
             Assert.Null(ann.Facts.GetPreferred(FactTypeID.Birth));
         }
 
-        // ---- job 14
+        // ---- duplicate fact merge
 
         [Fact]
         public void DuplicateFactMergeIsTitledByItsOwnerAndBatchMergeWritesNoHistoryForItsChanges()
@@ -143,7 +143,7 @@ namespace FTM.Data.Tests
             Assert.Equal(2, ann.Facts.FindAll(FactTypeID.Birth).Count());
         }
 
-        // ---- job 18
+        // ---- report and e-mail lists
 
         [Fact]
         public void EmailListsTakeOnlyValidAddressesAndTheAdultLivingRules()
@@ -227,7 +227,7 @@ namespace FTM.Data.Tests
             }, places);
         }
 
-        // ---- job 65
+        // ---- external ids
 
         [Fact]
         public void FindmypastIdIsKeptPerPersonAndFamilySearchIdIsReadFromItsFact()
@@ -261,7 +261,7 @@ namespace FTM.Data.Tests
             Assert.Single(_tree.Db.DbPersonExternalManagerImpl.GetAll());
         }
 
-        // ---- job 4
+        // ---- tree settings
 
         [Fact]
         public void TreeVaultSettingsAreStoredInTheTreeWithTheAccountPrivatized()

@@ -15,13 +15,13 @@ using Xunit;
 namespace FTM.Data.Tests
 {
     /// <summary>
-    /// People and families (jobs 5, 7-12, 16, 17) as the program runs them: through DataManager, the
+    /// People and families as the program runs them: through DataManager, the
     /// command creators, BusinessRules and the Ftm* classes, on a new tree.
     /// </summary>
     [Collection("CommandManager")]
     public class PeopleJobTests : TreeTestBase
     {
-        /// <summary>Job 7 as the program runs it: one undo step per person.</summary>
+        /// <summary>Adds a person as the program does it: one undo step per person.</summary>
         private IPerson Add(string name, Sex sex)
         {
             using (var cmd = PersonCommandCreator.Create<CommandCreatePerson>(name))

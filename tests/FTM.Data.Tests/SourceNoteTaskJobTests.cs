@@ -21,12 +21,12 @@ namespace FTM.Data.Tests
 {
     /// <summary>
     /// Master sources, citations and their links, repositories, notes, research tasks, web links and
-    /// publications (jobs 33-38, 49-51, 64), run on a tree as the program runs them.
+    /// publications, run on a tree as the program runs them.
     /// </summary>
     [Collection("CommandManager")]
     public class SourceNoteTaskJobTests : TreeTestBase
     {
-        // ---- job 33: create / edit a master source ----
+        // ---- create / edit a master source ----
 
         [Fact]
         public void MasterSourceIsCreatedAndEditedUnderItsCommandsAndUndone()
@@ -53,7 +53,7 @@ namespace FTM.Data.Tests
             Assert.Equal("Parish register", Dm.MasterSources.GetAll().Single().Title);
         }
 
-        // ---- job 34: delete / replace a master source ----
+        // ---- delete / replace a master source ----
 
         [Fact]
         public void DeletingAMasterSourceTakesItsCitationsAndLinksAndUndoBringsThemBack()
@@ -87,7 +87,7 @@ namespace FTM.Data.Tests
             Assert.Equal("Census 1851", Citations(fact).GetAll().Single().Master.Title);
         }
 
-        // ---- job 35: create / edit / delete a citation ----
+        // ---- create / edit / delete a citation ----
 
         [Fact]
         public void CitationIsCreatedEditedAndDeletedUnderItsCommandsAndUndone()
@@ -128,7 +128,7 @@ namespace FTM.Data.Tests
             Assert.Equal(3, ((IDataService)Dm).CalculateEvidenceScore(true, null, true, true));
         }
 
-        // ---- job 36: attach, detach, copy citations ----
+        // ---- attach, detach, copy citations ----
 
         [Fact]
         public void CitationIsAttachedDetachedAndCopiedWithItsNotes()
@@ -193,7 +193,7 @@ namespace FTM.Data.Tests
                 Assert.IsType<CommandLinkMultipleCitations>(command);
         }
 
-        // ---- job 37: citation and source queries ----
+        // ---- citation and source queries ----
 
         [Fact]
         public async Task CitationQueriesFindLinkedUnlinkedAndFilteredCitations()
@@ -252,7 +252,7 @@ namespace FTM.Data.Tests
             Assert.Equal(new[] { ann.ID }, Dm.People.FindAll(ds.FilterPerson_ByCitation(SourceID.Any)).Select(p => p.ID));
         }
 
-        // ---- job 38: repositories ----
+        // ---- repositories ----
 
         [Fact]
         public void RepositoryIsCreatedEditedAndDeletedAndDeletingUnlinksItsSources()
@@ -290,7 +290,7 @@ namespace FTM.Data.Tests
             Assert.Equal("Archive", ms.Repository.Name);
         }
 
-        // ---- job 49: notes ----
+        // ---- notes ----
 
         [Fact]
         public void PersonNoteIsCreatedEditedMadePrivateAndDeletedWithUndo()
@@ -343,7 +343,7 @@ namespace FTM.Data.Tests
             Assert.Equal(2, Notes(bob).Count);
         }
 
-        // ---- job 50: research tasks ----
+        // ---- research tasks ----
 
         [Fact]
         public void PersonTaskIsCreatedEditedAndDeletedWithUndoAndFoundByCategory()
@@ -405,7 +405,7 @@ namespace FTM.Data.Tests
             Assert.Equal(0, Dm.Tasks.Count);
         }
 
-        // ---- job 51: web links ----
+        // ---- web links ----
 
         [Fact]
         public void PersonWebLinkIsCreatedEditedAndDeletedWithUndo()
@@ -430,7 +430,7 @@ namespace FTM.Data.Tests
             Assert.Equal(0, links.Count);
         }
 
-        // ---- job 64: publications ----
+        // ---- publications ----
 
         [Fact]
         public void PublicationIsStoredSummarisedAndDeleted()

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FTM.Data.Tests
 {
-    /// <summary>Opening, closing and read-only trees (jobs 1 and 2).</summary>
+    /// <summary>Opening, closing and read-only trees.</summary>
     [Collection("CommandManager")]
     public class TreeSessionTests : TreeTestBase
     {
