@@ -40,7 +40,7 @@ namespace FTM.Data.AlbumWalk
                 return tapFile;
 
             // Each pooled file gets its own aggregator tied to this pool and media.
-            AlbumWalkSpotChangeAggregator ai = new AlbumWalkSpotChangeAggregator(this, tapMedia);
+            AlbumWalkSpotChangeAggregator spotChangeAggregator = new AlbumWalkSpotChangeAggregator(this, tapMedia);
             IAWTapAlbum album = null;
             if (tapMedia.Parent is IFtmAwNodeContainer container)
             {
@@ -61,7 +61,7 @@ namespace FTM.Data.AlbumWalk
             IReadOnlyList<Task<IAlbumWalkTapFile>> tapsLazyandUnmodifiable =
                 new LazyReadOnlyList<Task<IAlbumWalkTapFile>>(createAlbumWalkTapFileTask, tapMedia.Parent?.ChildMedia?.Count ?? 0);
 
-            tapFile = new AlbumWalkTapFile(tapFilePath, ai, album, tapsLazyandUnmodifiable, index, GetPersonByGuids);
+            tapFile = new AlbumWalkTapFile(tapFilePath, spotChangeAggregator, album, tapsLazyandUnmodifiable, index, GetPersonByGuids);
             // The file is stored in both maps so GetAssociatedMedia can find its media.
             _tapCache.Add(tapFilePath, tapFile);
             _mediaCache.Add(tapFile, tapMedia);
@@ -96,12 +96,12 @@ namespace FTM.Data.AlbumWalk
             return tapFile;
         }
 
-        private IDictionary<Guid, IPerson> GetPersonByGuids(params Guid[] guid)
+        private IDictionary<Guid, IPerson> GetPersonByGuids(params Guid[] guids)
         {
             // A null anywhere along this chain gives an empty dictionary.
             return _dataManager?.NextDB
-                ?.DbPersonManager?.GetPersonIdsByGuids(guid)
-                ?.ToDictionary(c => c.Key, c => _dataManager?.People?.Get((int)c.Value))
+                ?.DbPersonManager?.GetPersonIdsByGuids(guids)
+                ?.ToDictionary(c => c.Key, c => _dataManager?.People?.Get(c.Value))
                 ?? new Dictionary<Guid, IPerson>();
         }
 

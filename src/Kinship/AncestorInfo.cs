@@ -70,8 +70,7 @@ namespace FTM.Data.Kinship
         private static AncestorInfo GetPersonInfo(IPerson person)
         {
             if (person == null) return null;
-            var parInfo = new AncestorInfo(person);
-            return parInfo;
+            return new AncestorInfo(person);
         }
 
         /// <summary>
@@ -98,14 +97,14 @@ namespace FTM.Data.Kinship
                         {
                             AncestorParentsInfo parents = new AncestorParentsInfo(rel);
                             pi.AppendParentsInfo(parents);
-                            AncestorInfo mnInfo = GetPersonInfo(p);
-                            AncestorInfo fnInfo = GetPersonInfo(p2);
-                            parents.Father = mnInfo;
-                            parents.Mother = fnInfo;
+                            AncestorInfo fatherInfo = GetPersonInfo(p);
+                            AncestorInfo motherInfo = GetPersonInfo(p2);
+                            parents.Father = fatherInfo;
+                            parents.Mother = motherInfo;
                             if (p != null && !storedParents.Contains(p.ID))
                             {
-                                mnInfo.Generation = gen;
-                                buff.Add(mnInfo);
+                                fatherInfo.Generation = gen;
+                                buff.Add(fatherInfo);
                                 if (children != null)
                                 {
                                     children[p.ID] = pi.Person.ID;
@@ -113,8 +112,8 @@ namespace FTM.Data.Kinship
                             }
                             if (p2 != null && !storedParents.Contains(p2.ID))
                             {
-                                fnInfo.Generation = gen;
-                                buff.Add(fnInfo);
+                                motherInfo.Generation = gen;
+                                buff.Add(motherInfo);
                                 if (children != null)
                                 {
                                     children[p2.ID] = pi.Person.ID;

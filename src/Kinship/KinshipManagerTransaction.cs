@@ -54,7 +54,7 @@ namespace FTM.Data.Kinship {
         public void RemoveRelationship(RelationshipID relId) {
             // Removal needs only the relationship ID. The zero person IDs are never read, because
             // Remove passes only _relId.
-            _queue.Enqueue(new RelationshipKinshipManagerOperation(relId, 0, 0, KinshipManagerOperationType.Remove));
+            _queue.Enqueue(new RelationshipKinshipManagerOperation(relId, PersonID.None, PersonID.None, KinshipManagerOperationType.Remove));
         }
 
         public void UpdateRelationship(RelationshipID relId, PersonID person1, PersonID person2) {

@@ -12,7 +12,6 @@ using System.Threading.Tasks;
 namespace FTM.Data.Kinship
 {
     using Task = System.Threading.Tasks.Task;
-    using Sex = FTM.Bridge.PersonSex;
 
     /// <summary>
     /// Adapts the kinship bridge to IKinshipBuilder. Every call that changes the tree also clears
@@ -138,7 +137,7 @@ namespace FTM.Data.Kinship
             AddPerson((PersonID) personId);
         }
         #region Interface implementation
-        public Sex SexForPerson(int objId)
+        public PersonSex SexForPerson(int objId)
         {
             // If the data service or the person is missing, or the sex is neither Male nor Female,
             // the result is Undetermined.
@@ -146,10 +145,10 @@ namespace FTM.Data.Kinship
             if (fp != null)
                 switch (fp.Sex)
                 {
-                    case MyFamily.Shared.Interfaces.Sex.Male: return Sex.Male;
-                    case MyFamily.Shared.Interfaces.Sex.Female: return Sex.Female;
+                    case Sex.Male: return PersonSex.Male;
+                    case Sex.Female: return PersonSex.Female;
                 }
-            return Sex.Undetermined;
+            return PersonSex.Undetermined;
         }
 
         public void AddPerson(PersonID id)
@@ -354,8 +353,7 @@ namespace FTM.Data.Kinship
             catch { }
             try
             {
-                var res = _bridge.CountGenerations((int) ego, includeDescendants, includeAncestors);
-                return res;
+                return _bridge.CountGenerations((int) ego, includeDescendants, includeAncestors);
             }
             catch { }
             return result;

@@ -61,7 +61,7 @@ namespace FTM.Data.Kinship
             // Other.
             bool shortFmt = format == "SRN";
             // A relId of 0, an unknown relationship, or any other nature gives null.
-            if (relId != 0)
+            if (relId != RelationshipID.None)
             {
                 var rt = _data.Relationships.Get(relId);
                 if (rt != null)

@@ -116,9 +116,9 @@ namespace FTM.Data.Sort
 
         public Task SetFilteredIds(System.Collections.Generic.IList<int> filteredIds, FilterMode filterMode = FilterMode.None)
         {
-            var dbIndexes = filteredIds.Select(IndexOf).Where(i => i >= 0)
+            var linkIds = filteredIds.Select(IndexOf).Where(i => i >= 0)
                                        .Select(i => _dbMediaLinkSortedList.GetObjectIdByIndex(i)).ToList();
-            return _dbMediaLinkSortedList.SetFilteredIds(dbIndexes, filterMode, true);
+            return _dbMediaLinkSortedList.SetFilteredIds(linkIds, filterMode, true);
         }
 
         public bool HasImages

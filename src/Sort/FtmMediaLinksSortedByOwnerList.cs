@@ -52,8 +52,8 @@ public class FtmMediaLinksSortedByOwnerList : Shared.RefCountDisposable, Shared.
             }
 
             // A row without PersonSex becomes Sex.Unknown instead of being translated.
-            var isMale = data.Value.PersonSex != null ? Utils.TranslateSex(data.Value.PersonSex) : Sex.Unknown;
-            result = new Shared.CustomDataProviders.MediaLinkData(data.Value.MediaLinkId, data.Value.MediaFileId, ownerType, data.Value.OwnerId, data.Value.FactId, data.Value.Title, isMale);
+            var ownerSex = data.Value.PersonSex != null ? Utils.TranslateSex(data.Value.PersonSex) : Sex.Unknown;
+            result = new Shared.CustomDataProviders.MediaLinkData(data.Value.MediaLinkId, data.Value.MediaFileId, ownerType, data.Value.OwnerId, data.Value.FactId, data.Value.Title, ownerSex);
         }
         return result;
     }

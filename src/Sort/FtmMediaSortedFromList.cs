@@ -97,13 +97,13 @@ public class FtmMediaSortedFromList : Shared.RefCountDisposable, IFtmMediaSorted
     public int GetObjectIdByIndex(int index)
     {
         Task.WaitAll(_updateTasks.Values.ToArray());
-        var resingId = 0;
+        var mediaId = 0;
         if (index >= 0 && index < _filterredMediaList.Count)
         {
             // An index out of range, or a null entry, yields id 0.
-            resingId = (int)(_filterredMediaList[index]?.ID ?? 0);
+            mediaId = (int)(_filterredMediaList[index]?.ID ?? 0);
         }
-        return resingId;
+        return mediaId;
     }
 
     public int IndexOf(int itemId)
