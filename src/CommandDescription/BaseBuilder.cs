@@ -270,8 +270,7 @@ namespace FTM.Data.CommandDescription
         {
             // The record is converted to CitationData so that stored citations and raw citation
             // data are formatted by the same path.
-            CitationData tmpData = DbCitationManager.InitializeCitationDataWithDbSource(new CitationData(), citation);
-            return GetTitle(tmpData);
+            return GetTitle(DbCitationManager.InitializeCitationDataWithDbSource(new CitationData(), citation));
         }
         protected string GetTitle(CitationData citationData)
         {
@@ -583,8 +582,8 @@ namespace FTM.Data.CommandDescription
             if (dbo is IDbTask task)
                 return CreateOwnerNode(task);
 
-            if (dbo is IDbChildRelationship childxx)
-                return CreateOwnerNode(childxx);
+            if (dbo is IDbChildRelationship childRelationship)
+                return CreateOwnerNode(childRelationship);
 
             if (dbo is IDbSourceLink sourceLink)
                 return CreateOwnerNode(sourceLink);

@@ -218,7 +218,6 @@ namespace FTM.Data.CommandDescription
             }
             lock (_currentSyncObj)
             {
-                var result = Current;
                 Current = null;
             }
             _disposed = true;

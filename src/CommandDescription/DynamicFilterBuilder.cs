@@ -48,7 +48,7 @@ namespace FTM.Data.CommandDescription
 
         private BaseNode CreateDescriptionForAdd(IDbDynamicFilter filter)
         {
-            var colorListNode = (BaseNode)CreateColorList(filter);
+            var colorListNode = CreateColorList(filter);
 
             // Default and Person share templates. Any type not listed gives a null description
             // node.
@@ -110,7 +110,7 @@ namespace FTM.Data.CommandDescription
 
         private BaseNode CreateDescriptionForEdit(IDbDynamicFilter filter)
         {
-            var colorListNode = (BaseNode)CreateColorList(filter);
+            var colorListNode = CreateColorList(filter);
             // Person filters have their own edit templates, chosen by colour count. Every other
             // type reuses the add description.
             if (filter.Type == DynamicFilterType.Person)

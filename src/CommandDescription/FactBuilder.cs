@@ -183,7 +183,6 @@ namespace FTM.Data.CommandDescription
         private void AddDescriptionForChangedNameFact(IDbFact fact,
             NewOldData data, VariantNode descNode)
         {
-            var factType = fact.FactType.Name;
             if (data.IsAdded("Text") || !data.IsChanged("Text"))
             {
                 var newValue = ParsePersonName(data.New.ContainsKey("Text") ? data.New["Text"] as string : fact.Text);
@@ -204,7 +203,6 @@ namespace FTM.Data.CommandDescription
         private void AddDescriptionForChangedSexFact(IDbFact fact, 
             NewOldData data, VariantNode descNode)
         {
-            var factType = fact.FactType.Name;
             if (data.IsAdded("Text") || !data.IsChanged("Text"))
             {
                 var newValue = data.New.ContainsKey("Text") ? data.New["Text"] : fact.Text;

@@ -17,7 +17,7 @@ namespace FTM.Data.CommandDescription
         private ONode GetWebLinkOwner(IDbWebLink webLink)
         {
             // výnimka - ak je odkaz pripojený k zdroju, titulok sa vytvorí z citácie s adresou odkazu
-            if ((webLink?.LinkedDataObject as IDbSource) is IDbSource webSource)
+            if (webLink?.LinkedDataObject is IDbSource webSource)
             {
                 // The link's Url goes into the citation data so the title includes the address.
                 var cdToCurrentTitle = DbCitationManager.InitializeCitationDataWithDbSource(new CitationData(), webSource, webLink.Url);

@@ -127,14 +127,14 @@ public static class CommandCreatorHelper
 
     #region FNode
 
-    internal static FNode ToFunctionNode(this Function str, string param1)
+    internal static FNode ToFunctionNode(this Function function, string param1)
     {
-        return new FNode(str, param1.ToConstantNode());
+        return new FNode(function, param1.ToConstantNode());
     }
 
-    internal static FNode ToFunctionNode(this Function str, string param1, string param2)
+    internal static FNode ToFunctionNode(this Function function, string param1, string param2)
     {
-        return new FNode(str, param1.ToConstantNode(), param2.ToConstantNode());
+        return new FNode(function, param1.ToConstantNode(), param2.ToConstantNode());
     }
 
     internal static FNode ToFactTypeFunctionNode(this IFact fact)

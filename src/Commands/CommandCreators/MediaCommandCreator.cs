@@ -165,9 +165,7 @@ namespace FTM.Data.Commands.CommandCreators
                 var media = mediaList.First();
                 CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(media),
                     CommandCreatorHelper.ToTemplateNode("MFD", GetMediaName(media)));
-                // The id is read through IIdentifiable<MediaID> and then converted to int,
-                // matching OwnerId.
-                command.OwnerId = (int)((IIdentifiable<MediaID>)media).ID;
+                command.OwnerId = (int)media.ID;
             }
             else
             {
@@ -231,19 +229,19 @@ namespace FTM.Data.Commands.CommandCreators
             switch (mediaContainer)
             {
                 case IPerson person:
-                    return (CommandOwner.Person, (int)((IIdentifiable<PersonID>)person).ID, person.ToString());
+                    return (CommandOwner.Person, (int)person.ID, person.ToString());
                 case ISource source:
-                    return (CommandOwner.Source, (int)((IIdentifiable<SourceID>)source).ID, source.ToString());
+                    return (CommandOwner.Source, (int)source.ID, source.ToString());
                 case ICitation citation:
-                    return (CommandOwner.Citation, (int)((IIdentifiable<SourceID>)citation).ID, citation.ToString());
+                    return (CommandOwner.Citation, (int)citation.ID, citation.ToString());
                 case IFact fact:
                     // Owner of the fact can be IPerson or IRelationship, based on it determine CommandOwner value and ownerId
                     switch ((fact as IOwned)?.Owner)
                     {
                         case IPerson factOwner:
-                            return (CommandOwner.Person, (int)((IIdentifiable<PersonID>)factOwner).ID, factOwner.ToString());
+                            return (CommandOwner.Person, (int)factOwner.ID, factOwner.ToString());
                         case IRelationship relationshipOwner:
-                            return (CommandOwner.Relationship, (int)((IIdentifiable<RelationshipID>)relationshipOwner).ID, relationshipOwner.ToString());
+                            return (CommandOwner.Relationship, (int)relationshipOwner.ID, relationshipOwner.ToString());
                     }
 
                     // Falls through to the None result below.
@@ -299,7 +297,7 @@ namespace FTM.Data.Commands.CommandCreators
             {
                 var media = mediaList.First();
                 CommandCreatorHelper.SetTitleAndDescription(command, CommandCreatorHelper.ToOwnerNode(media), CommandCreatorHelper.ToTemplateNode("MFR"));
-                command.OwnerId = (int)((IIdentifiable<MediaID>)media).ID;
+                command.OwnerId = (int)media.ID;
             }
             else
             {

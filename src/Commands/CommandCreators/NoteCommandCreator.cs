@@ -20,7 +20,7 @@ namespace FTM.Data.Commands.CommandCreators
         /// </summary>
         /// <typeparam name="T"></typeparam>
         /// <param name="noteOwner">Note owner</param>
-        /// <param name="flag">Note public flag</param>
+        /// <param name="flag">Note private flag</param>
         /// <returns></returns>
         public static INoteCommand Create<T>(INoteItemOwner noteOwner, IDataService dbManager, bool flag) where T : INoteCommand
         {

@@ -31,13 +31,13 @@ namespace FTM.Data.Commands.TapMedia
 
         public override EventsToFire EventsToFireAfterExecute
         {
-            // A cast of zero sets no flags, so no events fire after either direction.
-            get { return (EventsToFire)0; }
+            // No events fire after either direction.
+            get { return EventsToFire.None; }
         }
 
         public override EventsToFire EventsToFireAfterUnexecute
         {
-            get { return (EventsToFire)0; }
+            get { return EventsToFire.None; }
         }
 
         protected override void DoExecute()
