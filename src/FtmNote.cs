@@ -103,7 +103,7 @@ namespace FTM.Data
         bool IEquatable<INote>.Equals(INote other)
         {
             // Two notes are equal when their note IDs match; any other field is ignored.
-            return ((other == null) ? false : (int)((IIdentifiable<NoteID>)this).ID == (int)((IIdentifiable<NoteID>)other).ID);
+            return ((other == null) ? false : (int)((IIdentifiable<NoteID>)this).ID == (int)other.ID);
         }
     }
 }

@@ -109,7 +109,7 @@ namespace FTM.Data
         protected override IList<INote> InnerGetAll()
         {
             // Reads through the provider's NextDB note manager rather than the injected one.
-            return new List<IDbNote>(new List<IDbNote>(_managersProvider.NextDB.DbNoteManager.GetNotes(_container.Record)))
+            return new List<IDbNote>(_managersProvider.NextDB.DbNoteManager.GetNotes(_container.Record))
                 .ConvertAll(dbNote => Inflate((NoteID)dbNote.ID, dbNote));
         }
 

@@ -46,7 +46,7 @@ namespace FTM.Data
         private MyCache<IFact> _factCache;
 
         private const string _factString = "Fact:";
-        private const int FindmypastExternalSource = 5;
+        private const int FindmypastExternalSource = ExternalDataProvider.Findmypast;
         private FtmCitationManager<IDbPerson> _citations;
         private FormatInfo _formatter = PersonFormatInfo.Default;
 
@@ -59,9 +59,7 @@ namespace FTM.Data
         {
             // The provider's FactManager must be an FtmFactManager; any other type makes this cast
             // throw.
-            var ftmFactManager = (FtmFactManager) managersProvider.FactManager;
-
-            _factCache = ftmFactManager.FactCache;
+            _factCache = ((FtmFactManager) managersProvider.FactManager).FactCache;
             _managersProvider = managersProvider;
             // The lambda runs only when Value is first read, so the person ID, media ID and crop
             // it captures are the ones current at that moment. Later calls pass the current crop
@@ -114,7 +112,7 @@ namespace FTM.Data
                 // On an update, the cached fact is evicted when the value at index 1 differs from
                 // this person's ID, or when the value at index 3 differs between old and new
                 // values. Other updates keep the cached object.
-                if((int) e.NewValues[1] != ((IDbDataObject) Record).ID || (int) e.OldValues[3] != (int) e.NewValues[3])
+                if((int) e.NewValues[1] != Record.ID || (int) e.OldValues[3] != (int) e.NewValues[3])
                 {
                     _factCache.Remove(GetFactCacheKey(e.Data.ID));
                 }
@@ -157,7 +155,7 @@ namespace FTM.Data
                                        _FactDetach, _FactGetPreferred, _FactSetPreferred, _GetCount);
         }
 
-        PersonID IIdentifiable<PersonID>.ID => (PersonID)((IDbDataObject)Record).ID;
+        PersonID IIdentifiable<PersonID>.ID => (PersonID)Record.ID;
 
         PersonID IPerson.PID => (PersonID) Record.Guid;
 
@@ -175,7 +173,7 @@ namespace FTM.Data
 
                 // Assigning another person as the name is ignored, and so is assigning this person
                 // as their own name.
-                if(value is IPerson && ((IPerson) value).ID != (PersonID) ((IDbDataObject)Record).ID)
+                if(value is IPerson && ((IPerson) value).ID != (PersonID) Record.ID)
                 {
                     return;
                 }
@@ -183,7 +181,7 @@ namespace FTM.Data
                 // A name fact that is not the current preferred one becomes preferred. A plain
                 // PersonName overwrites the text of the current preferred name fact. Any other
                 // value, including the current name fact itself, changes nothing.
-                if(value is FtmPerson.NameFact fact && ((IDbDataObject)fact.Record).ID != Record.NameFactId)
+                if(value is FtmPerson.NameFact fact && fact.Record.ID != Record.NameFactId)
                 {
                     ((IFactContainer) this).Facts.SetPreferred(FactTypeID.Name, value as IFact);
                 }
@@ -191,7 +189,7 @@ namespace FTM.Data
                 {
                     if(value is PersonName)
                     {
-                        ((IText) ((IFactContainer) this).Facts.GetPreferred(FactTypeID.Name)).Text = ((IText) value).Text;
+                        ((IText) ((IFactContainer) this).Facts.GetPreferred(FactTypeID.Name)).Text = value.Text;
                     }
                 }
             }
@@ -283,9 +281,9 @@ namespace FTM.Data
                 // sex fact as the enum's numeric text, and this throws if that fact is missing.
                 if(Utils.TranslateSex(Record.Sex) != value)
                 {
-                    var table = Record;
+                    var record = Record;
 
-                    if(table == null)
+                    if(record == null)
                     {
                         throw new NullReferenceException("Sex.record is null");
                     }
@@ -306,7 +304,7 @@ namespace FTM.Data
         {
             // The reference number is the person's database ID formatted with the auto RIN
             // pattern.
-            return string.Format(RINFormatInfo.AutoRINPersonFormat, ((IDbDataObject)Record).ID);
+            return string.Format(RINFormatInfo.AutoRINPersonFormat, Record.ID);
         }
 
         #endregion
@@ -463,7 +461,7 @@ namespace FTM.Data
                                           ? "H"
                                           : "E";
 
-                    pref = ((IPerson) this).AddRelationship(role, value);
+                    ((IPerson) this).AddRelationship(role, value);
                 }
                 else // update the preferred spouse
                 {
@@ -528,7 +526,7 @@ namespace FTM.Data
             {
                 // An ID of 0 stores "no preferred parents".
                 Record.PreferredChildRelationshipId = 0;
-                ((IDbDataObject) Record).Save();
+                Record.Save();
             }
             else
             {
@@ -537,7 +535,7 @@ namespace FTM.Data
                     if((RelationshipID) rel.RelationshipId == parents.ID)
                     {
                         Record.PreferredChildRelationship = rel;
-                        ((IDbDataObject) Record).Save();
+                        Record.Save();
                         return;
                     }
                 }
@@ -670,7 +668,7 @@ namespace FTM.Data
             if((RelationshipID) Record.PreferredRelationshipId != id)
             {
                 Record.PreferredRelationshipId = (int) id;
-                ((IDbDataObject) Record).Save();
+                Record.Save();
             }
         }
 
@@ -889,8 +887,8 @@ namespace FTM.Data
 
             // The fact must be linked to this person's row in the person table. An ID that belongs
             // to another person, or to a relationship, returns null.
-            if(dbfact != null && ((IDbDataObject) Record).ID == ((IDbLinkObject) dbfact).LinkId &&
-               ((IDbLinkObject) dbfact).TableId == NextDbUtil.GetTableID(DbPerson.Table.TableName))
+            if(dbfact != null && ((IDbDataObject) Record).ID == dbfact.LinkId &&
+               dbfact.TableId == NextDbUtil.GetTableID(DbPerson.Table.TableName))
             {
                 fact = _Inflate(dbfact);
             }
@@ -930,7 +928,7 @@ namespace FTM.Data
             }
 
             ((FtmFactManager) _managersProvider.FactManager).InitializeDbFactByFactData(dbfact, data);
-            ((IDbDataObject) dbfact).Save();
+            dbfact.Save();
 
             var result = _Inflate(dbfact);
 
@@ -953,8 +951,6 @@ namespace FTM.Data
             {
                 return null;
             }
-
-            var id = fact.ID;
 
             if(fact.Equals(_facts.GetPreferred(fact.Type.ID)))
             {
@@ -1025,8 +1021,6 @@ namespace FTM.Data
                 return null;
             }
 
-            var id = fact.ID;
-
             Record.Remove(((FtmFact) fact).Record);
 
             return fact;
@@ -1084,7 +1078,7 @@ namespace FTM.Data
             // returns false. Only person-linked types return true.
             if((info & FactTypeInfo.LinkedRelationship) > 0)
             {
-                ((IFactContainer) ((IPerson) this).GetPreferredRelationship()).Facts.SetPreferred(factTypeID, fact);
+                ((IPerson) this).GetPreferredRelationship().Facts.SetPreferred(factTypeID, fact);
 
                 return false;
             }
@@ -1332,7 +1326,7 @@ namespace FTM.Data
                                           CommandOperationType.None, null))
                 {
                     Record.PreferredMediaFileCrop = croppedMedia.CropShape;
-                    ((IDbDataObject) Record).SaveWithoutTimeStamp();
+                    Record.SaveWithoutTimeStamp();
                 }
             }
 
@@ -1391,7 +1385,7 @@ namespace FTM.Data
                 if((MediaID) oldId != value)
                 {
                     Record.PreferredMediaFileId = (int) value;
-                    ((IDbDataObject) Record).Save();
+                    Record.Save();
 
                     if(_managersProvider.MediaManager.Get((MediaID) oldId) is IMediaServiceContainer serviceContainer)
                     {
@@ -1414,16 +1408,16 @@ namespace FTM.Data
                 // The preferred address is used only if its "t" text is a valid email. Otherwise
                 // the first valid address among all email facts is used, and null is returned when
                 // there is none.
-                fact = Utils.IsValidMail(((IFormattableEx) fact).ToString("t")) ? fact : null;
+                fact = Utils.IsValidMail(fact.ToString("t")) ? fact : null;
             }
 
             if(fact == null)
             {
                 fact = ((IFactContainer) this).Facts.FindAll(FactTypeID.Email)
-                                              .FirstOrDefault(f => Utils.IsValidMail(((IFormattableEx) f).ToString("t")));
+                                              .FirstOrDefault(f => Utils.IsValidMail(f.ToString("t")));
             }
 
-            return fact == null ? null : ((IFormattableEx) fact).ToString("t");
+            return fact == null ? null : fact.ToString("t");
         }
 
         public string[] GetEmailFacts()
@@ -1435,18 +1429,18 @@ namespace FTM.Data
             {
                 // An invalid preferred address is left out of the list, but the other addresses
                 // are still collected.
-                preferred = Utils.IsValidMail(((IFormattableEx) preferred).ToString("t")) ? preferred : null;
+                preferred = Utils.IsValidMail(preferred.ToString("t")) ? preferred : null;
 
                 if(preferred != null)
                 {
-                    emails.Add(((IFormattableEx) preferred).ToString("t"));
+                    emails.Add(preferred.ToString("t"));
                 }
 
                 // The filter runs on the "t" text, so the returned strings are exactly the ones
                 // that were checked.
                 var others = ((IFactContainer) this).Facts.FindAll(FactTypeID.Email)
                                                     .Where(f => !f.IsPreferred)
-                                                    .Select(f => ((IFormattableEx) f).ToString("t"))
+                                                    .Select(f => f.ToString("t"))
                                                     .Where(x => Utils.IsValidMail(x));
 
                 if(others != null)
@@ -1465,16 +1459,16 @@ namespace FTM.Data
 
             if(preferred != null)
             {
-                preferred = !Utils.IsValidMail(((IFormattableEx) preferred).ToString("t")) ? preferred : null;
+                preferred = !Utils.IsValidMail(preferred.ToString("t")) ? preferred : null;
 
                 if(preferred != null)
                 {
-                    emails.Add(((IFormattableEx) preferred).ToString("t"));
+                    emails.Add(preferred.ToString("t"));
                 }
 
                 var others = ((IFactContainer) this).Facts.FindAll(FactTypeID.Email)
                                                     .Where(f => !f.IsPreferred)
-                                                    .Select(f => ((IFormattableEx) f).ToString("t"))
+                                                    .Select(f => f.ToString("t"))
                                                     .Where(x => !Utils.IsValidMail(x));
 
                 if(others != null)
@@ -1498,7 +1492,7 @@ namespace FTM.Data
 
             if(preferred != null)
             {
-                var text = ((IFormattableEx) preferred).ToString("t");
+                var text = preferred.ToString("t");
 
                 // Blank or whitespace-only phone texts are skipped.
                 if(!string.IsNullOrWhiteSpace(text))
@@ -1508,7 +1502,7 @@ namespace FTM.Data
 
                 var others = ((IFactContainer) this).Facts.FindAll(FactTypeID.Phone)
                                                     .Where(f => !f.IsPreferred)
-                                                    .Select(f => ((IFormattableEx) f).ToString("t"))
+                                                    .Select(f => f.ToString("t"))
                                                     .Where(x => !string.IsNullOrWhiteSpace(x));
 
                 if(others != null)
@@ -1785,23 +1779,23 @@ namespace FTM.Data
                         // female is swapped into Person2 on the same terms. For example, a person
                         // in Person2 who becomes male, with a female partner in Person1, ends up
                         // in Person1.
-                        foreach(var personInGroup in _dbPerson.Relationships)
+                        foreach(var dbRelationship in _dbPerson.Relationships)
                         {
-                            var p1 = personInGroup.Person1ID == 0 ? null : ManagersProvider.NextDB.DbPersonManager.Get(personInGroup.Person1ID);
-                            var p2 = personInGroup.Person2ID == 0 ? null : ManagersProvider.NextDB.DbPersonManager.Get(personInGroup.Person2ID);
+                            var p1 = dbRelationship.Person1ID == 0 ? null : ManagersProvider.NextDB.DbPersonManager.Get(dbRelationship.Person1ID);
+                            var p2 = dbRelationship.Person2ID == 0 ? null : ManagersProvider.NextDB.DbPersonManager.Get(dbRelationship.Person2ID);
 
                             // A slot whose ID is 0 has no person loaded, so p1 or p2 is null, and
                             // that counts as "not already that sex": the swap goes ahead.
-                            if((newSex == Sex.Male && _dbPerson.ID != personInGroup.Person1ID && (p1 == null || Utils.TranslateSex(p1.Sex) != Sex.Male)) ||
+                            if((newSex == Sex.Male && _dbPerson.ID != dbRelationship.Person1ID && (p1 == null || Utils.TranslateSex(p1.Sex) != Sex.Male)) ||
                                // if any of the spouse already have a sex = male, do not switch the preferred spouse
-                               (newSex == Sex.Female && _dbPerson.ID != personInGroup.Person2ID && (p2 == null || Utils.TranslateSex(p2.Sex) != Sex.Female)))
+                               (newSex == Sex.Female && _dbPerson.ID != dbRelationship.Person2ID && (p2 == null || Utils.TranslateSex(p2.Sex) != Sex.Female)))
                             {
                                 // if any of the spouse already have a sex = female, do not switch the preferred spouse
-                                var tmp = personInGroup.Person1ID;
+                                var tmp = dbRelationship.Person1ID;
 
-                                personInGroup.Person1ID = personInGroup.Person2ID;
-                                personInGroup.Person2ID = tmp;
-                                personInGroup.Save();
+                                dbRelationship.Person1ID = dbRelationship.Person2ID;
+                                dbRelationship.Person2ID = tmp;
+                                dbRelationship.Save();
                             }
                         }
                     }
@@ -1858,9 +1852,7 @@ namespace FTM.Data
                         return base.Date;
                     }
 
-                    var date = _dbPerson.BirthDate.DecodeDate();
-
-                    return date;
+                    return _dbPerson.BirthDate.DecodeDate();
                 }
                 set
                 {
@@ -1951,9 +1943,7 @@ namespace FTM.Data
                         return base.Date;
                     }
 
-                    var date = _dbPerson.DeathDate.DecodeDate();
-
-                    return date;
+                    return _dbPerson.DeathDate.DecodeDate();
                 }
                 set
                 {
@@ -2043,9 +2033,7 @@ namespace FTM.Data
                         return base.Date;
                     }
 
-                    var date = _dbPerson.MarriageDate.DecodeDate();
-
-                    return date;
+                    return _dbPerson.MarriageDate.DecodeDate();
                 }
                 set
                 {
@@ -2194,9 +2182,9 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedStoriesMedia(MediaSortedListOptions opt, int folderId)
             {
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
-                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
+                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter mediaFilter, true);
 
-                return _dbMediaFileManager.GetSortedStoriesMedia(sortOrder, _container.Record, true, photoFilter, folderSettings)
+                return _dbMediaFileManager.GetSortedStoriesMedia(sortOrder, _container.Record, true, mediaFilter, folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmMediaSortedList>(t => new FtmMediaSortedList(t.Result, InflateImpl), TaskContinuationOptions.OnlyOnRanToCompletion);
             }
@@ -2207,9 +2195,9 @@ namespace FTM.Data
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
                 // Albums are read with the folders-only options for folder 0, under the tag named
                 // by GlobalStrings.All.
-                FolderSettings? folderSettings = MediaSortedListOptions.FoldersOnly.Read(0,out MediaFileFilter photoFilter, false);
+                FolderSettings? folderSettings = MediaSortedListOptions.FoldersOnly.Read(0,out MediaFileFilter mediaFilter, false);
 
-                return _dbMediaFileManager.GetSortedMediaWithTagAndLinkedToObject(sortOrder, allTag, _container.Record, photoFilter,
+                return _dbMediaFileManager.GetSortedMediaWithTagAndLinkedToObject(sortOrder, allTag, _container.Record, mediaFilter,
                                                                                   true, folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmAlbumSortedList>(t => new FtmAlbumSortedList(t.Result, InflateImpl),
@@ -2220,9 +2208,9 @@ namespace FTM.Data
             {
                 IDbTag category = _managersProvider.NextDB.DbTagManager.GetTag(categoryName, NextDbUtil.MediaFile);
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
-                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
+                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter mediaFilter, true);
 
-                return _dbMediaFileManager.GetSortedMediaWithTagAndLinkedToObject(sortOrder, category, _container.Record, photoFilter, true,
+                return _dbMediaFileManager.GetSortedMediaWithTagAndLinkedToObject(sortOrder, category, _container.Record, mediaFilter, true,
                                                                                   folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmMediaSortedList>(t => new FtmMediaSortedList(t.Result, InflateImpl),
@@ -2232,11 +2220,11 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedUncategorizedMedia(MediaSortedListOptions opt, int folderId)
             {
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
-                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
+                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter mediaFilter, true);
 
                 // This query takes no container record, so its results are not limited to this
                 // person.
-                return _dbMediaFileManager.GetSortedUncategorizedMedia(sortOrder, true, photoFilter, folderSettings)
+                return _dbMediaFileManager.GetSortedUncategorizedMedia(sortOrder, true, mediaFilter, folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmMediaSortedList>(t => new FtmMediaSortedList(t.Result, InflateImpl), TaskContinuationOptions.OnlyOnRanToCompletion);
             }
@@ -2244,10 +2232,10 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedUnlinkedPersonMedia(MediaSortedListOptions opt, int folderId)
             {
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
-                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
+                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter mediaFilter, true);
 
                 // Like the uncategorized query, this one is not limited to this person.
-                return _dbMediaFileManager.GetSortedUnlinkedPersonMedia(sortOrder, true, photoFilter, folderSettings)
+                return _dbMediaFileManager.GetSortedUnlinkedPersonMedia(sortOrder, true, mediaFilter, folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmMediaSortedList>(t => new FtmMediaSortedList(t.Result, InflateImpl), TaskContinuationOptions.OnlyOnRanToCompletion);
             }
@@ -2255,9 +2243,9 @@ namespace FTM.Data
             public Task<IFtmMediaSortedList> GetSortedUnlinkedMasterSourceMedia(MediaSortedListOptions opt, int folderId)
             {
                 MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? MediaFileSortOrder.Caption : MediaFileSortOrder.DateTaken;
-                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter photoFilter, true);
+                FolderSettings? folderSettings = opt.Read(folderId,out MediaFileFilter mediaFilter, true);
 
-                return _dbMediaFileManager.GetSortedUnlinkedMasterSourceMedia(sortOrder, true, photoFilter, folderSettings)
+                return _dbMediaFileManager.GetSortedUnlinkedMasterSourceMedia(sortOrder, true, mediaFilter, folderSettings)
                                           .IgnoreExceptions()
                                           .ContinueWith<IFtmMediaSortedList>(t => new FtmMediaSortedList(t.Result, InflateImpl), TaskContinuationOptions.OnlyOnRanToCompletion);
             }
@@ -2354,7 +2342,6 @@ namespace FTM.Data
                     return null;
                 }
 
-                var id = item.ID;
                 var dbObj = ((FtmWebLink)item).Record;
                 var r = new WebLinkData();
 
@@ -2448,7 +2435,6 @@ namespace FTM.Data
                     return null;
                 }
 
-                var id = item.ID;
                 var dbTask = ((FtmTask) item).Record;
                 var r = new TaskData();
 
@@ -2516,9 +2502,9 @@ namespace FTM.Data
             {
                 // The list holds the person's own source links first, followed by the citations of
                 // each relationship in database order.
-                var code = new List<IDbSourceLink>(_container.Record.AssociatedSourceLinks).ConvertAll(
+                var ownCitations = new List<IDbSourceLink>(_container.Record.AssociatedSourceLinks).ConvertAll(
                     dbSourceLink => Inflate((SourceID) dbSourceLink.ID, dbSourceLink)).AsReadOnly();
-                var all = new List<ICitation>(code);
+                var all = new List<ICitation>(ownCitations);
 
                 foreach(var rel in (_container as IPerson).GetRelationships(false))
                 {
@@ -2561,13 +2547,13 @@ namespace FTM.Data
                 var factId = (FactID)dbsl.AssociatedFactID;
                 // The fact a citation points to is looked up on the person first, then on each
                 // relationship. If it is found nowhere, the citation is built with a null fact.
-                var fact = ((IFactContainer)((IPerson)_container)).Facts.Get(factId);
+                var fact = ((IPerson)_container).Facts.Get(factId);
 
                 if(fact == null)
                 {
                     foreach(var rel in (_container as IPerson).GetRelationships(false))
                     {
-                        fact = ((IFactContainer)rel).Facts.Get(factId);
+                        fact = rel.Facts.Get(factId);
                         if(fact != null)
                         {
                             break;

@@ -67,7 +67,7 @@ namespace FTM.Data
 
         if(_listSortedBySequence != null)
         {
-          ((IDisposable)_listSortedBySequence).Dispose();
+          _listSortedBySequence.Dispose();
           _listSortedBySequence = null;
         }
       }
@@ -92,13 +92,13 @@ namespace FTM.Data
       // decrement and re-added with 1. Element 27 of both value arrays is read as the surname.
       if (e.OldValues != null)
       {
-        var oldSurname = ((object[])e.OldValues)[27]?.ToString();
+        var oldSurname = e.OldValues[NextDbPersonMetaData.FamilyName]?.ToString();
         _DecrementSurnameCount(oldSurname);
       }
 
       if(e.NewValues != null)
       {
-        var newSurname = ((object[])e.NewValues)[27]?.ToString();
+        var newSurname = e.NewValues[NextDbPersonMetaData.FamilyName]?.ToString();
 
         UpdatePerson((PersonID)e.Data.ID);
         _IncrementSurnameCount(newSurname);
@@ -120,7 +120,7 @@ namespace FTM.Data
       // null, which never equals ownerTableID, so such an event is ignored.
       try
       {
-        ltId = IntegralUnboxing.ToNInt32(((object[])e.OldValues)?[2]);
+        ltId = IntegralUnboxing.ToNInt32(e.OldValues?[2]);
       }
       catch
       {
@@ -138,19 +138,19 @@ namespace FTM.Data
 
       if (e.OldValues != null)
       {
-        int? ggId = default(int?);
+        int? oldLinkId = default(int?);
 
         try
         {
           // OldValues[1] is read as the owning link id. If it can't be read, 0 is passed to Get
           // below.
-          ggId = IntegralUnboxing.ToNInt32(((object[])e.OldValues)?[1]);
+          oldLinkId = IntegralUnboxing.ToNInt32(e.OldValues?[1]);
         }
         catch
         {
         }
 
-        linkID = ggId ?? 0;
+        linkID = oldLinkId ?? 0;
       }
       else
       {
@@ -160,11 +160,11 @@ namespace FTM.Data
       if (Get(linkID) is FtmPerson person)
         person.DB_FactSaved(sender, e);
 
-      // Only preferred facts of types 46 and 47 reach UpdatePerson, and they use the fact's
+      // Only preferred also-known-as and nickname facts reach UpdatePerson, and they use the fact's
       // current LinkId.
       if (fact.IsPreferred)
       {
-        if (fact.FactTypeId == 46 || fact.FactTypeId == 47)
+        if (fact.FactTypeId == CoreFactTypeId.AlsoKnownAs || fact.FactTypeId == CoreFactTypeId.Nickname)
         {
           UpdatePerson((PersonID)fact.LinkId);
         }
@@ -216,10 +216,8 @@ namespace FTM.Data
     [System.Obsolete("XYZ.DV: Should be removed")]
     protected override IList<IPerson> InnerGetAll()
     {
-      List<IPerson> list = null;
-      list = DbManager.GetAll().ToList()
+      return DbManager.GetAll().ToList()
         .ConvertAll<IPerson>(dbPerson => Inflate(dbPerson.ID, dbPerson));
-      return list;
     }
 
     protected override IPerson InnerInflate(int id, object dbObj)
@@ -305,8 +303,8 @@ namespace FTM.Data
           if (person != null)
           {
             // We want to add NAME and SEX facts
-            var nameFactType = _managersProvider.FactTypeManager.Get((FactTypeID)1);
-            var sexFactType = _managersProvider.FactTypeManager.Get((FactTypeID)48);
+            var nameFactType = _managersProvider.FactTypeManager.Get(FactTypeID.Name);
+            var sexFactType = _managersProvider.FactTypeManager.Get(FactTypeID.Sex);
 
             if(nameFactType != null && sexFactType != null)
             {
@@ -362,7 +360,7 @@ namespace FTM.Data
 
       // The default formatter's cache is flushed after the removal only when bit value 4 is set in
       // its options.
-      if (((int)PersonFormatInfo.Default.Options & 4) > 0)
+      if ((PersonFormatInfo.Default.Options & PersonFormatInfo.FormatOptions.UseMarriedName) != 0)
       {
         PersonFormatInfo.Default.FlushCache();
       }
@@ -385,7 +383,7 @@ namespace FTM.Data
         // Children are sorted with the date comparer on fact type 2. The first child for whom
         // IsAncestor holds against the home person wins; otherwise the first in sort order does.
         // The home person must resolve when there are children.
-        children.Sort(new ChildDateComparer((FactTypeID)2));
+        children.Sort(new ChildDateComparer(FactTypeID.Birth));
 
         IChild nkChild = children[0];
 
@@ -412,7 +410,7 @@ namespace FTM.Data
       if (hpID != id)
         return hpID;
 
-      return (PersonID)0;
+      return PersonID.None;
     }
 
     /// <summary>
@@ -462,8 +460,8 @@ namespace FTM.Data
     {
       // Get an average lifespan for a person.
       // This is a calculated value as we don't care if the person is still living.
-      double d1 = 0;
-      double d2 = 0;
+      double lifespanCount = 0;
+      double totalLifespanDays = 0;
 
       _mostRecentPerson = null;
       _earliestPerson = null;
@@ -511,14 +509,14 @@ namespace FTM.Data
           var age = new Age((SDNDate)birthDate, (SDNDate)deathDate, false);
           if (age.InDays > 0)
           {
-            d1++;
-            d2 += (double)age.InDays;
+            lifespanCount++;
+            totalLifespanDays += (double)age.InDays;
           }
         }
       }
       // Days are averaged and turned into 365-day years. For example, spans of 36500 and 18250
       // days give 54750 / 365 / 2 = 75.
-      return d2 / 365 / d1;
+      return totalLifespanDays / 365 / lifespanCount;
     }
 
     /// <summary>
@@ -527,7 +525,7 @@ namespace FTM.Data
     /// </summary>
     void ICaching.FlushCache(FlushOption option)
     {
-      if (((int)option & 1) > 0)
+      if ((option & FlushOption.Objects) != 0)
       {
         if (_surnames != null)
         {
@@ -651,7 +649,7 @@ namespace FTM.Data
     public PersonList GetSorted_Old()
     {
       var personIDs = DbManager.GetAllIDs();
-      IComparer<PersonID> c = new PersonIDComparer(Get, new CachableComparer<IPerson>(new PersonComparer(@"R"), new PersonDateComparer((FactTypeID)2)));
+      IComparer<PersonID> c = new PersonIDComparer(Get, new CachableComparer<IPerson>(new PersonComparer(@"R"), new PersonDateComparer(FactTypeID.Birth)));
       return new PersonList(personIDs.ToList().ConvertAll(id => (PersonID)id), c);
     }
 

@@ -90,10 +90,10 @@ namespace FTM.Data
                 // OldValues and NewValues are object arrays: [0] is the place Id and [1] is the
                 // encoded name. The old lookup is removed before the new one is added, so a
                 // renamed place moves to its new name and code.
-                int id = (int)((object[])e.OldValues)[0];
+                int id = (int)e.OldValues[0];
                 DeletePlace((PlaceID)id);
 
-                string en = (string)((object[])e.OldValues)[1] ?? string.Empty; //is actually encoded place name
+                string en = (string)e.OldValues[1] ?? string.Empty; //is actually encoded place name
                 if (!string.IsNullOrEmpty(en))
                 {
                     PlaceName name = en.DecodePlaceName();
@@ -108,7 +108,7 @@ namespace FTM.Data
             {
                 AddPlace((PlaceID)e.Data.ID);
 
-                string en = (string)((object[])e.NewValues)[1] ?? string.Empty; //is actually encoded place name
+                string en = (string)e.NewValues[1] ?? string.Empty; //is actually encoded place name
                 if (!string.IsNullOrEmpty(en))
                 {
                     PlaceName name = en.DecodePlaceName();
@@ -124,8 +124,7 @@ namespace FTM.Data
                 string key = Cache != null ? GetCacheKey((PlaceID)e.Data.ID) : null;
                 if (key != null)
                 {
-                    IDisposable disposable = Cache.Remove(key) as IDisposable;
-                    disposable?.Dispose();
+                    (Cache.Remove(key) as IDisposable)?.Dispose();
                 }
             }
         }
@@ -211,11 +210,11 @@ namespace FTM.Data
 
         public override IList<object> GetReferences(IPlace place, bool includeChildren = false)
         {
-            var refspor = new List<object>(GetReferences(place));
+            var references = new List<object>(GetReferences(place));
             if (includeChildren)
                 foreach (var ch in GetChildren(place))
-                    refspor.AddRange(GetReferences(ch, true));
-            return refspor;
+                    references.AddRange(GetReferences(ch, true));
+            return references;
         }
 
         IEnumerable<object> GetReferences(IPlace place)
@@ -664,22 +663,18 @@ namespace FTM.Data
         public IEnumerable<FamilyShowObjectData> GetPlaceDataForPlaceUsageReport(IEnumerable<int> personIds)
         {
             //Get Data From DB
-            var dbObj = (_dbPlaceManager as IDbPlaceManagerForReports);
-
-            return dbObj?.GetPlaceDataForPlaceUsageReport(personIds); ;
+            return (_dbPlaceManager as IDbPlaceManagerForReports)?.GetPlaceDataForPlaceUsageReport(personIds);
         }
 
         //get lookup of all full place names
         public ILookup<string, PlaceName> GetAllFullPlaceNames()
         {
-            var extender = (_dbPlaceManager as IExtendedDbPlaceManager)?.GetAllPlaceNames();
+            var rawPlaceNames = (_dbPlaceManager as IExtendedDbPlaceManager)?.GetAllPlaceNames();
 
             //Get the placenames
-            var allplaceNames = extender.AsParallel().Where(rawPlaceName => !string.IsNullOrEmpty(rawPlaceName))
+            return rawPlaceNames.AsParallel().Where(rawPlaceName => !string.IsNullOrEmpty(rawPlaceName))
                 .Select(rowPlaceName => FtmPlace.GetPlaceNameByRowName(rowPlaceName))
                 .ToLookup(placeName => placeName.ToString("FN"), placeName => placeName);
-
-            return allplaceNames;
         }
     }
 }

@@ -100,7 +100,7 @@ namespace FTM.Data
                 return false;
             }
 
-            return ID == (int)(((IIdentifiable<PublicationID>)other).ID);
+            return ID == (int)other.ID;
         }
 
         #endregion

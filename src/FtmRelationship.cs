@@ -298,9 +298,9 @@ namespace FTM.Data
 
             private IEnumerable<IFact> Facts => ((IFactContainer)_container).Facts.GetAll();
 
-            protected override int GetCount() => Facts.Sum(fact => ((ICitationContainer)fact).Citations.Count);
+            protected override int GetCount() => Facts.Sum(fact => fact.Citations.Count);
 
-            protected override IList<ICitation> InnerGetAll() => Facts.SelectMany(fact => ((ICitationContainer)fact).Citations.GetAll()).ToList();
+            protected override IList<ICitation> InnerGetAll() => Facts.SelectMany(fact => fact.Citations.GetAll()).ToList();
 
             protected override ICitation InnerGet(SourceID id) => Find(citation => citation.ID == id);
 

@@ -107,7 +107,7 @@ public class FtmRelationshipManager : RelationshipManager, IFtmRelationshipManag
     /// <summary>
     /// Counts records in the database, not cached wrappers.
     /// </summary>
-    public override int Count => (int)DbManager.RelationshipProvider.GetCount(false);
+    public override int Count => DbManager.RelationshipProvider.GetCount(false);
 
     [Obsolete("JALTALOR.ST: Should be removed")]
     protected override IList<IRelationship> InnerGetAll()
@@ -145,8 +145,8 @@ public class FtmRelationshipManager : RelationshipManager, IFtmRelationshipManag
 
         // The record gets these fixed values and is saved before it is wrapped and linked to its
         // people.
-        dbRelationship.Nature = 7;
-        dbRelationship.Status = 1;
+        dbRelationship.Nature = (int)RelationshipNature.Spouse;
+        dbRelationship.Status = (int)RelationshipStatus.MarriedNoDivorce;
         dbRelationship.Save();
         FtmRelationship ftmRelationship = (FtmRelationship)Inflate(dbRelationship.ID, dbRelationship);
         // Each person is linked only after the record exists, so neither holds an unsaved
@@ -239,8 +239,7 @@ public class FtmRelationshipManager : RelationshipManager, IFtmRelationshipManag
         Dictionary<int, IEnumerable<IRelationship>> dictionary = new Dictionary<int, IEnumerable<IRelationship>>();
         foreach (KeyValuePair<int, IEnumerable<IDbRelationship>> peopleRelationship in _dbRelationManager.GetPeopleRelationships(lookupPersonsIDs))
         {
-            List<IRelationship> value = peopleRelationship.Value.Select(InflateImpl).ToList();
-            dictionary.Add(peopleRelationship.Key, value);
+            dictionary.Add(peopleRelationship.Key, peopleRelationship.Value.Select(InflateImpl).ToList());
         }
 
         return dictionary;

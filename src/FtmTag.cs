@@ -11,9 +11,9 @@ internal class FtmTag : BaseManaged23<IDbTag>, ITag, IIdentifiable<TagID>
     private IManagersProvider _managersProvider;
 
     /// <summary>
-    /// The record ID is narrowed to int before it becomes a TagID.
+    /// The record ID becomes the TagID.
     /// </summary>
-    TagID IIdentifiable<TagID>.ID => (TagID)(int)base.Record.ID;
+    TagID IIdentifiable<TagID>.ID => (TagID)base.Record.ID;
 
     string ITag.Name
     {

@@ -64,8 +64,7 @@ namespace FTM.Data
                 {
                     // The evicted cached tag is disposed here; entries that are not IDisposable
                     // are just dropped.
-                    var disposableItem = Cache.Remove(key) as IDisposable;
-                    disposableItem?.Dispose();
+                    (Cache.Remove(key) as IDisposable)?.Dispose();
                 }
             }
         }
@@ -121,8 +120,6 @@ namespace FTM.Data
 
             if (dbTag != null)
             {
-                BaseManaged23 <DBT> container;
-                _container.TryGetTarget(out container);
                 t = Inflate(dbTag.ID, dbTag);
             }
             
@@ -140,7 +137,7 @@ namespace FTM.Data
             ITaggable taggable = _container.TryGetTarget(out container) ? container as ITaggable : null;
             // Tag names are unique per container, so a duplicate name throws instead of adding a
             // second tag. The check is skipped if the container was collected or is not ITaggable.
-            if (taggable != null && ((Manager2<TagID, ITag, Tag>)taggable.Tags).Find(t => t.Name == item.Name) != null)
+            if (taggable != null && taggable.Tags.Find(t => t.Name == item.Name) != null)
             {
                 throw new InvalidOperationException("Container already has a tag with this name");
             }
@@ -166,7 +163,7 @@ namespace FTM.Data
             if (_container.TryGetTarget(out container))
             {
                 // Only a tag currently on the container is detached; any other tag gives null.
-                if (((Manager2<TagID, ITag, Tag>)(container as ITaggable).Tags).Find(t => t.ID == item.ID) != null)
+                if ((container as ITaggable).Tags.Find(t => t.ID == item.ID) != null)
                 {
                     IDbTag removedTag = ((FtmTag)item).Record;
                     _dbTagLinkManager.DetachTag(container.Record, removedTag);

@@ -137,8 +137,7 @@ namespace FTM.Data
                 var dbSource = _dbMasterSourceManager.CreateMasterSource(data?.Title);
                 _dbMasterSourceManager.InitializeDbMasterSourceWithMasterSourceData(dbSource, data);
 
-                var ms = Inflate(dbSource.ID, dbSource);
-                return ms;
+                return Inflate(dbSource.ID, dbSource);
             }
 
 
@@ -156,7 +155,6 @@ namespace FTM.Data
                 }
 
                 var dbSource = ((FtmMasterSource)item).Record;
-                var id = item.ID;
 
                 var ret = new MasterSourceData();
                 DbMasterSourceManager.InitializeMasterSourceDataWithDbMasterSource(
@@ -200,14 +198,14 @@ namespace FTM.Data
 
             protected override IMasterSource InnerGet(SourceID id)
             {
-                var dbChildObj = _dbMasterSourceManager.Get(id);
+                var dbMasterSource = _dbMasterSourceManager.Get(id);
 
-                if (dbChildObj == null)
+                if (dbMasterSource == null)
                 {
                     return null;
                 }
 
-                return Inflate(dbChildObj.ID, dbChildObj);
+                return Inflate(dbMasterSource.ID, dbMasterSource);
             }
 
 
@@ -368,8 +366,7 @@ namespace FTM.Data
 
                 var dbMedia = _dbMediaFileManager.CreateMediaFile(mediaData);
 
-                var ret = Inflate(dbMedia.ID, dbMedia);
-                return ret;
+                return Inflate(dbMedia.ID, dbMedia);
 
             }
 
@@ -387,14 +384,14 @@ namespace FTM.Data
                     return null;
                 }
 
-                var o = (FtmMedia)media;
+                var ftmMedia = (FtmMedia)media;
 
                 var ret = new MediaData();
-                DbMediaFileManager.InitializeMediaDataWithDbMedia(ret, o.Record);
+                DbMediaFileManager.InitializeMediaDataWithDbMedia(ret, ftmMedia.Record);
 
                 media.Backuper?.DeleteBackup(false);
 
-                _dbMediaFileManager.RemoveObject(o.Record);
+                _dbMediaFileManager.RemoveObject(ftmMedia.Record);
 
                 return ret;
             }
@@ -405,9 +402,8 @@ namespace FTM.Data
                 // Returned in database order. Unlike master sources, media are not sorted here.
                 var dbObjList = _dbMediaFileManager.NextDB.DbMediaFileManager.GetAll();
 
-                var ret = new List<IDbMediaFile>(dbObjList)
+                return new List<IDbMediaFile>(dbObjList)
                     .ConvertAll(dbMedia => Inflate(dbMedia.ID, dbMedia));
-                return ret;
             }
 
             /// <summary>

@@ -93,10 +93,10 @@ namespace FTM.Data
 
             if (!fileOnly)
             {
-                var x = _manager?.GetByMediaFileId(OriginalFileId);
-                if (x != null)
+                var originalRecord = _manager?.GetByMediaFileId(OriginalFileId);
+                if (originalRecord != null)
                 {
-                    x.Remove();
+                    originalRecord.Remove();
                 }
             }
         }

@@ -28,7 +28,7 @@ namespace FTM.Data
 		{
             // Options of 0 give None. ImagesOnly gives ImageOnly, or None with IncludeTapFiles.
             // Without ImagesOnly, IncludeTapFiles gives Files and otherwise ImageAndFiles.
-            filter = opt == 0 ? FTM.Shared.MediaFileFilter.None : opt.HasFlag(MediaSortedListOptions.ImagesOnly) ?
+            filter = opt == MediaSortedListOptions.None ? FTM.Shared.MediaFileFilter.None : opt.HasFlag(MediaSortedListOptions.ImagesOnly) ?
 				opt.HasFlag(MediaSortedListOptions.IncludeTapFiles) ? FTM.Shared.MediaFileFilter.None : FTM.Shared.MediaFileFilter.ImageOnly :
 				opt.HasFlag(MediaSortedListOptions.IncludeTapFiles) ? FTM.Shared.MediaFileFilter.Files : FTM.Shared.MediaFileFilter.ImageAndFiles;
  

@@ -23,8 +23,7 @@ namespace FTM.Data
             {
                 foreach (var fact in factsPair.Value)
                 {
-                    var disposable = fact as IDisposable;
-                    disposable?.Dispose();
+                    (fact as IDisposable)?.Dispose();
                 }
             }
         }

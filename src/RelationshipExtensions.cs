@@ -99,14 +99,14 @@ namespace FTM.Data
 
                     if (!HasAttachments(union) && !HasSiblings(union) && (union.Primary == null || union.Secondary == null))
                     {
-                        IPerson primary = union.Primary == null ? union.Secondary : union.Primary;
-                        if ((primary) != null)
+                        IPerson remaining = union.Primary == null ? union.Secondary : union.Primary;
+                        if ((remaining) != null)
                         {
                             // "H" when the remaining partner is the primary one, otherwise "W".
-                            string roleOfSpouse = primary.Equals(union.Primary) ? "H" : "W";
-                            if (ID.Get(primary.GetPreferredRelationship()) == union.ID)
+                            string roleOfSpouse = remaining.Equals(union.Primary) ? "H" : "W";
+                            if (ID.Get(remaining.GetPreferredRelationship()) == union.ID)
                             {
-                                primary.SetPreferredRelationship(FindNewPreferredSpouse(primary, union.ID));
+                                remaining.SetPreferredRelationship(FindNewPreferredSpouse(remaining, union.ID));
                             }
                             manager.Kinship.DetachSpouse(roleOfSpouse, union);
                         }

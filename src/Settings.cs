@@ -395,10 +395,10 @@ namespace FTM.Data
                     {
                         // IDs with no matching person are dropped silently, so the list can be
                         // shorter than the stored text.
-                        var personPID = _dataManager.People.Get((PersonID)personMRU);
-                        if (personPID != null)
+                        var person = _dataManager.People.Get((PersonID)personMRU);
+                        if (person != null)
                         {
-                            _personsMruList.Add(personPID);
+                            _personsMruList.Add(person);
                         }
                     }
                 }
