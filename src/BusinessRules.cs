@@ -35,9 +35,8 @@ namespace FTM.Data
             CitationData data = new CitationData(citation);
             using (DefaultCommandOwnerTitleScope.OpenCitationScope(data, citation.Master, true))
             {
-                // If Create gives nothing castable to ICitation, null is returned and no media or
-                // notes are copied.
-                ICitation result = container.Citations.Create(data) as ICitation;
+                // If Create returns null, null is returned and no media or notes are copied.
+                ICitation result = container.Citations.Create(data);
 
                 // link the media and copy the notes from the original
                 if (result != null)
@@ -461,7 +460,7 @@ namespace FTM.Data
                 // are no parents; otherwise the clone is returned unchanged.
                 if (result.Parents == null)
                 {
-                    result.Union = (IRelationship)dataManager.Relationships.Create(new RelationshipData());
+                    result.Union = dataManager.Relationships.Create(new RelationshipData());
                     result = AttachSpouse(result, result.FocusPerson, KinshipRole.Genderize("E", result.FocusPerson.Sex), dataManager);
                 }
 
@@ -545,7 +544,7 @@ namespace FTM.Data
                           (role.Equals("M") && family.Parents.Secondary != null))) ||
                         family.Parents == null || alreadyChild)
                     {
-                        result.Parents = (IRelationship)dataManager.Relationships.Create(new RelationshipData());
+                        result.Parents = dataManager.Relationships.Create(new RelationshipData());
 
                         result.Parents.AddChild(family.FocusPerson);
 
@@ -589,7 +588,7 @@ namespace FTM.Data
                 // family.
                 if (result.Union == null)
                 {
-                    result.Union = (IRelationship)dataManager.Relationships.Create(new RelationshipData());
+                    result.Union = dataManager.Relationships.Create(new RelationshipData());
 
                     if (result.FocusPerson != null)
                     {
@@ -639,7 +638,7 @@ namespace FTM.Data
                 }
                 if (result.Union == null)
                 {
-                    result.Union = (IRelationship)dataManager.Relationships.Create(new RelationshipData());
+                    result.Union = dataManager.Relationships.Create(new RelationshipData());
 
                     if (result.Union != null)
                     {
@@ -708,21 +707,21 @@ namespace FTM.Data
                     {
                         foreach (MediaData mediaData in dataList)
                         {
-                            IMedia interfaceActive = mediaContainer.Media.Create(mediaData) as IMedia;
+                            IMedia createdMedia = mediaContainer.Media.Create(mediaData);
 
                             if (categoryList != null && categoryList.Count > 0)
                             {
                                 foreach (string categoryItem in categoryList)
                                 {
                                     // Categories already on the item are not added twice.
-                                    if (!interfaceActive.Categories.Contains(categoryItem))
+                                    if (!createdMedia.Categories.Contains(categoryItem))
                                     {
-                                        interfaceActive.Categories.Add(categoryItem);
+                                        createdMedia.Categories.Add(categoryItem);
                                     }
                                 }
                             }
 
-                            result.Add(interfaceActive);
+                            result.Add(createdMedia);
                         }
 
                         transaction.Complete();

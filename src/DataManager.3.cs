@@ -512,7 +512,7 @@ namespace FTM.Data
         Predicate<MyFamily.Shared.Interfaces.IMasterSource> MyFamily.Shared.Interfaces.IDataService.FilterMasterSource_ByMedia(MyFamily.Shared.Interfaces.MediaID id, bool deep)
 		{
 			CheckDisposed();
-            if ((int)id == (int)MyFamily.Shared.Interfaces.SourceID.None)
+            if ((int)id == (int)MyFamily.Shared.Interfaces.MediaID.None)
 			{
 				// With deep set, media attached to the source's citations also count, not only
 				// media on the master source itself.
@@ -534,7 +534,7 @@ namespace FTM.Data
 				};
 			}
 
-            if ((int)id == (int)MyFamily.Shared.Interfaces.SourceID.Any)
+            if ((int)id == (int)MyFamily.Shared.Interfaces.MediaID.Any)
 			{
 				return ms => {
 					var dbms = NextDB.DbMasterSourceManager.Get((int)ms.ID);

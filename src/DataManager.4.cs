@@ -27,9 +27,9 @@ namespace FTM.Data
         {
             if (id == TaldaTor.Shared.Interfaces.SourceID.None)
                 return new System.Predicate<TaldaTor.Shared.Interfaces.IRepository>((TaldaTor.Shared.Interfaces.IRepository r) => {
-                    foreach (FTM.Data.DB.IDbMasterSource dbMasterSource in ((FTM.Data.NextDB.IDbManagersProvider)_dbNext).DbMasterSourceManager.GetAll())
+                    foreach (FTM.Data.DB.IDbMasterSource dbMasterSource in _dbNext.DbMasterSourceManager.GetAll())
                     {
-                        if ((TaldaTor.Shared.Interfaces.RepositoryID)dbMasterSource.RepositoryID == r.ID && ((FTM.Data.NextDB.IDbManagersProvider)_dbNext).DbCitationManager.GetAssociatedSources(dbMasterSource).Count > 0)
+                        if ((TaldaTor.Shared.Interfaces.RepositoryID)dbMasterSource.RepositoryID == r.ID && _dbNext.DbCitationManager.GetAssociatedSources(dbMasterSource).Count > 0)
                         {
                             return false;
                         }
@@ -38,9 +38,9 @@ namespace FTM.Data
                 });
             if (id == TaldaTor.Shared.Interfaces.SourceID.Any)
                 return new System.Predicate<TaldaTor.Shared.Interfaces.IRepository>((TaldaTor.Shared.Interfaces.IRepository r) => {
-                    foreach (FTM.Data.DB.IDbMasterSource dbMasterSource in ((FTM.Data.NextDB.IDbManagersProvider)_dbNext).DbMasterSourceManager.GetAll())
+                    foreach (FTM.Data.DB.IDbMasterSource dbMasterSource in _dbNext.DbMasterSourceManager.GetAll())
                     {
-                        if ((TaldaTor.Shared.Interfaces.RepositoryID)dbMasterSource.RepositoryID == r.ID && ((FTM.Data.NextDB.IDbManagersProvider)_dbNext).DbCitationManager.GetAssociatedSources(dbMasterSource).Count > 0)
+                        if ((TaldaTor.Shared.Interfaces.RepositoryID)dbMasterSource.RepositoryID == r.ID && _dbNext.DbCitationManager.GetAssociatedSources(dbMasterSource).Count > 0)
                         {
                             return true;
                         }
@@ -177,14 +177,14 @@ namespace FTM.Data
             if (id == TaldaTor.Shared.Interfaces.MediaID.None)
             {
                 return new System.Predicate<TaldaTor.Shared.Interfaces.ICitation>((TaldaTor.Shared.Interfaces.ICitation c) => {
-                    return ((TaldaTor.Shared.Manager2<TaldaTor.Shared.Interfaces.MediaID, TaldaTor.Shared.Interfaces.IMedia, TaldaTor.Shared.Interfaces.MediaData>)(c as TaldaTor.Shared.Interfaces.IMediaContainer).Media).Count == 0;
+                    return (c as TaldaTor.Shared.Interfaces.IMediaContainer).Media.Count == 0;
                 }
                 );
             }
             if (id == TaldaTor.Shared.Interfaces.MediaID.Any)
             {
                 return new System.Predicate<TaldaTor.Shared.Interfaces.ICitation>((TaldaTor.Shared.Interfaces.ICitation c) => {
-                    return ((TaldaTor.Shared.Manager2<TaldaTor.Shared.Interfaces.MediaID, TaldaTor.Shared.Interfaces.IMedia, TaldaTor.Shared.Interfaces.MediaData>)(c as TaldaTor.Shared.Interfaces.IMediaContainer).Media).Count > 0;
+                    return (c as TaldaTor.Shared.Interfaces.IMediaContainer).Media.Count > 0;
                 }
                 );
             }
@@ -271,9 +271,9 @@ namespace FTM.Data
             /// </summary>
             private static readonly int[] _factsToExcludeFromDescriptions = new int[]
             {
-                1,
-                48,
-                46,
+                CoreFactTypeId.Name,
+                CoreFactTypeId.Sex,
+                CoreFactTypeId.AlsoKnownAs,
                 53,
                 64,
                 82,
@@ -292,7 +292,7 @@ namespace FTM.Data
             /// Initialize must run before the event hook so the delegates are set before any save
             /// can arrive.
             /// </summary>
-            public MyFactManager(FTM.Data.IManagersProvider managersProvider) : base(((FTM.Data.NextDB.IDbManagersProvider)managersProvider.NextDB).DbFactManager, managersProvider)
+            public MyFactManager(FTM.Data.IManagersProvider managersProvider) : base(managersProvider.NextDB.DbFactManager, managersProvider)
             {
                 this.Initialize();
                 // The database manager holds a reference to this manager through the event until
@@ -436,12 +436,12 @@ namespace FTM.Data
                 }
                 // The old side is handled before the new side. If the description is unchanged,
                 // both updates are skipped and the counts stay as they are.
-                if (e.OldValues != null && (e.Data as NextDbRecord).IsColumnChanging(8, e.OldValues, e.NewValues) && IncludeDescription((int)FTM.Data.DF.Utils.IntegralUnboxing.ToInt32(e.OldValues[3])))
+                if (e.OldValues != null && (e.Data as NextDbRecord).IsColumnChanging(8, e.OldValues, e.NewValues) && IncludeDescription(FTM.Data.DF.Utils.IntegralUnboxing.ToInt32(e.OldValues[3])))
                 {
                     string desc = (string)e.OldValues[8] ?? string.Empty;
                     DecrementDescriptionCount(desc);
                 }
-                if (e.NewValues != null && (e.Data as NextDbRecord).IsColumnChanging(8, e.OldValues, e.NewValues) && IncludeDescription((int)FTM.Data.DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[3])))
+                if (e.NewValues != null && (e.Data as NextDbRecord).IsColumnChanging(8, e.OldValues, e.NewValues) && IncludeDescription(FTM.Data.DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[3])))
                 {
                     string desc = (string)e.NewValues[8] ?? string.Empty;
                     IncrementDescriptionCount(desc);
@@ -466,15 +466,15 @@ namespace FTM.Data
                     IPerson person = ((TaldaTor.Shared.Manager2IntegralID<IPerson, PersonData>)base.ManagersProvider.PersonManager).Get(dbObj.LinkId);
                     if (person != null)
                     {
-                        fact = ((TaldaTor.Shared.ManagerBase<FactID, IFact, FactData>)((IFactContainer)person).Facts).Get((FactID)dbObj.ID);
+                        fact = person.Facts.Get((FactID)dbObj.ID);
                     }
                 }
                 else if (dbObj.TableId == NextDbRelationshipMetaData.Table.LinkTableID)
                 {
-                    IRelationship relationship = ((TaldaTor.Shared.Manager2<RelationshipID, IRelationship, TaldaTor.Shared.RelationshipData>)base.ManagersProvider.RelationshipManager).Get((RelationshipID)dbObj.LinkId);
+                    IRelationship relationship = base.ManagersProvider.RelationshipManager.Get((RelationshipID)dbObj.LinkId);
                     if (relationship != null)
                     {
-                        fact = ((TaldaTor.Shared.ManagerBase<FactID, IFact, FactData>)((IFactContainer)relationship).Facts).Get((FactID)dbObj.ID);
+                        fact = relationship.Facts.Get((FactID)dbObj.ID);
                     }
                 }
                 else 
@@ -571,8 +571,8 @@ namespace FTM.Data
             protected override TaldaTor.Shared.Interfaces.IPublication InnerCreate(TaldaTor.Shared.Interfaces.PublicationData data)
             {
                 if (_managersProvider.CheckReadOnly()) return null;
-                FTM.Data.DB.IDbPublication record = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbPublicationManager.CreatePublication();
-                ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbPublicationManager.InitializeDbPublicationWithPublicationData(record, data);
+                FTM.Data.DB.IDbPublication record = _managersProvider.NextDB.DbPublicationManager.CreatePublication();
+                _managersProvider.NextDB.DbPublicationManager.InitializeDbPublicationWithPublicationData(record, data);
                 return base.Inflate((PublicationID)record.ID, record);
             }
             /// <summary>
@@ -585,19 +585,19 @@ namespace FTM.Data
                 FTM.Data.DB.IDbPublication record = ((FtmPublication)item).Record;
                 TaldaTor.Shared.Interfaces.PublicationData result = new TaldaTor.Shared.Interfaces.PublicationData();
                 FTM.Data.NextDB.Managers.DbPublicationManager.InitializePublicationDataWithDbPublication(result, record);
-                ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbPublicationManager.RemoveObject(record);
+                _managersProvider.NextDB.DbPublicationManager.RemoveObject(record);
                 return result;
             }
             protected override System.Collections.Generic.IList<TaldaTor.Shared.Interfaces.IPublication> InnerGetAll()
             {
-                return new System.Collections.Generic.List<FTM.Data.DB.IDbPublication>(((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbPublicationManager.GetAll()).ConvertAll<TaldaTor.Shared.Interfaces.IPublication>((System.Converter<FTM.Data.DB.IDbPublication, TaldaTor.Shared.Interfaces.IPublication>)((dbPublication) =>
+                return new System.Collections.Generic.List<FTM.Data.DB.IDbPublication>(_managersProvider.NextDB.DbPublicationManager.GetAll()).ConvertAll<TaldaTor.Shared.Interfaces.IPublication>((System.Converter<FTM.Data.DB.IDbPublication, TaldaTor.Shared.Interfaces.IPublication>)((dbPublication) =>
                 {
                     return base.Inflate((PublicationID)dbPublication.ID, dbPublication);
                 }));
             }
             protected override TaldaTor.Shared.Interfaces.IPublication InnerGet(PublicationID id)
             {
-                FTM.Data.DB.IDbPublication dbPublication = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbPublicationManager.Get((int)id);
+                FTM.Data.DB.IDbPublication dbPublication = _managersProvider.NextDB.DbPublicationManager.Get((int)id);
                 if (dbPublication != null)
                 {
                     return base.Inflate((PublicationID)dbPublication.ID, dbPublication);
@@ -643,9 +643,9 @@ namespace FTM.Data
 
             public bool Match(TaldaTor.Shared.Interfaces.IMasterSource ms)
             {
-                FTM.Data.DB.IDbSource dbCitation = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbCitationManager.Get((int)_citation.ID);
-                FTM.Data.DB.IDbMasterSource dbMS = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbMasterSourceManager.Get((int)ms.ID);
-                return ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbCitationManager.GetAssociatedSources(dbMS).Contains(dbCitation);
+                FTM.Data.DB.IDbSource dbCitation = _managersProvider.NextDB.DbCitationManager.Get((int)_citation.ID);
+                FTM.Data.DB.IDbMasterSource dbMS = _managersProvider.NextDB.DbMasterSourceManager.Get((int)ms.ID);
+                return _managersProvider.NextDB.DbCitationManager.GetAssociatedSources(dbMS).Contains(dbCitation);
             }
 
             /// <summary>
@@ -677,20 +677,20 @@ namespace FTM.Data
             internal MasterSourceMediaFilter(FTM.Data.IManagersProvider managersProvider, TaldaTor.Shared.Interfaces.MediaID id, bool deep)
             {
                 _managersProvider = managersProvider;
-                _dbMedia = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbMediaFileManager.Get((int)id);
+                _dbMedia = _managersProvider.NextDB.DbMediaFileManager.Get((int)id);
                 this._deep = deep;
             }
 
             public bool Match(TaldaTor.Shared.Interfaces.IMasterSource ms)
             {
-                FTM.Data.DB.IDbMasterSource dbMasterSource = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbMasterSourceManager.Get((int)ms.ID);
+                FTM.Data.DB.IDbMasterSource dbMasterSource = _managersProvider.NextDB.DbMasterSourceManager.Get((int)ms.ID);
                 if (dbMasterSource.MediaFiles.Contains(this._dbMedia))
                 {
                     return true;
                 }
                 if (this._deep)
                 {
-                    System.Collections.Generic.IList<FTM.Data.DB.IDbSource> citations = ((FTM.Data.NextDB.IDbManagersProvider)_managersProvider.NextDB).DbCitationManager.GetAssociatedSources(dbMasterSource);
+                    System.Collections.Generic.IList<FTM.Data.DB.IDbSource> citations = _managersProvider.NextDB.DbCitationManager.GetAssociatedSources(dbMasterSource);
                     foreach (FTM.Data.DB.IDbSource dbCitation in citations)
                     {
                         if (dbCitation.MediaFiles.Contains(this._dbMedia))
@@ -729,7 +729,7 @@ namespace FTM.Data
                     }
                 }
                 return list.ConvertAll<TaldaTor.Shared.Interfaces.IMasterSource>(((dbMS) => {
-                    return (TaldaTor.Shared.Interfaces.IMasterSource)_managersProvider.SourceManager.Get((TaldaTor.Shared.Interfaces.SourceID)dbMS.ID);
+                    return _managersProvider.SourceManager.Get((TaldaTor.Shared.Interfaces.SourceID)dbMS.ID);
                 }));
             }
         }

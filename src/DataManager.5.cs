@@ -146,7 +146,7 @@ namespace FTM.Data
                         .ConvertAll(dbMedia => _managersProvider.MediaManager.Get((MediaID)dbMedia.ID));
                 }
 
-                if ((int)_personId == (int)SourceID.Any)
+                if ((int)_personId == (int)PersonID.Any)
                 {
                     return new List<IDbMediaFile>(_managersProvider.NextDB.DbMediaFileManager.MediaLinkedToAnyPerson)
                         .ConvertAll(dbMedia => _managersProvider.MediaManager.Get((MediaID)dbMedia.ID));
@@ -529,22 +529,21 @@ namespace FTM.Data
 
             /// <summary>
             /// SourceID.None matches people with no citations, and SourceID.Any matches people with
-            /// at least one. Any other id matches people who hold a citation with that id. The
-            /// container must be a CitationManager, or the cast throws.
+            /// at least one. Any other id matches people who hold a citation with that id.
             /// </summary>
             public bool Match(IPerson p)
             {
                 if (_id == SourceID.None)
                 {
-                    return ((CitationManager)((ICitationContainer)p).Citations).Count == 0;
+                    return ((ICitationContainer)p).Citations.Count == 0;
                 }
 
                 if (_id == SourceID.Any)
                 {
-                    return ((CitationManager)((ICitationContainer)p).Citations).Count > 0;
+                    return ((ICitationContainer)p).Citations.Count > 0;
                 }
 
-                return ((CitationManager)((ICitationContainer)p).Citations).GetAll().Select(cit => cit.ID).Contains(_id);
+                return ((ICitationContainer)p).Citations.GetAll().Select(cit => cit.ID).Contains(_id);
             }
         }
     }

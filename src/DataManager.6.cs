@@ -102,8 +102,8 @@ namespace FTM.Data
             public MyCitationManager(IManagersProvider managersProvider) : base(CacheFactory.CreateDefaultCache<ICitation>())
             {
                 _managersProvider = managersProvider;
-                _dbCitationManager = managersProvider.NextDB.DbCitationManager as IDbCitationManager;
-                _dbCitationLinkManager = managersProvider.NextDB.DbCitationLinkManager as IDbCitationLinkManager;
+                _dbCitationManager = managersProvider.NextDB.DbCitationManager;
+                _dbCitationLinkManager = managersProvider.NextDB.DbCitationLinkManager;
                 Initialize();
                 WeakEventManagerHelper.AddHandler<IDbCitationManager, DataEventArgs>(_dbCitationManager, "CitationSaved", new EventHandler<DataEventArgs>(DB_CitationSaved));
             }
@@ -317,10 +317,10 @@ namespace FTM.Data
             {
                 // A PID is passed only when it is valid. With no master source, the master text,
                 // PID and ID are all passed as null.
-                int property1 = _dbCitationManager.FindCitation(testCitation.PID.IsValid ? testCitation.PID.ToString() : (string)null, testCitation.CitationText, testCitation.Location, testCitation.Url, testCitation.Master?.ToString(), testCitation.Master != null ? testCitation.Master.PID.ToString() : (string)null, (int?)testCitation.Master?.ID, FtmMasterSource.DefaultFormatter);
+                int citationId = _dbCitationManager.FindCitation(testCitation.PID.IsValid ? testCitation.PID.ToString() : null, testCitation.CitationText, testCitation.Location, testCitation.Url, testCitation.Master?.ToString(), testCitation.Master != null ? testCitation.Master.PID.ToString() : null, (int?)testCitation.Master?.ID, FtmMasterSource.DefaultFormatter);
                 // Only a positive ID counts as a match. Zero or a negative value means no equal
                 // citation exists.
-                return property1 > 0 ? this.Get((SourceID)property1) : (ICitation)null;
+                return citationId > 0 ? this.Get((SourceID)citationId) : null;
             }
 
             public IEnumerable<ICitation> GetCitationsByWebLinkId(int webLinkId)
@@ -419,7 +419,7 @@ namespace FTM.Data
             {
                 // The citation's media are compared against the item loaded when the filter was
                 // built.
-                return (citation as IMediaContainer).Media.GetAll().Contains(this._media as IMedia);
+                return (citation as IMediaContainer).Media.GetAll().Contains(this._media);
             }
 
             public IList<ICitation> GetAll()

@@ -155,9 +155,9 @@ namespace FTM.Data
 
                 switch (tag.TableId)
                 {
-                    case 13:
+                    case NextDbUtil.MediaFile:
                         return CategoryType.Media;
-                    case 9:
+                    case NextDbUtil.Task:
                         return CategoryType.Task;
                 }
             }
@@ -680,13 +680,13 @@ namespace FTM.Data
             // iterate relationships into memory, no objects
             NextDB.DbRelationshipManager.IterateRelationship((id, person1Id, person2Id) =>
             {
-                kinship.AddRelationship((RelationshipID)(int)id, (PersonID)(int)person1Id, (PersonID)(int)person2Id);
+                kinship.AddRelationship((RelationshipID)id, (PersonID)person1Id, (PersonID)person2Id);
             });
 
             // iterate child relationships into memory, no objects
             NextDB.DbChildRelationshipManager.IterateChildRelationship((relId, childId) =>
             {
-                kinship.AddChild((RelationshipID)(int)relId, (PersonID)(int)childId);
+                kinship.AddChild((RelationshipID)relId, (PersonID)childId);
             });
             kinship.Initializing = false;
 
@@ -768,7 +768,7 @@ namespace FTM.Data
             {
                 // NewValues holds the two partner ids at indexes 1 and 2. A null partner becomes
                 // id 0.
-                KinshipBuilder.AddRelationship((RelationshipID)e.Data.ID, (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[1] ?? 0), (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[2] ?? 0));
+                KinshipBuilder.AddRelationship((RelationshipID)e.Data.ID, (PersonID)IntegralUnboxing.ToInt32(e.NewValues[1] ?? 0), (PersonID)IntegralUnboxing.ToInt32(e.NewValues[2] ?? 0));
             }
             else if (e.OldValues != null && e.NewValues == null)
             {
@@ -777,18 +777,18 @@ namespace FTM.Data
             else if (e.OldValues != null && e.NewValues != null)
             {
                 // Both value sets present means an edit, and the partners are replaced in place.
-                KinshipBuilder.UpdateRelationship((RelationshipID)e.Data.ID, (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[1] ?? 0), (PersonID)IntegralUnboxing.ToInt32(((object[])e.NewValues)[2] ?? 0));
+                KinshipBuilder.UpdateRelationship((RelationshipID)e.Data.ID, (PersonID)IntegralUnboxing.ToInt32(e.NewValues[1] ?? 0), (PersonID)IntegralUnboxing.ToInt32(e.NewValues[2] ?? 0));
             }
         }
 
         private void DB_ChildRelationshipSaved(object sender, DataEventArgs e)
         {
             // update kinship name
-            int oldRelId  = e.OldValues == null ? 0 : (int)(((object[])e.OldValues)[2] ?? 0);
-            int newRelId = e.NewValues == null ? 0 : IntegralUnboxing.ToInt32(((object[])e.NewValues)[2] ?? 0);
+            int oldRelId  = e.OldValues == null ? 0 : (int)(e.OldValues[2] ?? 0);
+            int newRelId = e.NewValues == null ? 0 : IntegralUnboxing.ToInt32(e.NewValues[2] ?? 0);
 
-            int oldChildId = e.OldValues == null ? 0 : (int)(((object[])e.OldValues)[1] ?? 0);
-            int newChildId = e.NewValues == null ? 0 : IntegralUnboxing.ToInt32(((object[])e.NewValues)[1] ?? 0);
+            int oldChildId = e.OldValues == null ? 0 : (int)(e.OldValues[1] ?? 0);
+            int newChildId = e.NewValues == null ? 0 : IntegralUnboxing.ToInt32(e.NewValues[1] ?? 0);
 
             // A move detaches and then reattaches. Child 5 moving from relationship 10 to 11 gives
             // RemoveChild(10, 5) followed by AddChild(11, 5). Saves that change neither id leave

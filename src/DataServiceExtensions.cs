@@ -38,8 +38,7 @@ namespace FTM.Data
                 var hp = mgr.NextDB.DbPersonManager.Get((int) ds.HomePerson);
                 ds.HomePersonSex = Utils.TranslateSex(hp?.Sex);
                 ds.HomePersonName = hp == null ? string.Empty : mgr.NextDB.DbFactManager.Get(hp.NameFactId)?.Text ?? string.Empty;
-                System.Drawing.Image phActual = mgr?.People?.Get(ds.HomePerson)?.Photo?.Thumbnail;
-                ds.HomePersonPicture = phActual;
+                ds.HomePersonPicture = mgr?.People?.Get(ds.HomePerson)?.Photo?.Thumbnail;
             }
             else
             {
@@ -161,7 +160,7 @@ namespace FTM.Data
             }
             else
             {
-                newID = (dataManager.HomePerson == person.ID) ? (PersonID)0 : dataManager.HomePerson;
+                newID = (dataManager.HomePerson == person.ID) ? PersonID.None : dataManager.HomePerson;
             }
             // Guards against a relative resolving back to the person being deleted.
             if (newID == person.ID)
@@ -169,7 +168,7 @@ namespace FTM.Data
                 if (dataManager.HomePerson != person.ID)
                     newID = dataManager.HomePerson;
                 else
-                    newID = (PersonID)0;
+                    newID = PersonID.None;
             }
 
             return newID;

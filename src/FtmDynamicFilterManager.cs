@@ -36,7 +36,7 @@ namespace FTM.Data
         public FtmDynamicFilterManager(DataManager dataManager)
         {
             _dataManager = dataManager;
-            _dbDynamicFilterManager = ((IDbManagersProvider)_dataManager.NextDB).DbDynamicFilterManager;
+            _dbDynamicFilterManager = _dataManager.NextDB.DbDynamicFilterManager;
             _peopleManager = _dataManager.People;
 
             _dbDynamicFilterManager.DynamicFilterUpdated += (obj, filter)
@@ -400,9 +400,8 @@ namespace FTM.Data
 
             // Each distinct colour becomes one entry, listing all groups of that colour that
             // contain the person.
-            var groupsForPerson = GetColorsForPerson((int)person.ID).Where(color => !color.IsEmpty)
+            return GetColorsForPerson((int)person.ID).Where(color => !color.IsEmpty)
                 .Select(color => (IColorGroupInfo)new ColorGroupInfo(color, person, GetGroups((int)person.ID, color))).ToList();
-            return groupsForPerson;
         }
 
         public async Task<List<IColorGroupInfo>> GetColorGroupsForPersonAsync(IPerson person, CancellationToken ct = default)
@@ -412,8 +411,7 @@ namespace FTM.Data
 
             // The asynchronous version fetches all groups once and groups them by colour locally,
             // instead of querying the store once per colour.
-            var groupsForPerson = (await GetGroupsAsync((int)person.ID, ct)).GroupBy(pgi => pgi.GroupColor).Select(grouped => (IColorGroupInfo)new ColorGroupInfo(grouped.Key, person, grouped.ToList())).ToList();
-            return groupsForPerson;
+            return (await GetGroupsAsync((int)person.ID, ct)).GroupBy(pgi => pgi.GroupColor).Select(grouped => (IColorGroupInfo)new ColorGroupInfo(grouped.Key, person, grouped.ToList())).ToList();
         }
 
         public void AddPersonToColorCodingDirect(long personId)
@@ -577,11 +575,11 @@ namespace FTM.Data
 
         private IEnumerable<PersonAddToGroupInfo> GetGroupsForParentRole(IPerson person, IPerson targetPerson)
         {
-            foreach (var descenderGroup in _dbDynamicFilterManager
+            foreach (var ancestorGroup in _dbDynamicFilterManager
                 .GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors)
                 .Select(ancestor => new PersonAddToGroupInfo(ancestor.GroupId, person.ID, GroupType.Ancestors)))
             {
-                yield return descenderGroup;
+                yield return ancestorGroup;
             }
 
             // The descendant set is built lazily, at most once per call, and only when some group
@@ -665,13 +663,13 @@ namespace FTM.Data
 
         private IEnumerable<PersonAddToGroupInfo> GetGroupsForSpouseRole(IPerson person, IPerson targetPerson)
         {
-            foreach (var ancestor in _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors))
+            foreach (var ancestorGroup in _dbDynamicFilterManager.GetGroupsForPerson((int)targetPerson.ID, DynamicFilterType.Ancestors))
             {
-                var rootPerson = _peopleManager.Get((int)ancestor.RootPersonId);
+                var rootPerson = _peopleManager.Get((int)ancestorGroup.RootPersonId);
                 // Someone who marries the root of an ancestors group does not become the root's
                 // ancestor, so they are skipped. A spouse of anyone else in the group is added.
                 if (rootPerson != null && rootPerson != targetPerson)
-                    yield return new PersonAddToGroupInfo(ancestor.GroupId, person.ID, GroupType.Ancestors);
+                    yield return new PersonAddToGroupInfo(ancestorGroup.GroupId, person.ID, GroupType.Ancestors);
             }
 
             foreach (var fColorGroup in _dbDynamicFilterManager.GetGroupsForPersonFourColors((int)targetPerson.ID))
@@ -787,16 +785,16 @@ namespace FTM.Data
         private void UpdateAncestorsDescendantsFourColorGroups(IEnumerable<PersonGroupBaseInfo> allFourColorAncestorsDescendants)
         {
             // update person
-            foreach (var groupsForPersonFourColor in allFourColorAncestorsDescendants)
+            foreach (var fourColorGroup in allFourColorAncestorsDescendants)
             {
-                var rootPerson = _peopleManager.Get((int)groupsForPersonFourColor.RootPersonId);
+                var rootPerson = _peopleManager.Get((int)fourColorGroup.RootPersonId);
                 if (rootPerson != null)
                 {
                     using (ColorCodingCommandCreator.Create<CommandColorCodingChangeAncestorsColors>(rootPerson))
                     {
                         // This version uses the with-descendants line queries, which match the
                         // FourColorAncestorsDescendants group type.
-                        _dbDynamicFilterManager.UpdateFourColorGroup(groupsForPersonFourColor.RootPersonId,
+                        _dbDynamicFilterManager.UpdateFourColorGroup(fourColorGroup.RootPersonId,
                             GetFatherFatherWithDescendantsGroup(rootPerson),
                             GetFatherMotherWithDescendantsGroup(rootPerson),
                             GetMotherFatherWithDescendantsGroup(rootPerson),
@@ -805,7 +803,7 @@ namespace FTM.Data
                 }
                 else
                 {
-                    _dbDynamicFilterManager.DeleteGroup(groupsForPersonFourColor.GroupId);
+                    _dbDynamicFilterManager.DeleteGroup(fourColorGroup.GroupId);
                 }
 
                 _isAnyColorGroup = null;

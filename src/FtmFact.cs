@@ -13,12 +13,11 @@ using FTM.Data.NextDB.Managers;
 
 namespace FTM.Data
 {
-    using Number = BaseManaged23<D.IDbFact>;
     /// <summary>
     /// One event record of a person, couple or place. Properties read the database record directly,
     /// and every setter saves at once.
     /// </summary>
-    internal class FtmFact : Number, IFact, IEquatable<FtmFact>, IFamilySearchFact
+    internal class FtmFact : BaseManaged23<D.IDbFact>, IFact, IEquatable<FtmFact>, IFamilySearchFact
     {
         IManagersProvider _managersProvider;
         protected FormatInfo _formatter = FactFormatInfo.Default;
@@ -126,15 +125,15 @@ namespace FTM.Data
                 }
                 // Only facts whose current type id is 1000 or more can be retyped. Any lower id
                 // throws, even when the new type would be allowed.
-                if (this.Record.FactTypeId < 1000)
+                if (this.Record.FactTypeId < DbFactTypeManager.FirstCustomId)
                 {
                     throw new NotSupportedException();
                 }
-                const FactTypeInfo temporyNature = FactTypeInfo.IsFamilyParent | FactTypeInfo.IsRelationship | FactTypeInfo.IsPlace;
+                const FactTypeInfo ownerKindMask = FactTypeInfo.IsFamilyParent | FactTypeInfo.IsRelationship | FactTypeInfo.IsPlace;
                 // The owner is found from these bits together with the record's LinkId. If they
                 // differed, the same LinkId would be looked up in a different manager, so the
                 // owner kind must stay the same.
-                if ((value.Info & temporyNature) != (this.Type.Info & temporyNature))
+                if ((value.Info & ownerKindMask) != (this.Type.Info & ownerKindMask))
                 {
                     throw new InvalidOperationException();
                 }
@@ -353,8 +352,8 @@ namespace FTM.Data
                 // Column 1 of the link row holds the fact id and column 3 the source id. Old
                 // values are cast directly, while new values go through IntegralUnboxing so other
                 // boxed integer types are accepted.
-                FactID oldValue = e.OldValues == null ? 0 : (int)e.OldValues[1];
-                FactID newValue = e.NewValues == null ? 0 : DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[1]);
+                FactID oldValue = e.OldValues == null ? FactID.None : (int)e.OldValues[1];
+                FactID newValue = e.NewValues == null ? FactID.None : DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[1]);
                 if (oldValue == _container.ID || newValue == _container.ID)
                 {
                     SourceID sourceId = e.OldValues == null ? DF.Utils.IntegralUnboxing.ToInt32(e.NewValues[3]) : (int)e.OldValues[3];

@@ -37,7 +37,7 @@ namespace FTM.Data
                 {
                     if (_media != null)
                     {
-                        ((IDisposable)_media).Dispose();
+                        _media.Dispose();
                     }
                 }
             }
@@ -253,7 +253,7 @@ namespace FTM.Data
         TaldaTor.Shared.FormatInfo _formatter = DefaultFormatter;
 
         #endregion
-        #region MyComment
+        #region MyCitationManager
 
         /// <summary>
         /// Holds the citations that belong to this master source. Count and enumeration read the
@@ -368,7 +368,7 @@ namespace FTM.Data
                     testCitation.Url,
                     testCitation.Master?.ToString(),
                     testCitation.Master?.PID.ToString(),
-                    (int?)((IIdentifiable<SourceID>)testCitation.Master)?.ID,
+                    (int?)testCitation.Master?.ID,
                     FtmMasterSource.DefaultFormatter);
 
                 // A record ID of 0 or less means no match.

@@ -422,8 +422,7 @@ namespace FTM.Data
 
         public string CalculateFileHash()
         {
-            var naturalMediaFile = Record as IMediaServiceContainer;
-            return naturalMediaFile?.GetHashService()?.CalculateFileHash();
+            return (Record as IMediaServiceContainer)?.GetHashService()?.CalculateFileHash();
         }
 
         void IMediaHashService.UpdateFileHash()
@@ -449,8 +448,7 @@ namespace FTM.Data
             // Does nothing when there is no hash service or hashing is already on. Enabling works
             // by computing the hash now and storing it.
             if (mediaFile.GetHashService()?.IsEnabled ?? true) return;
-            var fileHash = CalculateFileHash();
-            SetFileHash(fileHash);
+            SetFileHash(CalculateFileHash());
         }
 
         void IMediaHashService.DisableCalculation()

@@ -64,7 +64,7 @@ namespace FTM.Data
         {
             // Element 3 of the saved values is taken as the media id. On an insert only NewValues
             // exists, so the id comes from there; otherwise OldValues supplies it.
-            MediaID mediaId = (MediaID)((e.OldValues == null) ? IntegralUnboxing.ToInt32(((object[])e.NewValues)[3]) : (int)((object[])e.OldValues)[3]);
+            MediaID mediaId = (MediaID)((e.OldValues == null) ? IntegralUnboxing.ToInt32(e.NewValues[3]) : (int)e.OldValues[3]);
 
             // An insert has no existing linked media to notify, so the cache lookup is skipped.
             FtmLinkedMedia cachedMediaLink = (e.OldValues == null && e.NewValues != null) ? null : Get(mediaId) as FtmLinkedMedia;
@@ -100,9 +100,7 @@ namespace FTM.Data
             // Create the mediafile object in the database
             IDbMediaFile dbMedia = _dbMediaFileManager.CreateMediaFile(_container.Record, data, -1);
 
-            IMedia newIMedia = Inflate((MediaID)dbMedia.ID, dbMedia);
-
-            return newIMedia;
+            return Inflate((MediaID)dbMedia.ID, dbMedia);
         }
 
         protected override MyFamily.Shared.Interfaces.MediaData InnerDelete(MyFamily.Shared.Interfaces.IMedia item)
@@ -123,7 +121,7 @@ namespace FTM.Data
             // Only the backup itself is deleted; its containing directory is kept.
             item.Backuper?.DeleteBackup(false);
 
-            _dbMediaLinkManager.RemoveMediaFile((IDbDataObject)_container.Record, ftmMedia.Record);
+            _dbMediaLinkManager.RemoveMediaFile(_container.Record, ftmMedia.Record);
             
             return oldMediaData;
         }
@@ -278,17 +276,16 @@ namespace FTM.Data
         {
             // The sort key follows the global setting: the translated caption or the translated
             // file name.
-            NextDB.Managers.MediaFileSortOrder MediaFileSortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? NextDB.Managers.MediaFileSortOrder.ByTranslatedCaption : NextDB.Managers.MediaFileSortOrder.ByTranslatedFileName;
+            NextDB.Managers.MediaFileSortOrder sortOrder = FTM.Shared.Settings.Default.UseMediaCaptionInsteadOfFilename ? NextDB.Managers.MediaFileSortOrder.ByTranslatedCaption : NextDB.Managers.MediaFileSortOrder.ByTranslatedFileName;
             Task< NextDB.Sort.IDbUpdatableMediaLinkSortedList > result;
             // Persons and facts use the all-links query, which honours deep. Other records only
             // get links made directly to them, and deep is ignored.
             if (_container.Record is IDbPerson || _container.Record is IDbFact)
             {
-                IDbDataObject owner = (IDbDataObject)_container.Record;
-                result = _dbMediaLinkManager.GetSortedAllMediaLinksForObject(MediaFileSortOrder, owner, ct, filter, true, deep, distinct);
+                result = _dbMediaLinkManager.GetSortedAllMediaLinksForObject(sortOrder, _container.Record, ct, filter, true, deep, distinct);
             } else
             {
-                result = _dbMediaLinkManager.GetSortedForSpecificObjectBySortOrder(MediaFileSortOrder, ct, _container.Record, filter, true, distinct);
+                result = _dbMediaLinkManager.GetSortedForSpecificObjectBySortOrder(sortOrder, ct, _container.Record, filter, true, distinct);
             }
 
             
@@ -306,8 +303,7 @@ namespace FTM.Data
             Task<long> result;
             if (_container.Record is IDbPerson || _container.Record is IDbFact)
             {
-                IDbDataObject owner = (IDbDataObject)_container.Record;
-                result = _dbMediaLinkManager.GetCountOfAllMediaLinksForObject(owner, filter, true, deep, distinct, ct);
+                result = _dbMediaLinkManager.GetCountOfAllMediaLinksForObject(_container.Record, filter, true, deep, distinct, ct);
             } else
             {
                 result = _dbMediaLinkManager.GetCountForSpecificObject(_container.Record, filter, true, distinct,
