@@ -123,8 +123,8 @@ namespace FTM.Data
             // OnEndEdit.
             if (_editing)
             {
-                _memento = null;
                 _dbObj.Save();
+                _memento = null;
                 _editing = false;
             }
             OnEndEdit();

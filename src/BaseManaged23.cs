@@ -96,8 +96,8 @@ namespace FTM.Data {
 
     void IEditableObject.EndEdit() {
       if (_editing) {
-        _memento = null;
         Record.Save();
+        _memento = null;
         _editing = false;
       }
       OnEndEdit();

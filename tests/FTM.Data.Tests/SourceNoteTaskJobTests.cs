@@ -10,6 +10,7 @@ using FTM.Data.Commands.Sources;
 using FTM.Data.Commands.Tasks;
 using FTM.Data.Commands.WebLinks;
 using FTM.Data.DB;
+using FTM.Data.NextDB;
 using FTM.Data.NextDB.Objects;
 using FTM.Shared.Commands;
 using TaldaTor.Shared;
@@ -490,6 +491,17 @@ namespace FTM.Data.Tests
             var again = Dm.MasterSources.GetAll().Single();
             Assert.Equal("Census 1861", again.Title);
             Assert.Equal(new object[] { "Kent", "RG9" }, ((ITemplatized)again).Data);
+
+            // A save that fails (the tree is open read-only) leaves the edit open, and cancel still restores the values.
+            using (var db = new FtmDatabaseNext(_tree.Path, readOnly: true))
+            using (var data = new DataManager(db, isReadOnly: true))
+            {
+                var readOnly = (IEditableObject)data.MasterSources.GetAll().Single();
+                readOnly.BeginEdit();
+                Assert.Throws<InvalidOperationException>(() => readOnly.EndEdit());
+                readOnly.CancelEdit();
+                Assert.Equal("Census 1861", ((IMasterSource)readOnly).Title);
+            }
         }
 
         [Fact]
