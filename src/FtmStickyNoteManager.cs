@@ -203,6 +203,8 @@ namespace FTM.Data
                             // IDs are dropped from the batch.
                             if (sn != null && sn.ProcessingStatus == ProcessingStatus.NotProcessed)
                             {
+                                sn.ProcessingStatus = ProcessingStatus.Read;
+                                _dbManager.SaveDataObject(sn);
                                 // Removing the cache entry makes the next Get reload the note from the
                                 // database.
                                 Cache.Remove(GetCacheKey(noteId));

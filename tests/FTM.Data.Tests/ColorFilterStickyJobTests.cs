@@ -394,6 +394,7 @@ namespace FTM.Data.Tests
             var read = Assert.Single(events);
             Assert.Equal((int)Id(_root), read.PersonID);
             Assert.Equal(new[] { "hello", "again" }, read.Updated.Select(n => n.Text));
+            Assert.Equal((0, 2), (Dm.StickyNoteManager.GetUnreadStickyNoteCount(), Dm.StickyNoteManager.GetReadStickyNoteCount()));
         }
 
         [Fact]
