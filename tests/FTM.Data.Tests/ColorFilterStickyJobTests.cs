@@ -312,6 +312,10 @@ namespace FTM.Data.Tests
             Assert.Single(Dm.GetAllDynamicFilterItemIds(filter));
             Commands.Undo();
             Assert.False(Dm.IsValidFilter(filter));
+
+            // With no filter item the save command has no title.
+            using (var command = (CommandBoundary)DynamicFilterCommandCreator.Create<CommandSaveDynamicFilter>(new FilterItem[0]))
+                Assert.Equal((null, "Filter saved"), (command.Title, Render(command.Description)));
         }
 
         [Fact]

@@ -112,7 +112,7 @@ namespace FTM.Data.Commands.CommandCreators
 
         static internal void SetTitle(this CommandBoundary cmd, BaseNode title)
         {
-            cmd.Title = title.ToString();
+            cmd.Title = title?.ToString();
         }
 
         /// <summary>

@@ -108,7 +108,7 @@ public static class CommandCreatorHelper
 
     internal static void SetTitle(this CommandBoundary cmd, BaseNode title)
     {
-        cmd.Title = title.ToString();
+        cmd.Title = title?.ToString();
     }
 
     internal static void SetTitleAndDescription(this CommandBoundary cmd, string title, BaseNode description)
