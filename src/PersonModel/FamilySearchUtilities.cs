@@ -15,7 +15,9 @@ namespace FTM.Data.PersonModel {
     /// </summary>
     public readonly Dictionary<EventType, FamilyRelationType[]> LDSOrdinances = new Dictionary<EventType, FamilyRelationType[]> {
       { EventType.Baptism, new[] { FamilyRelationType.ChildBiological, FamilyRelationType.ChildAdoptive, FamilyRelationType.ChildStep }},
-      { EventType.Endowment, new[] { FamilyRelationType.ChildBiological, FamilyRelationType.ChildAdoptive, FamilyRelationType.ChildStep }}
+      { EventType.Endowment, new[] { FamilyRelationType.ChildBiological, FamilyRelationType.ChildAdoptive, FamilyRelationType.ChildStep }},
+      { EventType.SealingToParents, new[] { FamilyRelationType.Father, FamilyRelationType.Mother }},
+      { EventType.SealingToSpouse, new[] { FamilyRelationType.Spouse }}
     };
 
     /// <summary>

@@ -35,6 +35,9 @@ namespace FTM.Data.Tests
 
             // The spouse carries the id too, but only child relations count for a baptism.
             Assert.Equal(new GID("b-child"), target);
+            // A sealing to a spouse finds the spouse.
+            var sealing = new Event { Type = EventType.SealingToSpouse, TargetGid = new GID("a-target") };
+            Assert.Equal(new GID("b-spouse"), new FamilySearchUtilities().FindTargetForMatchingFsId(sealing, personB, containerA, containerB));
         }
 
         [Fact]
